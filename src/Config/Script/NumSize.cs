@@ -1,0 +1,10 @@
+namespace Config.Script {
+    /// <summary>
+    /// Size options.
+    /// </summary>
+    public enum NumSize {
+        Large,
+        Medium,
+        Small
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace DataBases.Defines {
+    [Serializable]
+    public class PageSaveInfo {
+        public long Id;
+        public string Pages;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Logics.Auxiliary.Audios {
+    /// <summary>
+    /// Audio channel types.
+    /// </summary>
+    public enum AudioChannelType {
+        Background,
+        Foreground,
+        Mutex,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Logics.Auxiliary.TimeUtils {
+    /// <summary>
+    /// Timers are driven by calling Update once per frame.
+    /// </summary>
+    public interface ITimer {
+        void Clear();
+        void Update();
+    }
+}

@@ -1,0 +1,9 @@
+namespace NetMsg {
+    /// <summary>
+    /// Which property a change applies to.
+    /// </summary>
+    public enum ActionPropertyType {
+        Attack, //攻击力
+        Health, //血量
+    }
+}

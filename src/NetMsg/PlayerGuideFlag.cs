@@ -1,0 +1,14 @@
+namespace NetMsg
+{
+    /// <summary>
+    /// Tutorial guide steps; the numbers identify flags shared with the server, so append new ones.
+    /// </summary>
+    public enum PlayerGuideFlag
+    {
+        FirstCall = 0,
+        FirstFight = 1,
+        SecondCall = 2,
+        ReqAddNpc = 3,
+        FirstChat = 4,
+    }
+}

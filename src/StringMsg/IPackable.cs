@@ -1,0 +1,10 @@
+namespace StringMsg
+{
+    /// <summary>
+    /// Writes the message into the text-based output stream.
+    /// </summary>
+    public interface IPackable
+    {
+        void Pack(StringOutputStream stream);
+    }
+}

@@ -1,0 +1,11 @@
+namespace UI.Duel
+{
+    /// <summary>
+    /// Kinds of duel match.
+    /// </summary>
+    public enum MatchType
+    {
+        Sport = 0,
+        Rank = 1,
+    }
+}
