@@ -1,5 +1,5 @@
 using System;
-using AsyncTools;
+using static AsyncTools;
 
 namespace Auxiliary.Awaiters
 {

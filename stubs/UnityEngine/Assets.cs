@@ -1,0 +1,209 @@
+// Stand-in for the Unity engine (UnityEngine): assets (Sprite, Texture, AudioClip, Material,
+// Shader, Font, AssetBundle) and the device and render components (AudioSource, Microphone,
+// WebCamTexture, Camera, Renderer, Animator, colliders), holding only the members the game
+// client calls.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+    public class Texture : Object {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class WebCamTexture : Texture {
+        public bool isPlaying { get; private set; }
+        public WebCamTexture(int requestedWidth, int requestedHeight, int requestedFPS) { width = requestedWidth; height = requestedHeight; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) => new Color[blockWidth * blockHeight];
+    }
+
+    public class Sprite : Object {
+        public Texture2D texture { get; internal set; }
+        public Vector4 border { get; internal set; }
+        public Rect rect { get; internal set; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
+            new Sprite {texture = texture, rect = rect, name = texture?.name ?? ""};
+    }
+
+    public class AudioClip : Object {
+        public float length { get; internal set; }
+        public int samples { get; internal set; }
+        public int channels { get; internal set; } = 1;
+        public int frequency { get; internal set; }
+        float[] data = new float[0];
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip {
+                name = name, samples = lengthSamples, channels = channels, frequency = frequency,
+                length = frequency > 0 ? (float) lengthSamples / frequency : 0f, data = new float[lengthSamples * channels]
+            };
+        public bool GetData(float[] buffer, int offsetSamples) {
+            Array.Copy(data, offsetSamples, buffer, 0, Math.Min(buffer.Length, Math.Max(0, data.Length - offsetSamples)));
+            return true;
+        }
+        public bool SetData(float[] buffer, int offsetSamples) {
+            Array.Copy(buffer, 0, data, offsetSamples, Math.Min(buffer.Length, Math.Max(0, data.Length - offsetSamples)));
+            return true;
+        }
+    }
+
+    public class Shader : Object {
+        public static Shader Find(string name) => new Shader {name = name};
+    }
+
+    public class Material : Object {
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
+        public void SetFloat(string propertyName, float value) => values[propertyName] = value;
+        public float GetFloat(string propertyName) => values.TryGetValue(propertyName, out var v) ? (float) v : 0f;
+        public void SetColor(string propertyName, Color value) => values[propertyName] = value;
+        public Color GetColor(string propertyName) => values.TryGetValue(propertyName, out var v) ? (Color) v : default;
+    }
+
+    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+
+    public struct CharacterInfo {
+        public int advance;
+        public int glyphHeight;
+    }
+
+    // Every glyph is taken as a square of the font size.
+    public class Font : Object {
+        public int lineHeight { get; set; } = 2;
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size) => GetCharacterInfo(ch, out info, size, FontStyle.Normal);
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style) {
+            info = new CharacterInfo {advance = size, glyphHeight = size};
+            return true;
+        }
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
+    }
+
+    public class GUIStyle {
+        public int fontSize { get; set; }
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+    }
+
+    public class GUIStyleState {
+        public Color textColor { get; set; }
+    }
+
+    public static class GUI {
+        public static void Label(Rect position, string text, GUIStyle style) { }
+    }
+
+    public class AudioSource : Behaviour {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public float time { get; set; }
+        public bool isPlaying { get; internal set; }
+        public bool playOnAwake { get; set; } = true;
+        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
+        public void Play() { time = 0; isPlaying = clip != null; }
+        public void Stop() => isPlaying = false;
+        public void Pause() => isPlaying = false;
+        public void UnPause() => isPlaying = clip != null;
+        public void PlayOneShot(AudioClip audioClip) { }
+    }
+
+    public static class Microphone {
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) =>
+            AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+        public static void End(string deviceName) { }
+        public static int GetPosition(string deviceName) => 0;
+    }
+
+    public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
+
+    public class RenderTexture : Texture { }
+
+    public class Camera : Behaviour {
+        public static Camera main { get; internal set; }
+        public float fieldOfView { get; set; } = 60f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float aspect { get; set; } = (float) Screen.width / Screen.height;
+        public RenderTexture targetTexture { get; set; }
+        public Shader replacementShader { get; private set; }
+
+        public void SetReplacementShader(Shader shader, string replacementTag) => replacementShader = shader;
+
+        // Viewport: (0,0) bottom left to (1,1) top right; z is the distance in front of the camera.
+        public Vector3 WorldToViewportPoint(Vector3 position) {
+            var p = transform.worldToLocalMatrix.MultiplyPoint(position);
+            float halfH = orthographic ? orthographicSize : p.z * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            if (Math.Abs(halfH) < 1e-6f) halfH = 1e-6f;
+            return new Vector3(0.5f + p.x / (halfH * aspect) / 2, 0.5f + p.y / halfH / 2, p.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position) {
+            var v = WorldToViewportPoint(position);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        }
+    }
+
+    public class Renderer : Component {
+        public Material material { get; set; }
+        public Material sharedMaterial { get => material; set => material = value; }
+        public bool enabled { get; set; } = true;
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class Projector : Behaviour {
+        public Material material { get; set; }
+        public float aspectRatio { get; set; }
+        public float orthographicSize { get; set; }
+        public float nearClipPlane { get; set; }
+        public float farClipPlane { get; set; }
+    }
+
+    public struct AnimatorStateInfo {
+        public float length { get; internal set; }
+    }
+
+    public class Animator : Behaviour {
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo {length = 1f};
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public float speed { get; set; } = 1f;
+        public void SetTrigger(string name) => parameters[name] = true;
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool) v;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public void Play(string stateName) { }
+    }
+
+    public class Collider : Component {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+    }
+    public class CapsuleCollider : Collider {
+        public Vector3 center { get; set; }
+        public float radius { get; set; }
+        public float height { get; set; }
+    }
+    public class Collider2D : Behaviour { }
+    public class BoxCollider2D : Collider2D {
+        public Vector2 size { get; set; }
+    }
+
+    public class AssetBundle : Object {
+        public static AssetBundle LoadFromFile(string path) => null;
+        public T LoadAsset<T>(string name) where T : Object => null;
+        public string[] GetAllScenePaths() => new string[0];
+        public void Unload(bool unloadAllLoadedObjects) { }
+    }
+}
