@@ -10,7 +10,6 @@ using Config.Script;
 using DG;
 using UI.Common;
 using DG.Tweening;
-using UI.Common.PropertyAnim;
 
 /// <summary>
 /// Plays the post-fight victory sequence: three intro bars sweep in and out, then the win title

@@ -10,5 +10,6 @@ namespace NetMsg
         SecondCall = 2,
         ReqAddNpc = 3,
         FirstChat = 4,
+        None = FirstCall, // no step done yet: the first call comes next
     }
 }

@@ -7,5 +7,10 @@ namespace NetMsg
     {
         Admission = 0,
         SelfRound = 1,
+        /// <summary>
+        /// A skill cast as its card enters the board, and one cast later in a round.
+        /// </summary>
+        Instant = Admission,
+        EnemyRound = SelfRound,
     }
 }

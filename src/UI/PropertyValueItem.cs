@@ -4,7 +4,6 @@ using Config.Untils;
 using DG.Tweening;
 using Logics.Auxiliary;
 using Logics.Auxiliary.TimeUtils;
-using UI.Common.PropertyAnim;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Stand-in for the AsyncTools plug-in: awaiters that resume in the game loop after some frames
+// Stand-in for the AsyncTools plug-in (AsyncTools, ATools): awaiters that resume in the game loop after some frames
 // or seconds, holding only the members the game client calls.
 using System;
 using System.Collections.Generic;
@@ -73,4 +73,9 @@ public static class AsyncTools {
             foreach (var a in due) if (!(a is DelayAwaiter d && d.Cancelled)) a.Resume();
         }
     }
+}
+
+// The plug-in's short helper: a wait for the next frame.
+public static class ATools {
+    public static AsyncTools.Awaiter WaitFrame() => AsyncTools.GetAwaiter();
 }

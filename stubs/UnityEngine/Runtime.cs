@@ -36,6 +36,13 @@ namespace UnityEngine {
 
     public static class Input {
         public static bool GetKeyDown(KeyCode key) => false;
+        public static Gyroscope gyro { get; } = new Gyroscope();
+    }
+
+    // The device's gyroscope: the attitude stays level unless set.
+    public class Gyroscope {
+        public bool enabled { get; set; }
+        public Quaternion attitude { get; set; } = Quaternion.identity;
     }
 
     public static class Screen {

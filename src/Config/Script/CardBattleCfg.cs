@@ -65,6 +65,8 @@ namespace Config.Script
 
         [FieldLabel("被普攻特效")] public SkillParticle BeAttackParticle;
 
+        [FieldLabel("普攻特效")] public SkillParticle AttackParticle;
+
         [System.Serializable]
         public class MarkInfo
         {

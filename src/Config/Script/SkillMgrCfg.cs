@@ -39,6 +39,9 @@ namespace Config.Script {
         EachRound,   // 每回合　
         SelfRound,   // 我方回合
         Death,       // 死亡
+        // The skill is cast right as the card enters the board.
+        Immediate = Admission,
+        InstantOperation = Admission,
     }
     
     // 技能结算效果

@@ -8,6 +8,7 @@ using Config.Json;
 using Config.Script;
 using Config.Untils;
 using Logics.Auxiliary;
+using TimeUtils = Logics.Auxiliary.TimeUtils;
 using Logics.Players;
 using NetMsg;
 using NetWorkMsg;
@@ -322,11 +323,11 @@ namespace Logics.Gates
                     _lastLocalServerTimeUpdate = Time.realtimeSinceStartup;
                     break;
                 case GateEnum.CreateP:
-                    if (((CreateP) msg).Result == LoginResult.Success)
+                    if (((CreateP) msg).Result == CreateResult.Succ)
                         Player.StartPlayer();
                     break;
                 case GateEnum.LoginP:
-                    if (((LoginP) msg).Result == LoginResult.Success)
+                    if (((LoginP) msg).Result == NetMsg.LoginResult.Success)
                         Player.StartPlayer();
                     break;
                 case GateEnum.KickByReloginP:

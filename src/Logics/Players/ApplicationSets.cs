@@ -200,10 +200,10 @@ namespace Logics.Players
         /// </summary>
         public void Dispatch(AppEnum tag, IUnPackable packable)
         {
-            if (tag == AppEnum.TAG_INSTALL)
+            if (tag == AppEnum.InstallP)
             {
                 var packet = (InstallP)packable;
-                if (packet.Result == Global.OptionRes.OR_SUCCEED)
+                if (packet.Result == InstallResult.Success)
                 {
                     _apps.Add((int)packet.AppId, new App((int)packet.AppId,(int)packet.CfgId, packet.Params));
                 }

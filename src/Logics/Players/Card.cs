@@ -143,7 +143,7 @@ namespace Logics.Players
         {
             switch (tag)
             {
-                case CardEnum.TAG_GET_CARD_INFO:
+                case CardEnum.GetCardInfoP:
                     {
                         var packet = (GetCardInfoP)msg;
                         Deck = new List<int>();

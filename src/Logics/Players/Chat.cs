@@ -47,18 +47,18 @@ namespace Logics.Players
 
         public async Task<GetSystemNoticeP> GetSystemNoticeAsync()
         {
-            return await Gate.SendAsync(new GetSystemNoticeQ{Version = (uint) SystemNoticeVersion}, true);
+            return (GetSystemNoticeP) await Gate.SendAsync(new GetSystemNoticeQ{Version = (uint) SystemNoticeVersion}, true);
         }
         public async Task<SearchRoomP> SearchRoomAsync(int type, int number, int page)
         {
-            return await Gate.SendAsync(new SearchRoomQ {Type = (uint) type, Number = (uint) number, Page = (uint) page}, true);
+            return (SearchRoomP) await Gate.SendAsync(new SearchRoomQ {Type = (uint) type, Number = (uint) number, Page = (uint) page}, true);
         }
         public async Task<JoinRoomP> JoinRoomAsync(uint roomId)
         {
             // Accepting a room drops every pending invite to it, so the invite list never shows a
             // room the player has already joined.
             _roomInviteInfos?.RemoveAll(e => e.RoomId == roomId);
-            return await Gate.SendAsync(new JoinRoomQ {RoomId = roomId}, true);
+            return (JoinRoomP) await Gate.SendAsync(new JoinRoomQ {RoomId = roomId}, true);
         }
         /// <summary>
         /// async void, so callers cannot await it and exceptions are not returned to them. The
@@ -122,11 +122,11 @@ namespace Logics.Players
         }
         public async Task<BuyTimeP> BuyTimeAsync(uint roomId)
         {
-            return await Gate.SendAsync(new BuyTimeQ {RoomId = roomId}, true);
+            return (BuyTimeP) await Gate.SendAsync(new BuyTimeQ {RoomId = roomId}, true);
         }
         public async Task<GetActivityRewardP> GetActivityRewardAsync(uint roomId, uint level)
         {
-            return await Gate.SendAsync(new GetActivityRewardQ {RoomId = roomId, Level = level}, true);
+            return (GetActivityRewardP) await Gate.SendAsync(new GetActivityRewardQ {RoomId = roomId, Level = level}, true);
         }
         /// <summary>
         /// The local room entry is removed at once, without waiting for NoticeExitRoomSuccP, which
@@ -187,7 +187,7 @@ namespace Logics.Players
             {
                 return t;
             }
-            var p = await Gate.SendAsync(new GetFriendChatInfoQ{PlayerId = (ulong)playerId}, true);
+            var p = (GetFriendChatInfoP) await Gate.SendAsync(new GetFriendChatInfoQ{PlayerId = (ulong)playerId}, true);
             
             var msgInfos = new CircularArray<FriendChatInfo>(recordMax, p.Infos);
             _friendChatInfos[playerId] =  msgInfos;
@@ -198,7 +198,7 @@ namespace Logics.Players
             // The local record is appended before the server replies, so it shows even if the send
             // then fails. If the conversation has not been cached yet, this does nothing.
             ModifyFriendChatRecord(playerId, Player.Instance.PlayerId, info);
-            return await Gate.SendAsync(new SendChatInfoQ {PlayerId = (ulong) playerId, Info = info}, true);
+            return (SendChatInfoP) await Gate.SendAsync(new SendChatInfoQ {PlayerId = (ulong) playerId, Info = info}, true);
         }
         public void ExitChatReq()
         {
@@ -206,7 +206,7 @@ namespace Logics.Players
         }
         public async Task<MakeChoseP> MakeChoseAsync(uint npcId, NpcChatChoseType chose)
         {
-            return await Gate.SendAsync(new MakeChoseQ {NpcId = npcId, Chose = chose}, false);
+            return (MakeChoseP) await Gate.SendAsync(new MakeChoseQ {NpcId = npcId, Chose = chose}, false);
         }
         /// <summary>
         /// It fetches when there is no cache or when the cached version equals the one passed in,
@@ -216,7 +216,7 @@ namespace Logics.Players
         {
             if (_getFriendCircleP == null || _getFriendCircleP.Version == version)
             {
-                return await Gate.SendAsync(new GetFriendCircleQ {Version = version}, true);
+                return (GetFriendCircleP) await Gate.SendAsync(new GetFriendCircleQ {Version = version}, true);
             }
             return _getFriendCircleP;
         }
@@ -234,7 +234,7 @@ namespace Logics.Players
         }
         public async Task<GetBarrageP> GetBarrageAsync(uint version)
         {
-            return await Gate.SendAsync(new GetBarrageQ {Version = version}, true);
+            return (GetBarrageP) await Gate.SendAsync(new GetBarrageQ {Version = version}, true);
         }
         public void LaunchBarrageReq(BarrageInfo info)
         {

@@ -3,10 +3,6 @@ using StringMsg;
 using UnityEngine;
 using NetWorkMsg;
 using Logics.Gates;
-using Logics.Configs;
-using static UI.Map.MapComponents;
-using Logics.Configs.LocalFile;
-using Utilities;
 
 namespace Logics.Players
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Dusk;
 using Logics.Gates;
 using UnityEngine;
 using NetMsg;

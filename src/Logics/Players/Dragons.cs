@@ -55,7 +55,7 @@ namespace Logics.Players
             var rsp = (UnInstallDragonP)await Gate.SendAsync(new UnInstallDragonQ { DragonId = dragonId }, true);
             // The cache entry is dropped only after the server confirms success, so a failed
             // uninstall keeps the dragon.
-            if (rsp.Result == ResultType.Success)
+            if (rsp.Result == UnInstallDragonResult.Success)
             {
                 RemoveDragon(dragonId);
             }

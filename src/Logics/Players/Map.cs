@@ -5,7 +5,6 @@ using Logics.Gates;
 using NetWorkMsg;
 using NetMsg;
 using System.Threading.Tasks;
-using Logics.Configs;
 
 namespace Logics.Players
 {
@@ -179,7 +178,7 @@ namespace Logics.Players
             Info.RoamTimeStamp = 0;
         }
 
-        public void Dispatch(MapEnum tag, IUnPackable msg)
+        public void Dispatch(MapEnum tag, NetWorkMsg.IUnPackable msg)
         {
             switch (tag)
             {

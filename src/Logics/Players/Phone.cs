@@ -336,9 +336,9 @@ namespace Logics.Players
             {
                 return;
             }
-            // Refuse here marks the local player's own rejection; Reject in NoticeRepAddP marks
+            // Refuse here marks the local player's own rejection; BeRefused in NoticeRepAddP marks
             // the other side's.
-            find.State = accept ? AddContactReqState.Friend : AddContactReqState.Refuse;
+            find.State = accept ? AddContactReqState.ReqAccept : AddContactReqState.Refuse;
             if (!accept)
             {
                 // A refused request only updates the request list; the contacts are left as they
@@ -630,7 +630,7 @@ namespace Logics.Players
                     }
                     var msg = (NoticeRepAddP) unPackable;
 
-                    AddContactReqState state = msg.Accept ? AddContactReqState.Friend : AddContactReqState.Reject;
+                    AddContactReqState state = msg.Accept ? AddContactReqState.ReqAccept : AddContactReqState.BeRefused;
 
                     var data = this._reqList.Find(e => e.PlayerId == msg.Summary.PlayerId);
 

@@ -146,7 +146,7 @@ namespace UI.AppStore
             }
             for (int i = 0; i < evalutes.Count; i++)
             {
-                if (evalutes[i].PlayerId != player.PlayerId)
+                if ((long) evalutes[i].PlayerId != player.PlayerId)
                 {
                     AddComment(evalutes[i]);
                 }
@@ -170,7 +170,7 @@ namespace UI.AppStore
         /// Puts the player's own review at the top. This is async void, so the row appears before
         /// the store info arrives.
         /// </summary>
-        private async void AddComment(SelfEvaluateInfo info)
+        private async void AddComment(Logics.Players.SelfEvaluateInfo info)
         {
             //分配对象池
             var comment = _freeUsedList.Alloc();
@@ -221,7 +221,7 @@ namespace UI.AppStore
             CommentsWriteButton.interactable = false;
             CommentsWriteGo.SetActive(false);
 
-            SelfEvaluateInfo info = Player.Instance.AppSets.EvaluateReq(AppStoreManager.Instance.LastSelected.CfgId, _starChose, AppDes.text);
+            Logics.Players.SelfEvaluateInfo info = Player.Instance.AppSets.EvaluateReq(AppStoreManager.Instance.LastSelected.CfgId, _starChose, AppDes.text);
             AddComment(info);
         }
 

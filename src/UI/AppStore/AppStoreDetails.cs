@@ -1,8 +1,6 @@
-using Common;
 using Config.Script;
 using Extensions;
 using Logics.Players;
-using Logics.UI;
 using UI.Widgets;
 using UnityEngine;
 using UnityEngine.UI;

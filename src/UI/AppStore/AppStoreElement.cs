@@ -1,5 +1,3 @@
-using Cfg;
-using Common;
 using Config.Script;
 using UI.Widgets.Radio.Radios;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Auxiliary.Attribute;
-using Common;
 using Config.Script;
 using DG.Tweening;
 using Extensions;

@@ -7,7 +7,6 @@ using NetMsg;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using UI.Clock;
 using UI.Common;
 using UI.Install;
 using UI.Widgets;

@@ -5,7 +5,6 @@ using Config.Untils;
 using DG.Tweening;
 using Logics;
 using Logics.Auxiliary.Audios;
-using Logics.Json;
 using Logics.Players;
 using System;
 using System.Linq;

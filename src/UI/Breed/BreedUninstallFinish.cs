@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Logics.Json;
 using UI.Component.Widgets;
 using UI.Widgets;
 using UnityEngine;

@@ -39,7 +39,7 @@ namespace UI.Breed
             gameObject.SetActive(true);
             // For any other show type the item becomes active but keeps whatever sprites and texts
             // it had before.
-            if (type != CardShowType.Breed) return;
+            if (type != CardShowType.Dragon) return;
             LazyAssetBundle asset = _manager.DragonShareAsset;
             DragonShareCfg dragonShareCfg = _manager.DragonShareCfg.Cont;
             NumberCfg numberCfg = _viewPanel.NumberCfg.Cont;

@@ -7,7 +7,6 @@ using Config.Manager;
 using Config.Script;
 using NetMsg;
 using Auxiliary.Attribute;
-using Auxiliary.Tool;
 using Auxiliary.Algorithm;
 using Config.Untils;
 using UnityEngine;

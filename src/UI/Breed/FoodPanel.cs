@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Auxiliary.Algorithm;
 using Auxiliary.Attribute;
-using Config.Manager.UpdateMgt;
 using Config.Script;
 using DG.Tweening;
 using DG.Tweening.Plugins.Options;

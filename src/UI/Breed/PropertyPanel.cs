@@ -1,13 +1,11 @@
 using Auxiliary.Algorithm;
 using Auxiliary.Attribute;
-using Auxiliary.Event;
 using Config.Script;
 using Config.Untils;
 using DG.Tweening;
 using DG.Tweening.Plugins.Options;
 using Extensions;
 using Logics.Auxiliary.TimeUtils;
-using Logics.Events;
 using Logics.Players;
 using NetMsg;
 using UI.Widgets;

@@ -63,7 +63,7 @@ namespace UI.Breed
 
         private void RefreshCard()
         {
-            Dictionary<uint, CardPool> card = Player.Instance.Card.Illustrated;
+            List<int> card = Player.Instance.Card.Illustrated;
             BreedManager breedMgr = BreedManager.Instance;
             int id= breedMgr.DragonInfo.CfgId;
             _dragonCfg = breedMgr.DragonCfg.Cont[id];

@@ -91,7 +91,7 @@ namespace UI.CardBattle
             CardBattle.TutorialQuestId = 0;
             // A player whose tutorial progress is already past this quest gets no reward and no
             // progress change.
-            if (card.TutorialProgress > questId)
+            if ((int) card.TutorialProgress > questId)
                 return;
             if (questId == 1)
             {

@@ -379,7 +379,7 @@ namespace UI.CardBattle
             {
                 // If the card being played applies a mark and this card already has a buff skill,
                 // a hint is shown instead of selecting it.
-                if (_manager.PlayCardPanelPlayer.Card.Skill.MarkEffect != MarkEffect.NoEffect && GetBuffSkill != null)
+                if (_manager.PlayCardPanelPlayer.Card.Skill.MarkEffect != MarkEffect.None && GetBuffSkill != null)
                 {
                     _manager.ShowHint(_manager.StrCfg.Cont.CardBeMarked);
                 }

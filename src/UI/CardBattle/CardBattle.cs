@@ -70,6 +70,10 @@ namespace UI.CardBattle
         public PlayCardPanelPlayer PlayCardPanelPlayer;
         [FieldName("SpecialPanel")]
         public RectTransform _specialPanel;
+        /// <summary>
+        /// The layer a moving card is parented to, above the board slots.
+        /// </summary>
+        public RectTransform BattleField => _specialPanel;
         [FieldName("检视卡牌界面")]
         public ViewCardPanel ViewCardPanel;
         [FieldName("对战玩家(不要改fighter次序)")]
@@ -392,7 +396,7 @@ namespace UI.CardBattle
             // A winner id of 0 means a draw. Any other id that is not the local player's means a
             // loss.
             var result = (long)msg.WinnerId == Player.Instance.PlayerId ?
-                BattleResult.Win : msg.WinnerId == 0 ? BattleResult.Deuce : BattleResult.Lose;
+                BattleResult.Win : msg.WinnerId == 0 ? BattleResult.Tie : BattleResult.Lose;
             if (msg.Type == ActionMatchOverType.TargetSurrender&&result== BattleResult.Win)
             {
                 ShowSurrenderHint(FighterType.Enemy);

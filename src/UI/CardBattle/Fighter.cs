@@ -89,7 +89,7 @@ namespace UI.CardBattle
             Head = head;
             // Side is decided by comparing with the local player's id, not by which subclass is in
             // use.
-            Type = PlayerId == Player.Instance.PlayerId ? FighterType.MySelf : FighterType.Enemy;
+            Type = PlayerId == Player.Instance.PlayerId ? FighterType.Player : FighterType.Enemy;
             Round = 0;
             var cfg = _manger.CardBatCfg.Cont;
             PowerUpperLimit = cfg.PowerUpperLimit;

@@ -1,6 +1,5 @@
 using NetMsg;
 using Auxiliary.Attribute;
-using Auxiliary.Frame.PoolFrame;
 using Logics.Players;
 using NatCamU.Core.Utilities;
 using Newtonsoft.Json;

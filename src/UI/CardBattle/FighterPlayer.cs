@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using NetMsg;
 using Auxiliary.Attribute;
-using Auxiliary.Frame.PoolFrame;
 using DG.Tweening;
 using Logics.Auxiliary.TimeUtils;
 using Logics.Players;
@@ -170,7 +169,7 @@ namespace UI.CardBattle
         public override void OnEnterTurn()
         {
             _hands.SetPlayState(true);
-            _hands.transform.DOAnchorPosY(_handsUpY, 0.4f);
+            ((RectTransform) _hands.transform).DOAnchorPosY(_handsUpY, 0.4f);
             foreach (var box in _board.Boxs)
             {
                 var card = box.Card;
@@ -197,7 +196,7 @@ namespace UI.CardBattle
         public override void OnAutoFightBegin()
         {
             _hands.SetPlayState(false);
-            _hands.transform.DOAnchorPosY(_handsDownY, 0.4f);
+            ((RectTransform) _hands.transform).DOAnchorPosY(_handsDownY, 0.4f);
             _board.Boxs.ForEach(box => box.Card?.SetHasSkill(false));
             // Passing zero clears the guard replacement hints while the auto fight runs.
             _board.RefreshGuardReplace(0);
@@ -303,7 +302,7 @@ namespace UI.CardBattle
             }
 
             IsFirstDraw = false;
-            _hands.transform.DOAnchorPosY(_handsDownY, 0.4f);
+            ((RectTransform) _hands.transform).DOAnchorPosY(_handsDownY, 0.4f);
 
         }
         public void OnPickUpEndMsg(ActionPickUpEndP msg)
@@ -354,7 +353,7 @@ namespace UI.CardBattle
             {
                 _hands.AddCard(c);
             }
-            _hands.transform.DOAnchorPosY(_handsDownY, 0.4f);
+            ((RectTransform) _hands.transform).DOAnchorPosY(_handsDownY, 0.4f);
         }
         
         public async Task OnReviveSpMsg(ActionReviveSP msg)

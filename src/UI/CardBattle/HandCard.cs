@@ -1,7 +1,6 @@
 using System;
 using Auxiliary.Algorithm;
 using Auxiliary.Attribute;
-using Auxiliary.Nat;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -9,8 +8,6 @@ using DG.Tweening;
 using System.Collections;
 using Config.Script;
 using Logics.Auxiliary.TimeUtils;
-using static Auxiliary.Algorithm.ColorExtension;
-using DragonWar.Proto;
 
 namespace UI.CardBattle
 {

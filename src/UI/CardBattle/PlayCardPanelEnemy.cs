@@ -20,11 +20,11 @@ namespace UI.CardBattle
             _carditem = transform.GetChild(0).GetChildComponent<CardNormal>(0);
         }
         
-        public void DisPlay(int cardid, float showtime)
+        public void DisPlay(int cardid, float showtime = 1f)
         {
             Show();
             _carditem.Display(cardid, true);
-            // The timer calls Hide after showtime seconds.
+            // The timer calls Hide after showtime seconds, one unless the caller says otherwise.
             TimerWheel.AddUiTimer(showtime, Hide, false);
         }
     }

@@ -2,7 +2,6 @@ using Config;
 using Config.Manager;
 using Config.Script;
 using DG.Tweening;
-using TcpProto;
 using UI.Common;
 using UI.Widgets;
 using UI.Widgets.Radio.Tab;
@@ -10,7 +9,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using NetMsg;
-using Logics.Msg.Chat;
 using Logics.Players;
 using Toggle = UnityEngine.UI.Toggle;
 
@@ -19,10 +17,6 @@ public enum BubbleInfoType
     Null, Data
 }
 
-public enum BubbleType
-{
-    Circle, Star,
-}
 namespace UI.Chats
 {
     /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using UI.Widgets;
 using System.Collections.Generic;
-using Logics.Msg.Chat;
 
 namespace UI.Chats
 {

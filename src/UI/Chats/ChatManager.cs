@@ -1,5 +1,4 @@
 using System;
-using AssetClasses;
 using Auxiliary.Algorithm;
 using Config;
 using Config.Manager;
@@ -8,9 +7,7 @@ using Config.Untils;
 using DG.Tweening;
 using Extensions;
 using Logics.Auxiliary;
-using Logics.Msg.Chat;
-using Logics.Msg.Menu;
-using Logics.Msg.Player;
+using TimeUtils = Logics.Auxiliary.TimeUtils;
 using Logics.Players;
 using NetMsg;
 using UI.Common;

@@ -1,9 +1,7 @@
 using System;
-using Debugger;
 using Extensions;
 using UI.Common;
 using UI.Widgets;
-using UI.Widgets.Toasts;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -13,7 +13,6 @@ using NetMsg;
 using Extensions;
 using Logics.Auxiliary.Audios;
 using Logics.Gates;
-using Threads;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;

@@ -15,7 +15,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using NetMsg;
-using Group;
 using UI.Common;
 
 namespace UI.Chats

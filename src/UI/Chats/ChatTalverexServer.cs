@@ -215,11 +215,11 @@ namespace UI.Chats
         //消息区分器
         public void Dispatch(NetMsg.MsgSetEnum a, uint messageTag, IUnPackable iUnPackable)
         {
-            // Only SystemNoticeMsg is handled; other chat tags are ignored here.
+            // Only GetSystemNoticeP is handled; other chat tags are ignored here.
             var type = (ChatEnum)messageTag;
             switch (type)
             {
-                case ChatEnum.SystemNoticeMsg:
+                case ChatEnum.GetSystemNoticeP:
                     OnSystemNoticeMsg();
                     break;
             }

@@ -101,7 +101,7 @@ namespace UI.Chats
                 m.SetButton(messageButtonSprite, _messageButton, Color.grey, strCfg.Ok, strCfg.Cancel);
                 m.Tag = "DeleteFriend";
             }
-            if (await m.Show()==MessageBoxReselt.Ok)
+            if (await m.Show()==MessageBoxButton.Ok)
             {
                 //remove itemUI
                 _freeUsedList.Free(this);

@@ -47,7 +47,7 @@ namespace UI.Chats
             for (int i = 0; i < friendChatInfos.Count; i++)
             {
                 var info = friendChatInfos[i];
-                SelectDialogDialog(info.PlayerId, info.Info);
+                SelectDialogDialog((long) info.PlayerId, info.Info);
             }
         }
 
@@ -160,7 +160,7 @@ namespace UI.Chats
 
         private void OnNoticeChatInfoMsg(NoticeChatInfoP msg)
         {
-            SelectDialogDialog(msg.Info.PlayerId, msg.Info.Info);
+            SelectDialogDialog((long) msg.Info.PlayerId, msg.Info.Info);
             _lastChatInfo.Content = msg.Info.Info;
             _lastChatInfo.Time = Gate.ServerTime;
         }

@@ -80,10 +80,10 @@ namespace UI.Chats
             {
                 //没有数据，点击后如果在ClickAble状态直接切换到标签选择界面。
                 case StateType.NoDate:
-                    _mainSetting.ShowLabelSelectPanel();
+                    _mainSetting.ShowLabelSelectPanel.Invoke();
                     break;
                 case StateType.Clickable:
-                    _mainSetting.ShowLabelSelectPanel();
+                    _mainSetting.ShowLabelSelectPanel.Invoke();
                     break;
                 //可选状态，点击后切换到Selected状态
                 case StateType.UnSelected:

@@ -1,5 +1,4 @@
 using Auxiliary.Attribute;
-using Auxiliary.Extensions;
 using Config.Manager;
 using UI.Common;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Auxiliary.Attribute;
-using Auxiliary.Extensions;
 using Extensions;
 using UI.Common;
 using UI.Widgets;

@@ -1,5 +1,4 @@
 using Auxiliary.Algorithm;
-using Auxiliary.Extension;
 using Config.Manager;
 using Config.Script;
 using Logics.Gates;

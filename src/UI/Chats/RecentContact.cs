@@ -9,7 +9,6 @@ namespace UI.Chats
     using DataBases.Defines;
     using global::Logics;
     using Logics.Auxiliary;
-    using Logics.Auxiliary.Events;
     using Logics.Players;
     using NetMsg;
     using NetWorkMsg;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Config.Manager;
-using Logics.Gates.Gate;
+using static Logics.Gates.Gate;
 using Logics.Auxiliary;
 using UI.Widgets;
 

@@ -1,5 +1,4 @@
 using Auxiliary.Utils;
-using Config.Common.Tools.Script.Csv;
 using DG.Tweening;
 using Logics.Auxiliary.TimeUtils;
 using UI.Common;

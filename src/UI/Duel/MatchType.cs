@@ -7,5 +7,6 @@ namespace UI.Duel
     {
         Sport = 0,
         Rank = 1,
+        One = 2, // one against one, with the fewest deck slots
     }
 }

@@ -4,7 +4,6 @@ using Config.Manager;
 using Extensions;
 using Logics;
 using Logics.Players;
-using MVC.Card;
 using NetMsg;
 using NetWorkMsg;
 using UI.CardBattle;

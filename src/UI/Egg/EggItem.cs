@@ -5,14 +5,12 @@ using Config.Script;
 using Config.Untils;
 using Newtonsoft.Json.Linq;
 using NetMsg;
-using UI.Background;
 using UI.Common;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using Button = UnityEngine.UI.Button;
 using UnityEngine;
 using Extensions;
-using UI.Shop;
 using Logics.Players;
 using UI.Install;
 using UI.Widgets;
@@ -285,7 +283,7 @@ namespace UI.Egg
             {
                 // Only analyzed eggs (state None) reveal their real DNA; otherwise every slot
                 // shows the Unknown icon.
-                DNAs[i].sprite = eggManager.SearchDnaIcon(Type == EggStateType.None ? slot[i] : EggType.Unknown);
+                DNAs[i].sprite = eggManager.SearchDnaIcon(Type == EggStateType.None ? slot[i] : EggType.Undefined);
                 DNAs[i].gameObject.SetActive(true);
             }
             for (; i < DNAs.Length; i++)

@@ -14,7 +14,6 @@ using Logics.Auxiliary.TimeUtils;
 using NetMsg;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Shop;
 
 namespace UI.Egg
 {
@@ -263,7 +262,7 @@ namespace UI.Egg
             FrameStack.Backrack();
             var egg = item.EggInfo;
             var eggCfg = GetEggConfig((int)egg.CfgId);
-            InstallPanel.Instance.ShowAsync(_appIconAsset.LoadAsset<Sprite>(eggCfg.AppIcon), StrCfgs.Cont.Installing, 14, new []{egg.EggId, egg.CfgId });
+            InstallPanel.Instance.ShowAsync(_appIconAsset.LoadAsset<Sprite>(eggCfg.AppIcon), StrCfgs.Cont.Installing, 14, new ulong[]{egg.EggId, egg.CfgId });
 
             player.Hatch.HatchEggReq(egg.EggId, _hatchCfg.Cont.SlotOpenTime);
             _freeList.Free(item);

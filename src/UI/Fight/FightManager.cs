@@ -224,7 +224,7 @@ namespace UI.Fight
             _eggCfg = new LazyScriptCfg<EggCfgs>();
             // Loaded straight from file, and unloaded together with its loaded objects in
             // OnDestroy.
-            _fightModAsset = AssetBundle.LoadFromFile(Json.Helper.GetAssetBundle("mod", "fight"));
+            _fightModAsset = AssetBundle.LoadFromFile(Config.Json.Helper.GetAssetBundle("mod", "fight"));
 
             _waitTime = new WaitForSeconds(1);
             if (Player.Instance.GuideProcess == PlayerGuideFlag.FirstFight)

@@ -143,7 +143,7 @@ namespace UI.Fight {
             } else {
                 // A missing centre fighter yields an empty DragonInfo, whose default Id is then
                 // used for the replace match.
-                var fighterInfo = ToDragonInfo(map.GetFighter(FighterPos.Centre));
+                var fighterInfo = ToDragonInfo(map.GetFighter(NetMsg.FighterPos.Centre));
                 _cacheDragonInfo.Replace(e => {
                     return e.Id == fighterInfo.Id;
                 }, fighterInfo);

@@ -8,7 +8,6 @@ using NetMsg;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
-using ActorType = Logics.Fight.ActorType;
 using TimerWheel = Logics.Auxiliary.TimeUtils.TimerWheel;
 
 namespace UI.Fight

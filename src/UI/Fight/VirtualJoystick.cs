@@ -1,5 +1,4 @@
 using Auxiliary.Attribute;
-using UI.Component.Manager;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -381,7 +381,7 @@ namespace UI.Hatch
 
             WindowManager.HomePage.RemoveApp(_appId);
             FrameStack.Backrack();
-            InstallPanel.Instance.ShowAsync(icon, dragonCfg.Name, (uint)LabelTag.Dragon, msg.Info.DragonId, msg.Info.CfgId);
+            InstallPanel.Instance.ShowAsync(icon, dragonCfg.Name, (uint)AppType.Breed, msg.Info.DragonId, msg.Info.CfgId);
         }
 
         private void ArrowShow()

@@ -4,7 +4,6 @@ using UI.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using Auxiliary.Extension;
 
 namespace UI.HomePages
 {

@@ -1,11 +1,11 @@
 using Config.Script;
 using Config.Untils;
 using Logics.Auxiliary.TimeUtils;
-using Logics.Logic;
+using Logics;
 using StringMsg;
 using StrMsg;
 using System;
-using UI.Widgets.WindowManager;
+using UI.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -105,7 +105,7 @@ namespace UI.HomePages
             }
 
             // 更新 WeatherImg
-            WeatherImg.sprite = HomePage.UIAsset.LoadAsset<Sprite>(weatherCfg.WeatherPicture);
+            WeatherImg.sprite = WindowManager.HomePage.UIAsset.LoadAsset<Sprite>(weatherCfg.WeatherPicture);
 
             // 更新粒子
             if (_weatherParentTransform.childCount > 0)
@@ -115,7 +115,7 @@ namespace UI.HomePages
                 Destroy(_weatherParentTransform.GetChild(0).gameObject);
             }
 
-            var go = Instantiate(HomePage.UIAsset.LoadAsset<GameObject>(weatherCfg.WeatherPrefab), _weatherParentTransform, false);
+            var go = Instantiate(WindowManager.HomePage.UIAsset.LoadAsset<GameObject>(weatherCfg.WeatherPrefab), _weatherParentTransform, false);
             go.transform.SetAsLastSibling();
             go.SetActive(true);
             // Recorded only after the new effect exists, so a failed load is retried on the next

@@ -5,7 +5,6 @@ using Config.Untils;
 using Logics.Auxiliary.Audios;
 using Logics.Players;
 using NetMsg;
-using UI.Audios;
 using UI.Common;
 using UI.Widgets;
 using UI.Widgets.Radio;

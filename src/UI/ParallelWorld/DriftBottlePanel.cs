@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UI.Widgets;
 using Config.Script;
-using Network;
 using NetMsg;
 using UI.Common;
 using Extensions;

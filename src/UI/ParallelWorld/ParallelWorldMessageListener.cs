@@ -11,7 +11,6 @@ using Logics.Players;
 using Logics.Gates;
 using UnityEngine;
 using UnityEngine.UI;
-using Network;
 using NetMsg;
 using Logics;
 using Logics.Auxiliary.Audios;
@@ -89,8 +88,8 @@ namespace UI.ParallelWorld
             ParallelWorldCfg = new LazyScriptCfg<ParallelWorldCfg>();
             StrCfgs = new LazyScriptCfg<StringCfg>();
             _mathchTimerBg = MatchingButton.transform.GetChild(0).gameObject;
-            _matchingTimerText = _mathchTimerBg.GetChildComponent<Text>();
-            _signTimerText = SignTimerObj.GetChildComponent<Text>();
+            _matchingTimerText = _mathchTimerBg.GetChildComponent<Text>(0);
+            _signTimerText = SignTimerObj.GetChildComponent<Text>(0);
             MatchingButton.onClick.AddListener(OnGetDriftBottleAsync);
             CubeButton.onClick.AddListener(OnSignClick);
             RetureButton.onClick.AddListener(FrameStack.Backrack);

@@ -9,9 +9,7 @@ using Logics.Players;
 using Config.Script;
 using UI.Widgets;
 using UI.Widgets.Radio.Tab;
-using UI.PackPage;
 using UI.Common;
-using UI.Photos;
 
 namespace UI.Phones
 {

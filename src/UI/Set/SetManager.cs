@@ -8,7 +8,7 @@ using Logics.Players;
 using UI.Common;
 using UI.Widgets;
 using UnityEngine;
-using LoadScene = Config.Manager.LoadScene;
+using LoadScene = UI.LoadScene;
 namespace UI.Set
 {
     /// <summary>

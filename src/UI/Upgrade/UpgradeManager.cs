@@ -5,7 +5,6 @@ using UI.Common;
 using Config.Manager;
 using Logics.Players;
 using NetMsg;
-using Logics.Mission;
 using DG.Tweening;
 using Config.Script;
 using Config.Untils;

@@ -4,7 +4,6 @@ using Config.Manager;
 using Config.Script;
 using Config.Untils;
 using Logics.Players;
-using Logics.Services.Storage;
 using UI.Common;
 using UI.Widgets;
 using UnityEngine;

@@ -6,5 +6,9 @@ namespace Logics.Auxiliary.Audios {
         Background,
         Foreground,
         Mutex,
+        /// <summary>
+        /// The last channel that a Mutex clip pauses.
+        /// </summary>
+        Sound = Foreground,
     }
 }

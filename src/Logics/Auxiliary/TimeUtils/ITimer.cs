@@ -4,6 +4,9 @@ namespace Logics.Auxiliary.TimeUtils {
     /// </summary>
     public interface ITimer {
         void Clear();
+        /// <summary>
+        /// Clear resets the timer; Update advances it.
+        /// </summary>
         void Update();
     }
 }
