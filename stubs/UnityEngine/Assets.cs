@@ -4,6 +4,8 @@
 // client calls.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine {
     public class Texture : Object {
@@ -12,6 +14,7 @@ namespace UnityEngine {
     }
 
     public class Texture2D : Texture {
+        internal Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
@@ -62,6 +65,7 @@ namespace UnityEngine {
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        internal Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; }
         public void SetFloat(string propertyName, float value) => values[propertyName] = value;
@@ -200,10 +204,63 @@ namespace UnityEngine {
         public Vector2 size { get; set; }
     }
 
+    // A bundle file is JSON: asset name -> that asset's serialized fields, and "$scenes": scene
+    // path -> scene. What it does not list is a blank placeholder of that name; a GameObject not
+    // listed is a prefab carrying the MonoBehaviour of its name, if there is one.
     public class AssetBundle : Object {
-        public static AssetBundle LoadFromFile(string path) => null;
-        public T LoadAsset<T>(string name) where T : Object => null;
-        public string[] GetAllScenePaths() => new string[0];
-        public void Unload(bool unloadAllLoadedObjects) { }
+        JObject json;
+        readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        readonly List<string> scenes = new List<string>();
+
+        public static AssetBundle LoadFromFile(string path) {
+            if (!File.Exists(path)) return null;
+            var bundle = new AssetBundle {name = Path.GetFileName(path), json = JObject.Parse(File.ReadAllText(path))};
+            if (bundle.json["$scenes"] is JObject scenes)
+                foreach (var scene in scenes.Properties()) {
+                    bundle.scenes.Add(scene.Name);
+                    SceneManagement.SceneManager.AddScene(scene.Name, (JObject) scene.Value, bundle);
+                }
+            return bundle;
+        }
+
+        public T LoadAsset<T>(string name) where T : Object => (T) LoadAsset(name, typeof(T));
+
+        internal Object LoadAsset(string name, Type type) {
+            if (destroyed || name == null) return null;
+            if (loaded.TryGetValue((name.ToLowerInvariant(), type), out var asset)) return asset;
+            var entry = json.GetValue(name, StringComparison.OrdinalIgnoreCase) as JObject;
+            var context = new Serialization.Context {Bundle = this};
+            var building = PlayerLoop.buildingAsset;
+            PlayerLoop.buildingAsset = true;
+            try {
+                if (type == typeof(GameObject)) {
+                    var go = Serialization.Build(name, entry, context);
+                    if (entry == null && Serialization.FindType(name) is Type t && typeof(MonoBehaviour).IsAssignableFrom(t)) go.AddComponent(t);
+                    Serialization.Fill(go);
+                    asset = go;
+                }
+                else {
+                    if (entry == null && typeof(ScriptableObject).IsAssignableFrom(type)) return null;
+                    asset = (Object) Activator.CreateInstance(type, true);
+                    if (entry != null) Serialization.Populate(asset, entry, context);
+                    Serialization.FillFields(asset, null, new HashSet<object>(), 0);
+                    asset.name = name;
+                }
+            }
+            finally {
+                PlayerLoop.buildingAsset = building;
+            }
+            return loaded[(name.ToLowerInvariant(), type)] = asset;
+        }
+
+        public string[] GetAllScenePaths() => scenes.ToArray();
+
+        // With true, the assets taken from the bundle go too.
+        public void Unload(bool unloadAllLoadedObjects) {
+            destroyed = true;
+            foreach (var scene in scenes) SceneManagement.SceneManager.RemoveScene(scene, this);
+            if (unloadAllLoadedObjects)
+                foreach (var asset in loaded.Values) asset.destroyed = true;
+        }
     }
 }

@@ -1,27 +1,57 @@
 // Stand-in for Unity's events (UnityEngine.Events) and event system (UnityEngine.EventSystems):
 // listeners that are really called, pointer data and the handler interfaces, holding only the
 // members the game client calls.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public class UnityEvent {
+    // Persistent listeners are those a prefab holds (a component's method); a copy keeps them,
+    // pointed at the copied components, and drops the ones added by code.
+    [Serializable]
+    public abstract class UnityEventBase {
+        readonly List<(Object target, MethodInfo method)> persistent = new List<(Object, MethodInfo)>();
+
+        internal void AddPersistent(Object target, MethodInfo method) => persistent.Add((target, method));
+
+        internal UnityEventBase Copy(Func<object, object> map) {
+            var copy = (UnityEventBase) Activator.CreateInstance(GetType());
+            foreach (var (target, method) in persistent) copy.persistent.Add(((Object) map(target), method));
+            return copy;
+        }
+
+        protected void InvokePersistent(object[] args) {
+            foreach (var (target, method) in persistent.ToArray())
+                if (target) PlayerLoop.Call(target, method, method.GetParameters().Length == 0 ? null : args);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
+        public void Invoke() {
+            InvokePersistent(null);
+            foreach (var l in listeners.ToArray()) l();
+        }
     }
 
-    public class UnityEvent<T0> {
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
         public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke(T0 arg0) { foreach (var l in listeners.ToArray()) l(arg0); }
+        public void Invoke(T0 arg0) {
+            InvokePersistent(new object[] {arg0});
+            foreach (var l in listeners.ToArray()) l(arg0);
+        }
     }
 }
 

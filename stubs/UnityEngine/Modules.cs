@@ -4,6 +4,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement {
     public struct Scene {
@@ -11,17 +15,77 @@ namespace UnityEngine.SceneManagement {
         public string path { get; internal set; }
     }
 
+    // A scene is JSON: {"roots": [object, ...]} (objects as in a bundle). Loading one destroys
+    // the old scene's objects but those kept by DontDestroyOnLoad or DontSave flags.
     public static class SceneManager {
         static readonly List<GameObject> objects = new List<GameObject>();
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
+        static readonly HashSet<GameObject> registered = new HashSet<GameObject>();
+        static readonly Dictionary<string, (JObject json, AssetBundle bundle)> scenes = new Dictionary<string, (JObject, AssetBundle)>();
+        static (string path, AsyncOperation op)? pending;
+        static Scene active;
+        public static event UnityAction<Scene> sceneUnloaded;
 
-        internal static void Register(GameObject go) => objects.Add(go);
-        internal static void Unregister(GameObject go) => objects.Remove(go);
-        internal static GameObject Find(string name) => objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+        internal static void Register(GameObject go) {
+            if (registered.Add(go)) objects.Add(go);
+        }
+        internal static void Unregister(GameObject go) {
+            if (registered.Remove(go)) objects.Remove(go);
+        }
+        internal static IEnumerable<GameObject> Roots() => objects.Where(o => o.transform.parent == null && !o.destroyed).ToArray();
+
+        internal static GameObject Find(string name) {
+            if (name.Contains('/')) {
+                var parts = name.Split(new[] {'/'}, 2);
+                return Roots().Where(r => r.name == parts[0]).Select(r => r.transform.Find(parts[1]))
+                    .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
+            }
+            return objects.FirstOrDefault(o => o.name == name && !o.destroyed && o.activeInHierarchy);
+        }
+
+        internal static void AddScene(string path, JObject json, AssetBundle bundle) => scenes[path] = (json, bundle);
+        internal static void RemoveScene(string path, AssetBundle bundle) {
+            if (scenes.TryGetValue(path, out var s) && s.bundle == bundle) scenes.Remove(path);
+        }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) {
-            sceneUnloaded?.Invoke(new Scene());
-            return new AsyncOperation();
+            var op = new AsyncOperation();
+            pending = (sceneName, op);
+            return op;
+        }
+
+        // Once a frame: a pending load is ready at 0.9 and activates when allowed.
+        internal static void Step() {
+            if (pending == null) return;
+            var (path, op) = pending.Value;
+            op.progress = 0.9f;
+            if (!op.allowSceneActivation) return;
+            pending = null;
+            if (!scenes.TryGetValue(path, out var scene)) throw new InvalidOperationException("no scene " + path);
+            Open(path, scene.json, scene.bundle);
+            op.Complete();
+        }
+
+        internal static void Open(string path, JObject json, AssetBundle bundle) {
+            foreach (var root in Roots())
+                if (!root.dontDestroy && (root.hideFlags & HideFlags.DontSave) == 0) PlayerLoop.DestroyNow(root);
+            sceneUnloaded?.Invoke(active);
+            active = new Scene {name = System.IO.Path.GetFileNameWithoutExtension(path), path = path};
+            var roots = new List<GameObject>();
+            PlayerLoop.buildingAsset = true;
+            try {
+                foreach (var def in json["roots"]?.OfType<JObject>() ?? Enumerable.Empty<JObject>()) {
+                    var root = Serialization.Build(null, def, new Serialization.Context {Bundle = bundle});
+                    Serialization.Fill(root);
+                    roots.Add(root);
+                }
+            }
+            finally {
+                PlayerLoop.buildingAsset = false;
+            }
+            foreach (var root in roots) {
+                foreach (var go in root.Tree()) go.isAsset = false;
+                PlayerLoop.Adopt(root);
+            }
         }
     }
 }
@@ -34,18 +98,31 @@ namespace UnityEngine.Networking {
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
+    // A GET over HttpClient; the operation is done when the answer or the failure is in.
     public class UnityWebRequest : IDisposable {
-        public string url { get; set; }
-        public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        public string error { get; internal set; }
-        public bool isNetworkError { get; internal set; }
-        public bool isHttpError { get; internal set; }
-        public bool isDone { get; internal set; }
-        public long responseCode { get; internal set; }
-        public int timeout { get; set; }
+        static readonly HttpClient client = new HttpClient();
+        readonly string url;
+        public DownloadHandler downloadHandler { get; } = new DownloadHandler();
+        public bool isNetworkError { get; private set; }
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest {url = uri};
-        public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation();
+        UnityWebRequest(string url) { this.url = url; }
+
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
+
+        public UnityWebRequestAsyncOperation SendWebRequest() {
+            var op = new UnityWebRequestAsyncOperation();
+            Task.Run(async () => {
+                try {
+                    downloadHandler.data = await client.GetByteArrayAsync(url);
+                }
+                catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException) {
+                    isNetworkError = true;
+                }
+                op.Complete();
+            });
+            return op;
+        }
+
         public void Dispose() { }
     }
 }

@@ -1,9 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): Object, GameObject, Component, Transform and the
-// behaviours, holding only the members the game client calls. The Unity player is not here.
+// Stand-in for the Unity engine (UnityEngine): Object, GameObject, Component and the behaviours,
+// holding only the members the game client calls. Their lifecycle is driven by PlayerLoop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine {
     public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
@@ -25,12 +26,10 @@ namespace UnityEngine {
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
 
+        // The object goes at the end of the frame (or after t seconds), as in Unity.
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) {
-            if (!obj) return;
-            if (obj is GameObject go) go.DestroyNow();
-            else if (obj is Component c) c.gameObject.RemoveComponent(c);
-            else obj.destroyed = true;
+            if (obj) PlayerLoop.DestroyLater(obj, t);
         }
         public static void DontDestroyOnLoad(Object target) {
             var go = target is Component c ? c.gameObject : target as GameObject;
@@ -46,31 +45,33 @@ namespace UnityEngine {
             if (t != null) { t.position = position; t.rotation = rotation; }
             return copy;
         }
-        public static Object Instantiate(Object original) => Clone(original, null);
 
+        // A GameObject or Component is copied with its whole tree; references inside the tree
+        // point to the copies.
         static Object Clone(Object original, Transform parent) {
             if (original is GameObject go) return go.CloneTree(parent);
             if (original is Component c) {
-                var copyGo = c.gameObject.CloneTree(parent);
-                return copyGo.GetComponents<Component>().ElementAt(c.gameObject.IndexOf(c));
+                var index = c.gameObject.components.IndexOf(c);
+                return c.gameObject.CloneTree(parent).components[index];
             }
             return (Object) original.MemberwiseClone();
         }
     }
 
     public class GameObject : Object {
-        internal readonly List<Component> components = new List<Component>();
+        internal List<Component> components = new List<Component>();
         internal bool dontDestroy;
+        // A prefab or other asset: it is no part of a scene and its behaviours do not run.
+        internal bool isAsset;
         bool active = true;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) {
             this.name = name;
-            AddComponentOfType(typeof(Transform));
-            SceneManagement.SceneManager.Register(this);
-        }
-        public GameObject(string name, params Type[] components) : this(name) {
-            foreach (var t in components) AddComponent(t);
+            isAsset = PlayerLoop.buildingAsset;
+            var t = new RectTransform {name = name, gameObject = this};
+            components.Add(t);
+            if (!isAsset) SceneManagement.SceneManager.Register(this);
         }
 
         public Transform transform => (Transform) components[0];
@@ -80,39 +81,27 @@ namespace UnityEngine {
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public void SetActive(bool value) => active = value;
+        public void SetActive(bool value) {
+            if (active == value) return;
+            var was = activeInHierarchy;
+            active = value;
+            if (!isAsset && was != activeInHierarchy) PlayerLoop.ActivationChanged(this, !was);
+        }
 
         public T AddComponent<T>() where T : Component => (T) AddComponent(typeof(T));
         public Component AddComponent(Type type) {
-            if (type == typeof(RectTransform) || type == typeof(Transform)) return transform;
-            return AddComponentOfType(type);
-        }
-
-        Component AddComponentOfType(Type type) {
+            if (typeof(Transform).IsAssignableFrom(type)) return transform;
             var c = (Component) Activator.CreateInstance(type, true);
             c.name = name;
             c.gameObject = this;
             components.Add(c);
+            if (!isAsset && activeInHierarchy) PlayerLoop.Activate(c);
             return c;
         }
 
-        // The transform becomes a RectTransform when a UI component asks for one.
-        internal void UseRectTransform() {
-            if (components[0] is RectTransform) return;
-            var rt = new RectTransform { name = name, gameObject = this };
-            rt.CopyFrom(transform);
-            components[0] = rt;
-        }
-
-        internal void RemoveComponent(Component c) {
-            components.Remove(c);
-            c.destroyed = true;
-        }
-        internal int IndexOf(Component c) => components.IndexOf(c);
-
-        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+        public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
         public T GetComponentInChildren<T>(bool includeInactive) => transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
@@ -122,67 +111,94 @@ namespace UnityEngine {
         public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value) {
             foreach (var c in components.OfType<MonoBehaviour>().ToArray()) {
-                var m = c.GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance |
-                    System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                if (m == null) continue;
-                m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] {value});
+                var m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (m != null) PlayerLoop.Call(c, m, m.GetParameters().Length == 0 ? null : new[] {value});
             }
         }
 
+        // The first active object of that name in the scene, or at the end of that path.
         public static GameObject Find(string name) => SceneManagement.SceneManager.Find(name);
 
-        internal void DestroyNow() {
-            foreach (var child in transform.Children.ToArray()) child.gameObject.DestroyNow();
-            transform.SetParent(null);
-            foreach (var c in components) c.destroyed = true;
-            destroyed = true;
-            SceneManagement.SceneManager.Unregister(this);
+        internal IEnumerable<GameObject> Tree() {
+            yield return this;
+            foreach (var child in transform.Children.ToArray())
+            foreach (var go in child.gameObject.Tree())
+                yield return go;
         }
 
+        // The copy is made as an asset, so nothing in it runs before its references are
+        // remapped; then it joins the scene under the parent.
         internal GameObject CloneTree(Transform parent) {
+            var asset = PlayerLoop.buildingAsset;
             var map = new Dictionary<object, object>();
-            var copy = CloneObjects(map);
-            foreach (var pair in map) RemapFields(pair.Value, map);
+            PlayerLoop.buildingAsset = true;
+            GameObject copy;
+            try {
+                copy = CloneObjects(map);
+            }
+            finally {
+                PlayerLoop.buildingAsset = asset;
+            }
+            foreach (var c in map.Values.OfType<Component>()) RemapFields(c, map);
             copy.transform.SetParent(parent, false);
+            if (asset) return copy;
+            foreach (var go in copy.Tree()) go.isAsset = false;
+            PlayerLoop.Adopt(copy);
             return copy;
         }
 
         GameObject CloneObjects(Dictionary<object, object> map) {
             var copy = (GameObject) MemberwiseClone();
-            typeof(GameObject).GetField(nameof(components), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(copy, new List<Component>());
+            copy.components = new List<Component>();
             copy.dontDestroy = false;
+            copy.isAsset = true;
             map[this] = copy;
-            foreach (var c in components) {
-                var cc = (Component) c.MemberwiseCloneInternal();
-                cc.gameObject = copy;
+            foreach (var c in components.Where(c => !c.destroyed)) {
+                var cc = c.CloneFor(copy);
                 copy.components.Add(cc);
                 map[c] = cc;
             }
             var t = copy.transform;
             t.ResetHierarchy();
             foreach (var child in transform.Children) child.gameObject.CloneObjects(map).transform.SetParent(t, false);
-            SceneManagement.SceneManager.Register(copy);
             return copy;
         }
 
-        // References inside the copied tree point to the copies, as Unity's Instantiate does.
+        // References inside the copied tree point to the copies, as Unity's Instantiate does;
+        // arrays, lists and plain serializable objects are copied, and events keep only the
+        // listeners a prefab holds.
         static void RemapFields(object obj, Dictionary<object, object> map) {
             if (obj is Transform) return;
-            for (var type = obj.GetType(); type != null && type != typeof(Object); type = type.BaseType) {
-                foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
-                                                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly)) {
-                    var value = f.GetValue(obj);
-                    if (value == null) continue;
-                    if (map.TryGetValue(value, out var mapped)) f.SetValue(obj, mapped);
-                    else if (value is Array arr && typeof(Object).IsAssignableFrom(f.FieldType.GetElementType())) {
-                        var copy = (Array) arr.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                            if (copy.GetValue(i) is object e && map.TryGetValue(e, out var m)) copy.SetValue(m, i);
-                        f.SetValue(obj, copy);
-                    }
-                }
+            foreach (var f in Serialization.CopiedFields(obj.GetType())) {
+                var value = f.GetValue(obj);
+                if (value != null) f.SetValue(obj, Remap(value, f.FieldType, map, 0));
             }
+        }
+
+        static object Remap(object value, Type type, Dictionary<object, object> map, int depth) {
+            if (map.TryGetValue(value, out var mapped)) return mapped;
+            if (value is Events.UnityEventBase e) return e.Copy(o => map.TryGetValue(o, out var m) ? m : o);
+            if (value is Object || depth > 8 || value is string || type.IsPrimitive) return value;
+            if (value is Array arr) {
+                var copy = (Array) arr.Clone();
+                for (int i = 0; i < copy.Length; i++)
+                    if (copy.GetValue(i) is object v) copy.SetValue(Remap(v, v.GetType(), map, depth + 1), i);
+                return copy;
+            }
+            if (value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)) {
+                var copy = (IList) Activator.CreateInstance(value.GetType());
+                foreach (var v in list) copy.Add(v == null ? null : Remap(v, v.GetType(), map, depth + 1));
+                return copy;
+            }
+            if (Serialization.IsPlainSerializable(value.GetType()) && !value.GetType().IsValueType) {
+                var copy = Activator.CreateInstance(value.GetType(), true);
+                foreach (var f in Serialization.SerializedFields(value.GetType())) {
+                    var v = f.GetValue(value);
+                    f.SetValue(copy, v == null ? null : Remap(v, f.FieldType, map, depth + 1));
+                }
+                return copy;
+            }
+            return value;
         }
     }
 
@@ -191,7 +207,15 @@ namespace UnityEngine {
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
-        internal object MemberwiseCloneInternal() => MemberwiseClone();
+        // A new instance (field initialisers run) with what Unity would copy.
+        internal Component CloneFor(GameObject owner) {
+            var copy = (Component) Activator.CreateInstance(GetType(), true);
+            foreach (var f in Serialization.CopiedFields(GetType())) f.SetValue(copy, f.GetValue(this));
+            copy.name = name;
+            copy.hideFlags = hideFlags;
+            copy.gameObject = owner;
+            return copy;
+        }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
@@ -206,7 +230,7 @@ namespace UnityEngine {
         }
         static void Collect<T>(Transform t, bool includeInactive, List<T> result) {
             if (!includeInactive && !t.gameObject.activeInHierarchy) return;
-            result.AddRange(t.gameObject.components.OfType<T>());
+            result.AddRange(t.gameObject.GetComponents<T>());
             foreach (var child in t.Children) Collect(child, includeInactive, result);
         }
         public T GetComponentInParent<T>() {
@@ -221,19 +245,34 @@ namespace UnityEngine {
     }
 
     public class Behaviour : Component {
-        public bool enabled { get; set; } = true;
+        bool isEnabled = true;
+        public bool enabled {
+            get => isEnabled;
+            set {
+                if (isEnabled == value) return;
+                isEnabled = value;
+                if (this is MonoBehaviour mb) PlayerLoop.EnabledChanged(mb);
+            }
+        }
         public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour {
+        internal bool awoken, started, onEnabled;
+        internal List<Coroutine> coroutines = new List<Coroutine>();
+
         public static void print(object message) => Debug.Log(message);
-        public Coroutine StartCoroutine(IEnumerator routine) => new Coroutine();
-        public void StopCoroutine(Coroutine routine) { }
-        public void StopAllCoroutines() { }
+        public Coroutine StartCoroutine(IEnumerator routine) => PlayerLoop.StartCoroutine(this, routine);
+        public void StopCoroutine(Coroutine routine) {
+            if (routine == null) return;
+            routine.done = true;
+            coroutines.Remove(routine);
+        }
+        public void StopAllCoroutines() {
+            foreach (var c in coroutines) c.done = true;
+            coroutines.Clear();
+        }
     }
 
-    public class ScriptableObject : Object {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T) CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject) Activator.CreateInstance(type, true);
-    }
+    public class ScriptableObject : Object { }
 }

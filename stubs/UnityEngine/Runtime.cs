@@ -8,16 +8,13 @@ using System.Collections.Generic;
 namespace UnityEngine {
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
-    public enum RuntimePlatform { WindowsEditor = 7, Android = 11, LinuxPlayer = 13 }
-
     public static class Application {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         public static string persistentDataPath { get; set; } = "";
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static void OpenURL(string url) => Console.WriteLine("[OpenURL] " + url);
-        public static void Quit() { }
+        public static void Quit() => PlayerLoop.Quit();
         internal static void RaiseLog(string condition, string stackTrace, LogType type) =>
             logMessageReceived?.Invoke(condition, stackTrace, type);
     }
@@ -26,16 +23,15 @@ namespace UnityEngine {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup => (float) (DateTime.Now - Started).TotalSeconds;
+        public static float realtimeSinceStartup => (float) PlayerLoop.RealTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        static readonly DateTime Started = DateTime.Now;
     }
 
     public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input {
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => PlayerLoop.keysDown.Contains(key);
         public static Gyroscope gyro { get; } = new Gyroscope();
     }
 
@@ -107,25 +103,15 @@ namespace UnityEngine {
         public void Reset() { }
     }
 
-    public sealed class Coroutine : YieldInstruction {
-        internal Coroutine() { }
-    }
-
     public class AsyncOperation : YieldInstruction {
-        public bool isDone { get; internal set; }
+        volatile bool done;
+        public bool isDone => done;
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
         internal void Complete() {
-            isDone = true;
             progress = 1f;
-            completed?.Invoke(this);
+            done = true;
         }
-    }
-
-    public static class JsonUtility {
-        public static T FromJson<T>(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
-        public static string ToJson(object obj) => Newtonsoft.Json.JsonConvert.SerializeObject(obj);
     }
 
     public static class Resources {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
     public class Transform : Component, IEnumerable {
-        readonly List<Transform> children = new List<Transform>();
+        List<Transform> children = new List<Transform>();
         Transform parentTransform;
 
         public Vector3 localPosition { get; set; }
@@ -14,18 +14,8 @@ namespace UnityEngine {
 
         internal List<Transform> Children => children;
         internal void ResetHierarchy() {
-            typeof(Transform).GetField(nameof(children), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(this, new List<Transform>());
+            children = new List<Transform>();
             parentTransform = null;
-        }
-        internal void CopyFrom(Transform other) {
-            localPosition = other.localPosition;
-            localRotation = other.localRotation;
-            localScale = other.localScale;
-            parentTransform = other.parentTransform;
-            children.AddRange(other.children);
-            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(other)] = this;
-            foreach (var child in children) child.parentTransform = this;
         }
 
         public Transform parent {
@@ -36,12 +26,16 @@ namespace UnityEngine {
         public int childCount => children.Count;
 
         public void SetParent(Transform p) => SetParent(p, true);
+        // Moving under an inactive parent disables the object's behaviours, and back.
         public void SetParent(Transform p, bool worldPositionStays) {
             var world = position;
+            var wasActive = gameObject.activeInHierarchy;
             parentTransform?.children.Remove(this);
             parentTransform = p;
             p?.children.Add(this);
             if (worldPositionStays) position = world;
+            if (!gameObject.isAsset && wasActive != gameObject.activeInHierarchy)
+                PlayerLoop.ActivationChanged(gameObject, !wasActive);
         }
 
         public Transform GetChild(int index) => children[index];

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI): the graphics and controls, holding only the members
-// the game client calls. A UI component makes its GameObject's transform a RectTransform.
+// the game client calls.
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
