@@ -105,20 +105,28 @@ namespace UnityEngine {
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
 
+    // Plays a clip for its length in game time; Play after Pause goes on where it stopped.
     public class AudioSource : Behaviour {
+        float startedAt, pausedAt = -1;
+        bool playing;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public float time { get; set; }
-        public bool isPlaying { get; internal set; }
         public bool playOnAwake { get; set; } = true;
-        public Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
-        public void Play() { time = 0; isPlaying = clip != null; }
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
-        public void UnPause() => isPlaying = clip != null;
-        public void PlayOneShot(AudioClip audioClip) { }
+        public bool isPlaying => playing && clip != null && (loop || Time.time - startedAt < clip.length);
+        public void Play() {
+            startedAt = pausedAt >= 0 ? Time.time - pausedAt : Time.time;
+            pausedAt = -1;
+            playing = clip != null;
+        }
+        public void Stop() {
+            playing = false;
+            pausedAt = -1;
+        }
+        public void Pause() {
+            if (isPlaying) pausedAt = Time.time - startedAt;
+            playing = false;
+        }
     }
 
     public static class Microphone {

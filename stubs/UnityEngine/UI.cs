@@ -17,8 +17,9 @@ namespace UnityEngine.UI {
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class Text : MaskableGraphic {
+        static readonly Font Arial = new Font {name = "Arial"};
         public virtual string text { get; set; } = "";
-        public Font font { get; set; }
+        public Font font { get; set; } = Arial;
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
@@ -37,12 +38,14 @@ namespace UnityEngine.UI {
     }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler {
+        Graphic graphic;
         public bool interactable { get; set; } = true;
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
-        public Graphic targetGraphic { get; set; }
+        // As the editor wires it: the graphic on the same object unless set.
+        public Graphic targetGraphic { get => graphic ?? GetComponent<Graphic>(); set => graphic = value; }
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
     }
 
