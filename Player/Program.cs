@@ -10,7 +10,7 @@ using System.Threading;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
-namespace Player {
+namespace UnityPlayer {
     public static class Program {
         // Settings: --data DIR (or GAME_DATA), the data folder, default ./data; --update URL (or
         // GAME_UPDATE_URL), the update service, default the one in FirstScene.json.
@@ -36,6 +36,15 @@ namespace Player {
         }
 
         public static void Start(string dataFolder, string updateUrl) {
+            Boot(dataFolder);
+            var scene = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "FirstScene.json")));
+            if (updateUrl != null) scene.SelectToken("roots[0].components['UI.Login.CheckUpdate']")["CheckServerUrl"] = updateUrl;
+            PlayerLoop.OpenFirstScene("FirstScene", scene);
+        }
+
+        // The player before its first scene: the data folder, the main thread, the game's
+        // [RuntimeInitializeOnLoadMethod] methods.
+        public static void Boot(string dataFolder) {
             Directory.CreateDirectory(dataFolder);
             Application.persistentDataPath = Path.GetFullPath(dataFolder);
             PlayerLoop.Initialize();
@@ -43,9 +52,6 @@ namespace Player {
             foreach (var method in game.GetTypes().SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                          .Where(m => m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute))))
                 method.Invoke(null, null);
-            var scene = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "FirstScene.json")));
-            if (updateUrl != null) scene.SelectToken("roots[0].components['UI.Login.CheckUpdate']")["CheckServerUrl"] = updateUrl;
-            PlayerLoop.OpenFirstScene("FirstScene", scene);
         }
 
         static string Setting(string[] args, string flag, string variable) {
