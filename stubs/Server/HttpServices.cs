@@ -36,6 +36,7 @@ namespace Server {
             }
             _listener = new HttpListener();
             _listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", Port));
+            _listener.Prefixes.Add(string.Format("http://localhost:{0}/", Port));
             _listener.Start();
             Task.Run(Loop);
         }
