@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -14,6 +15,36 @@ namespace Game.Tests {
 
         // Frames until the condition holds; fails after five seconds.
         public static void RunUntil(Func<bool> condition) => Assert.True(PlayerLoop.RunUntil(condition, 5f), "timed out");
+    }
+
+    // A whole start of the Player in a process of its own, and the stand-in servers in this one.
+    public static class Start {
+        public static readonly string Repo = FindRepo(AppContext.BaseDirectory);
+
+        static string FindRepo(string dir) => File.Exists(Path.Combine(dir, "Game.sln")) ? dir : FindRepo(Path.GetDirectoryName(dir));
+
+        public static string NewData() => Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        public static Server.Servers Servers() {
+            var servers = new Server.Servers(new Server.Settings {
+                Assets = Path.Combine(Repo, "assets"), HttpPort = 0, GamePort = 0, Uploads = NewData()
+            }) {Log = _ => { }};
+            servers.Start();
+            return servers;
+        }
+
+        // Runs the Player on that data folder with the console commands; returns what it printed.
+        public static string Player(string data, string updateUrl, params string[] commands) {
+            var start = new ProcessStartInfo("dotnet", $"Player.dll --data \"{data}\" --update {updateUrl}") {
+                WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true
+            };
+            using var player = Process.Start(start);
+            foreach (var command in commands) player.StandardInput.WriteLine(command);
+            player.StandardInput.Close();
+            var output = player.StandardOutput.ReadToEndAsync();
+            Assert.True(player.WaitForExit(60000), "the Player did not quit");
+            return output.Result;
+        }
     }
 
     [CollectionDefinition("Game")]
