@@ -10,7 +10,8 @@ namespace UnityEngine {
     public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object {
-        public string name { get; set; } = "";
+        string objectName = "";
+        public virtual string name { get => objectName; set => objectName = value; }
         public HideFlags hideFlags { get; set; }
         internal bool destroyed;
 
@@ -69,7 +70,7 @@ namespace UnityEngine {
         public GameObject(string name) {
             this.name = name;
             isAsset = PlayerLoop.buildingAsset;
-            var t = new RectTransform {name = name, gameObject = this};
+            var t = new RectTransform {gameObject = this};
             components.Add(t);
             if (!isAsset) SceneManagement.SceneManager.Register(this);
         }
@@ -92,7 +93,6 @@ namespace UnityEngine {
         public Component AddComponent(Type type) {
             if (typeof(Transform).IsAssignableFrom(type)) return transform;
             var c = (Component) Activator.CreateInstance(type, true);
-            c.name = name;
             c.gameObject = this;
             components.Add(c);
             if (!isAsset && activeInHierarchy) PlayerLoop.Activate(c);
@@ -149,6 +149,7 @@ namespace UnityEngine {
 
         GameObject CloneObjects(Dictionary<object, object> map) {
             var copy = (GameObject) MemberwiseClone();
+            if (map.Count == 0) copy.name = name + "(Clone)";
             copy.components = new List<Component>();
             copy.dontDestroy = false;
             copy.isAsset = true;
@@ -204,6 +205,10 @@ namespace UnityEngine {
 
     public class Component : Object {
         public GameObject gameObject { get; internal set; }
+        public override string name {
+            get => gameObject?.name ?? base.name;
+            set { if (gameObject != null) gameObject.name = value; else base.name = value; }
+        }
         public Transform transform => gameObject.transform;
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
@@ -211,7 +216,6 @@ namespace UnityEngine {
         internal Component CloneFor(GameObject owner) {
             var copy = (Component) Activator.CreateInstance(GetType(), true);
             foreach (var f in Serialization.CopiedFields(GetType())) f.SetValue(copy, f.GetValue(this));
-            copy.name = name;
             copy.hideFlags = hideFlags;
             copy.gameObject = owner;
             return copy;

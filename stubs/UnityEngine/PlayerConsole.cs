@@ -48,17 +48,18 @@ namespace UnityEngine {
             }
         }
 
-        // A name, or a /-path whose last names lead to the object; active objects first.
+        // A name, or a /-path whose last names lead to the object ("(Clone)" may be left out);
+        // active objects first.
         public static GameObject Find(string path) {
             var names = path.Split('/');
-            var all = SceneManagement.SceneManager.Roots().SelectMany(r => r.Tree()).Where(g => g.name == names[^1] && Matches(g, names));
+            var all = SceneManagement.SceneManager.Roots().SelectMany(r => r.Tree()).Where(g => Matches(g, names));
             return all.OrderBy(g => g.activeInHierarchy ? 0 : 1).FirstOrDefault() ?? throw new ArgumentException("no object " + path);
         }
 
         static bool Matches(GameObject go, string[] names) {
             var t = go.transform;
             for (var i = names.Length - 1; i >= 0; i--, t = t.parent)
-                if (t == null || t.name != names[i]) return false;
+                if (t == null || t.name != names[i] && t.name != names[i] + "(Clone)") return false;
             return true;
         }
 
@@ -79,7 +80,7 @@ namespace UnityEngine {
         }
 
         static string Click(GameObject target) {
-            if (!target.activeInHierarchy) return target.name + " is not shown";
+            if (!target.activeInHierarchy) return target.name + " is not shown\n";
             var data = Pointer(target);
             Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             Execute<IPointerUpHandler>(target, h => h.OnPointerUp(data));

@@ -84,8 +84,9 @@ namespace UnityEngine {
         }
 
         internal sealed class Context {
-            public GameObject Root;
+            public GameObject Root, Holder;
             public AssetBundle Bundle;
+            public List<(Component, JObject)> Members = new List<(Component, JObject)>();
         }
 
         sealed class Resolver : DefaultContractResolver {
@@ -112,38 +113,50 @@ namespace UnityEngine {
                 reader.Value is string s ? Resolve(s, type, context) : null;
         }
 
-        // A path in the tree being built ("" is its root), else an asset of the bundle.
+        // A path from the object holding the member, or from the root of the tree ("" is that
+        // object); else an asset of the bundle.
         internal static object Resolve(string name, Type type, Context context) {
-            if (context == null || string.IsNullOrEmpty(name) && context.Root == null) return null;
-            if (context.Root != null && (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))) {
-                var t = name == "" ? context.Root.transform : context.Root.transform.Find(name);
+            if (context?.Root != null && (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))) {
+                var t = Find(name, context);
                 if (t != null) return type == typeof(GameObject) ? t.gameObject : (object) t.gameObject.GetComponent(type);
+                if (type != typeof(GameObject)) {
+                    Debug.LogWarning($"no {type.Name} at {name} in {context.Root.name}");
+                    return null;
+                }
             }
-            return context.Bundle?.LoadAsset(name, type);
+            return context?.Bundle?.LoadAsset(name, type);
         }
 
+        static Transform Find(string path, Context context) =>
+            path == "" ? context.Holder.transform : context.Holder.transform.Find(path) ?? context.Root.transform.Find(path);
+
         // The JSON of one object: {"name", "active", "components": {type: {member: value}},
-        // "children": [...]}.
+        // "children": [...]}. Member values are set once the whole tree stands.
         internal static GameObject Build(string name, JObject json, Context context) {
+            var go = BuildTree(name, json, context);
+            foreach (var (c, values) in context.Members) SetMembers(c, values, context);
+            return go;
+        }
+
+        static GameObject BuildTree(string name, JObject json, Context context) {
             var go = new GameObject((string) json?["name"] ?? name);
             context.Root ??= go;
-            var componentJson = new List<(Component, JObject)>();
             if (json?["components"] is JObject comps)
                 foreach (var p in comps.Properties()) {
                     var type = FindType(p.Name) ?? throw new InvalidOperationException("no component type " + p.Name);
-                    componentJson.Add((go.GetComponent(type) ?? go.AddComponent(type), p.Value as JObject));
+                    var c = go.GetComponent(type) ?? go.AddComponent(type);
+                    if (p.Value is JObject values) context.Members.Add((c, values));
                 }
             if (json?["children"] is JArray children)
                 foreach (var child in children.OfType<JObject>())
-                    Build(null, child, context).transform.SetParent(go.transform, false);
+                    BuildTree(null, child, context).transform.SetParent(go.transform, false);
             if (json?["active"] is JValue active) go.SetActive((bool) active);
-            foreach (var (c, values) in componentJson)
-                if (values != null) SetMembers(c, values, context);
             return go;
         }
 
         // Members named in JSON: a field or property; a UnityEvent takes "path:Method" listeners.
         static void SetMembers(Component c, JObject values, Context context) {
+            context.Holder = c.gameObject;
             foreach (var p in values.Properties()) {
                 var type = c.GetType();
                 MemberInfo member = null;
@@ -155,7 +168,7 @@ namespace UnityEngine {
                     value = Get(member, c) ?? Activator.CreateInstance(memberType);
                     foreach (var listener in p.Value.Values<string>()) {
                         var parts = listener.Split(':');
-                        var target = parts[0] == "" ? context.Root.transform : context.Root.transform.Find(parts[0]);
+                        var target = Find(parts[0], context);
                         var host = target?.gameObject.components.FirstOrDefault(x => x.GetType().GetMethod(parts[1]) != null)
                                    ?? throw new InvalidOperationException("no listener " + listener);
                         ((Events.UnityEventBase) value).AddPersistent(host, host.GetType().GetMethod(parts[1]));

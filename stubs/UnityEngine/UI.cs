@@ -44,6 +44,13 @@ namespace UnityEngine.UI {
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
+        // Interactable, and so are the CanvasGroups above it.
+        public bool IsInteractable() {
+            if (!interactable) return false;
+            for (var t = transform; t != null; t = t.parent)
+                if (t.gameObject.GetComponent<CanvasGroup>() is CanvasGroup g && !g.interactable) return false;
+            return true;
+        }
         // As the editor wires it: the graphic on the same object unless set.
         public Graphic targetGraphic { get => graphic ?? GetComponent<Graphic>(); set => graphic = value; }
         public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
@@ -53,7 +60,7 @@ namespace UnityEngine.UI {
         public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         public virtual void OnPointerClick(PointerEventData eventData) {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
+            if (isActiveAndEnabled && IsInteractable()) onClick.Invoke();
         }
     }
 
@@ -71,7 +78,7 @@ namespace UnityEngine.UI {
             }
         }
         public virtual void OnPointerClick(PointerEventData eventData) {
-            if (isActiveAndEnabled && interactable) isOn = !isOn;
+            if (isActiveAndEnabled && IsInteractable()) isOn = !isOn;
         }
     }
 

@@ -169,9 +169,9 @@ namespace Logics.Gates
 
         public static void DoUnLogin()
         {
-            // The logout message is only queued, and Close right after replaces the queue, so it
-            // is dropped unless the sender already took it.
+            // The logout message goes out before Close replaces the queue.
             Send(new UnLoginQ());
+            DoSender();
             Close();
         }
 

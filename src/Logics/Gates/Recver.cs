@@ -66,6 +66,8 @@ namespace Logics.Gates
         bool CheckReadComplete(IAsyncResult ar)
         {
             int size = Gate.Socket.EndReceive(ar, out var error);
+            // Gate.Close aborts the pending read; a retry on the closed socket would throw.
+            if (error == SocketError.OperationAborted) return false;
             // 读取失败
             if (error != SocketError.Success)
             {

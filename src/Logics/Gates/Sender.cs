@@ -68,6 +68,8 @@ namespace Logics.Gates
             // The byte count is added even on error, but the retry below resends from the offset
             // that was recorded.
             _sended += Gate.Socket.EndSend(ar, out var error);
+            // Gate.Close aborts the pending send; a retry on the closed socket would throw.
+            if (error == SocketError.OperationAborted) return;
             // 发送信息失败
             if (error != SocketError.Success)
             {
