@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -25,13 +28,21 @@ namespace Game.Tests {
 
         public static string NewData() => Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-        public static Server.Servers Servers() {
-            var servers = new Server.Servers(new Server.Settings {
-                Assets = Path.Combine(Repo, "assets"), HttpPort = 0, GamePort = 0, Uploads = NewData()
-            }) {Log = _ => { }};
-            servers.Start();
-            return servers;
-        }
+        // The console commands of the Player's jobs.
+        public static readonly string[] Download = {"wait 1", "click ConfirmButton", "wait 2"};
+        public const string OpenRegister = "click _registerButton";
+        public static string[] Register(string account, string password) => new[] {
+            $"type _account {account}", $"type _password {password}", $"type _passwordConfirm {password}", "click _registerButton", "wait 1"
+        };
+        public static string[] Login(string account, string password) =>
+            new[] {$"type _name {account}", $"type _password {password}", "click _loginButton", "wait 1"};
+        public static readonly string[] Enter = {"click ServerInfoItem", "click _startButton", "wait 2"};
+        public static readonly string[] CreateRole = {
+            "wait 2.2", "click SexAnswer", "wait 2.2", "click PartnerAnswer", "wait 2.2", "click Female", "wait 2",
+            "click RandomBt", "click SureBt", "wait 2.2", "click QuestionAnswer", "wait 4"
+        };
+        public static string[] Then(params object[] parts) =>
+            parts.SelectMany(p => p as string[] ?? new[] {(string) p}).ToArray();
 
         // Runs the Player on that data folder with the console commands; returns what it printed.
         public static string Player(string data, string updateUrl, params string[] commands) {
@@ -45,6 +56,38 @@ namespace Game.Tests {
             Assert.True(player.WaitForExit(60000), "the Player did not quit");
             return output.Result;
         }
+    }
+
+    // The stand-in servers in this process, with what they log.
+    public sealed class Stand : IDisposable {
+        public readonly Server.Servers Servers;
+        readonly ConcurrentQueue<string> log = new ConcurrentQueue<string>();
+
+        // It hands out a copy of assets/ whose sign-in address is its own.
+        public Stand(int gamePort = 0) {
+            var assets = Start.NewData();
+            foreach (var file in Directory.GetFiles(Path.Combine(Start.Repo, "assets"), "*", SearchOption.AllDirectories)) {
+                var copy = Path.Combine(assets, Path.GetRelativePath(Path.Combine(Start.Repo, "assets"), file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            Servers = new Server.Servers(new Server.Settings {Assets = assets, HttpPort = 0, GamePort = gamePort, Uploads = Start.NewData()})
+                {Log = log.Enqueue};
+            Servers.Start();
+            var loginCfg = Path.Combine(assets, "cfg", "cfg_logincfg");
+            File.WriteAllText(loginCfg, File.ReadAllText(loginCfg).Replace("http://127.0.0.1:5080", Url));
+        }
+
+        public string Url => $"http://127.0.0.1:{Servers.HttpPort}";
+
+        // An account made through the sign-in service, as the register panel makes it.
+        public void CreateAccount(string account, string password) =>
+            new System.Net.Http.HttpClient().GetStringAsync(Protocol.HTTP.URL.CreateAccount(Url, account, password)).Wait();
+        public bool Logged(string text) => log.Any(l => l.Contains(text));
+        public int Count(string text) => log.Count(l => l.Contains(text));
+        public void WaitFor(string text, int times = 1) =>
+            Assert.True(SpinWait.SpinUntil(() => Count(text) >= times, 60000), "never logged " + text);
+        public void Dispose() => Servers.Stop();
     }
 
     [CollectionDefinition("Game")]

@@ -6,10 +6,10 @@ namespace Game.Tests {
     public class StartTests {
         [Fact]
         public void AFirstStartDownloadsTheAssetsAndASecondGoesStraightToTheLogin() {
-            var servers = Start.Servers();
+            using var stand = new Stand();
             var data = Start.NewData();
-            var url = $"http://127.0.0.1:{servers.HttpPort}";
-            var first = Start.Player(data, url, "wait 1", "tree", "click ConfirmButton", "wait 2", "tree");
+            var url = stand.Url;
+            var first = Start.Player(data, url, Start.Then("tree", Start.Download, "tree"));
             Assert.Contains("ConfirmPanel", first);
             Assert.Contains("_loginTalveRexPanel", first);
             Assert.True(File.Exists(Path.Combine(data, "asset", "scene", "scene_login")));
@@ -18,7 +18,6 @@ namespace Game.Tests {
             var again = Start.Player(data, url, "wait 1.5", "tree");
             Assert.DoesNotContain("ConfirmPanel", again);
             Assert.Contains("_loginTalveRexPanel", again);
-            servers.Stop();
         }
 
         [Fact]
