@@ -16,6 +16,7 @@ namespace Server {
             public ulong PlayerId;
             public string Name;
             public Sex Sex;
+            public int GuideSteps;
         }
 
         private class Link {
@@ -137,6 +138,11 @@ namespace Server {
                     UnPackAuxiliary.Read(body, out uint sex);
                     Create(link, who, name, (Sex) sex);
                     break;
+                case nameof(UpgradeGuideQ):
+                    lock (_roles) {
+                        if (link.Account != null && _roles.TryGetValue(link.Account, out var stepping)) stepping.GuideSteps++;
+                    }
+                    break;
                 case nameof(UnLoginQ):
                     _servers.Write("UnLoginQ from " + link.Account);
                     link.Account = null;
@@ -213,6 +219,7 @@ namespace Server {
             info.PlayerId = role.PlayerId;
             info.Name = role.Name;
             info.Sex = role.Sex;
+            info.GuideProcess += role.GuideSteps;
             Send(link, info);
         }
 

@@ -290,6 +290,7 @@ namespace UnityEngine {
     [Serializable]
     public class AnimationCurve {
         public Keyframe[] keys;
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public int length => keys.Length;
         public Keyframe this[int index] => keys[index];

@@ -95,6 +95,7 @@ namespace UnityEngine {
             var c = (Component) Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
+            c.OnAdded();
             if (!isAsset && activeInHierarchy) PlayerLoop.Activate(c);
             return c;
         }
@@ -220,6 +221,8 @@ namespace UnityEngine {
             copy.gameObject = owner;
             return copy;
         }
+
+        internal virtual void OnAdded() { }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);

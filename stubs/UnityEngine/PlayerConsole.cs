@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 namespace UnityEngine {
     public static class PlayerConsole {
-        public const string Help = "click PATH | type PATH TEXT | drag PATH PATH | key KEYCODE | send OBJECT METHOD ARG | wait SECONDS | tree | quit";
+        public const string Help = "click PATH | type PATH TEXT | drag PATH PATH [HOLD] | key KEYCODE | send OBJECT METHOD ARG | wait SECONDS | tree | quit";
 
         // Runs one command and returns what it prints.
         public static string Execute(string line) {
@@ -25,7 +25,7 @@ namespace UnityEngine {
                 }
                 case "drag": {
                     var args = rest.Split(' ');
-                    return Drag(Find(args[0]), Find(args[1]));
+                    return Drag(Find(args[0]), Find(args[1]), args.Length > 2 ? float.Parse(args[2], CultureInfo.InvariantCulture) : 0f);
                 }
                 case "key":
                     PlayerLoop.PressKey((KeyCode) Enum.Parse(typeof(KeyCode), rest));
@@ -48,8 +48,8 @@ namespace UnityEngine {
             }
         }
 
-        // A name, or a /-path whose last names lead to the object ("(Clone)" may be left out);
-        // active objects first.
+        // A name, or a /-path whose last names lead to the object ("(Clone)" may be left out, and
+        // NAME[i] is the i-th of the siblings of that name); active objects first.
         public static GameObject Find(string path) {
             var names = path.Split('/');
             var all = SceneManagement.SceneManager.Roots().SelectMany(r => r.Tree()).Where(g => Matches(g, names));
@@ -58,8 +58,19 @@ namespace UnityEngine {
 
         static bool Matches(GameObject go, string[] names) {
             var t = go.transform;
-            for (var i = names.Length - 1; i >= 0; i--, t = t.parent)
-                if (t == null || t.name != names[i] && t.name != names[i] + "(Clone)") return false;
+            for (var i = names.Length - 1; i >= 0; i--, t = t.parent) {
+                if (t == null) return false;
+                var name = names[i];
+                var index = -1;
+                if (name.EndsWith("]")) {
+                    var open = name.LastIndexOf('[');
+                    index = int.Parse(name.Substring(open + 1, name.Length - open - 2));
+                    name = name.Substring(0, open);
+                }
+                bool Named(Transform x) => x.name == name || x.name == name + "(Clone)";
+                if (!Named(t)) return false;
+                if (index >= 0 && (t.parent == null || t.parent.Children.Where(Named).ElementAtOrDefault(index) != t)) return false;
+            }
             return true;
         }
 
@@ -73,10 +84,20 @@ namespace UnityEngine {
             for (var t = target.transform; t != null; t = t.parent) {
                 var handlers = t.gameObject.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
                 if (handlers.Length == 0) continue;
-                foreach (var h in handlers) handle(h);
+                foreach (var h in handlers) Handle(h, handle);
                 return true;
             }
             return false;
+        }
+
+        // As the event system does, a handler's exception is logged and the input goes on.
+        static void Handle<T>(T handler, Action<T> handle) {
+            try {
+                handle(handler);
+            }
+            catch (Exception e) {
+                Debug.LogException(e);
+            }
         }
 
         static string Click(GameObject target) {
@@ -91,32 +112,54 @@ namespace UnityEngine {
 
         static string Type(GameObject target, string text) {
             var input = target.GetComponent<InputField>() ?? throw new ArgumentException(target.name + " has no InputField");
-            input.text = text;
-            input.onEndEdit.Invoke(text);
+            Handle(input, i => {
+                i.text = text;
+                i.onEndEdit.Invoke(text);
+            });
             PlayerLoop.RunFrame();
             return "";
         }
 
-        static string Drag(GameObject from, GameObject to) {
+        // The finger goes down on one object, stays HOLD seconds, moves onto the other (leaving and
+        // entering the objects under it) and lifts there.
+        static string Drag(GameObject from, GameObject to, float hold) {
             var data = Pointer(from);
-            data.pointerDrag = from;
             Execute<IPointerDownHandler>(from, h => h.OnPointerDown(data));
+            PlayerLoop.RunUntil(null, hold);
+            data.pointerDrag = from;
             Execute<IBeginDragHandler>(from, h => h.OnBeginDrag(data));
             var start = from.transform.position;
             for (var i = 1; i <= 4; i++) {
                 var p = Vector3.Lerp(start, to.transform.position, i / 4f);
                 data.delta = (Vector2) p - data.position;
                 data.position = p;
+                if (i == 3) Hover(from, to, data);
                 Execute<IDragHandler>(from, h => h.OnDrag(data));
                 PlayerLoop.RunFrame();
             }
-            data.pointerEnter = to;
-            data.pointerCurrentRaycast = new RaycastResult {gameObject = to};
             Execute<IDropHandler>(to, h => h.OnDrop(data));
             Execute<IPointerUpHandler>(from, h => h.OnPointerUp(data));
             Execute<IEndDragHandler>(from, h => h.OnEndDrag(data));
             PlayerLoop.RunFrame();
             return "";
+        }
+
+        // Exit to the objects left, up to the common parent, and enter to those reached.
+        static void Hover(GameObject left, GameObject reached, PointerEventData data) {
+            var common = reached.transform;
+            while (common != null && !IsAbove(common, left.transform)) common = common.parent;
+            for (var t = left.transform; t != common; t = t.parent)
+                foreach (var h in t.gameObject.GetComponents<IPointerExitHandler>()) Handle(h, x => x.OnPointerExit(data));
+            data.pointerEnter = reached;
+            data.pointerCurrentRaycast = new RaycastResult {gameObject = reached};
+            for (var t = reached.transform; t != common; t = t.parent)
+                foreach (var h in t.gameObject.GetComponents<IPointerEnterHandler>()) Handle(h, x => x.OnPointerEnter(data));
+        }
+
+        static bool IsAbove(Transform above, Transform t) {
+            for (; t != null; t = t.parent)
+                if (t == above) return true;
+            return false;
         }
 
         // The active objects of the scene, with the texts they show.

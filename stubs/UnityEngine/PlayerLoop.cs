@@ -86,11 +86,12 @@ namespace UnityEngine {
         public static void OpenFirstScene(string name, Newtonsoft.Json.Linq.JObject scene) =>
             SceneManagement.SceneManager.Open(name, scene, null);
 
-        // Sends OnApplicationQuit to every behaviour and ends the loop.
+        // Sends OnApplicationQuit to every behaviour, destroys every object and ends the loop.
         internal static void Quit() {
             if (quitting) return;
             foreach (var mb in LiveBehaviours()) Send(mb, "OnApplicationQuit");
             quitting = true;
+            foreach (var root in SceneManagement.SceneManager.Roots()) DestroyNow(root);
         }
 
         static List<MonoBehaviour> LiveBehaviours() =>

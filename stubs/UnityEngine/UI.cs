@@ -143,13 +143,16 @@ namespace UnityEngine.UI {
         public Vector2 velocity { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
-        Vector2 normalized;
+        Vector2 normalized, reported;
         public Vector2 normalizedPosition {
             get => normalized;
-            set {
-                normalized = value;
-                onValueChanged.Invoke(value);
-            }
+            set => normalized = value;
+        }
+        // As in Unity, a move is reported after the frame's updates.
+        void LateUpdate() {
+            if (normalized == reported) return;
+            reported = normalized;
+            onValueChanged.Invoke(normalized);
         }
         public float horizontalNormalizedPosition {
             get => normalized.x;
@@ -206,6 +209,11 @@ namespace UnityEngine {
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour {
+        // A screen-space canvas covers the screen: its centre is the screen's.
+        internal override void OnAdded() {
+            transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f);
+            ((RectTransform) transform).sizeDelta = new Vector2(Screen.width, Screen.height);
+        }
         public float scaleFactor { get; set; } = 1f;
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }

@@ -83,6 +83,32 @@ namespace Game.Tests {
         // An account made through the sign-in service, as the register panel makes it.
         public void CreateAccount(string account, string password) =>
             new System.Net.Http.HttpClient().GetStringAsync(Protocol.HTTP.URL.CreateAccount(Url, account, password)).Wait();
+
+        // A device that signs in and logs the account in on the game server, as the client does.
+        public System.Net.Sockets.TcpClient LogIn(string account, string password) {
+            var time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            var sign = Auxiliary.Algorithm.UrlSafeBase64.Encode(System.Security.Cryptography.SHA1.HashData(
+                System.Text.Encoding.UTF8.GetBytes(account + time + password)));
+            var answer = Newtonsoft.Json.Linq.JObject.Parse(new System.Net.Http.HttpClient()
+                .GetStringAsync(Protocol.HTTP.URL.LoginAccount(Url, account, time, sign)).Result);
+            var client = new System.Net.Sockets.TcpClient("127.0.0.1", Servers.GamePort);
+            Send(client, new NetMsg.LoginQ {Account = account, TimeStamp = (uint) time, Token = (string) answer["Token"]});
+            return client;
+        }
+
+        // An account with its role, made by another device.
+        public void CreateRole(string account, string password) {
+            CreateAccount(account, password);
+            using var client = LogIn(account, password);
+            Send(client, new NetMsg.CreateQ {Account = account, Name = account, Sex = NetMsg.Sex.Female});
+            WaitFor("-> CreateP", Count("-> CreateP") + 1);
+        }
+
+        static void Send(System.Net.Sockets.TcpClient client, NetWorkMsg.IPackable message) {
+            var body = new MemoryStream();
+            message.Pack(body);
+            client.GetStream().Write(new[] {(byte) (body.Length >> 8), (byte) body.Length}.Concat(body.ToArray()).ToArray());
+        }
         public bool Logged(string text) => log.Any(l => l.Contains(text));
         public int Count(string text) => log.Count(l => l.Contains(text));
         public void WaitFor(string text, int times = 1) =>

@@ -1,13 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
-using System.Security.Cryptography;
-using System.Text;
 using System.Threading.Tasks;
-using Auxiliary.Algorithm;
-using NetMsg;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests {
@@ -73,7 +67,7 @@ namespace Game.Tests {
             var kicked = Task.Run(() => Start.Player(Start.NewData(), stand.Url, Start.Then(Start.Download,
                 Start.Login("roamer", "pw1234"), Start.Enter, "wait 1", "tree", "click MessageBox", "wait 2", "tree")));
             stand.WaitFor("-> LoginP");
-            LoginElsewhere(stand, "roamer", "pw1234");
+            using (stand.LogIn("roamer", "pw1234")) stand.WaitFor("-> KickByReloginP");
             Assert.Contains("Text \"Your account logged in elsewhere\"", kicked.Result);
             Assert.Contains("_loginTalveRexPanel", kicked.Result.Split("MessageBox").Last());
 
@@ -96,19 +90,6 @@ namespace Game.Tests {
             stand.Dispose();
             using var restarted = new Stand(port);
             Assert.Contains("Text \"Invalid token\"", player.Result);
-        }
-
-        // Another device signs in and logs the same account in, as the client does.
-        static void LoginElsewhere(Stand stand, string account, string password) {
-            var time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            var sign = UrlSafeBase64.Encode(SHA1.HashData(Encoding.UTF8.GetBytes(account + time + password)));
-            var answer = JObject.Parse(new System.Net.Http.HttpClient()
-                .GetStringAsync(Protocol.HTTP.URL.LoginAccount(stand.Url, account, time, sign)).Result);
-            using var client = new TcpClient("127.0.0.1", stand.Servers.GamePort);
-            var body = new MemoryStream();
-            new LoginQ {Account = account, TimeStamp = (uint) time, Token = (string) answer["Token"]}.Pack(body);
-            client.GetStream().Write(new[] {(byte) (body.Length >> 8), (byte) body.Length}.Concat(body.ToArray()).ToArray());
-            stand.WaitFor("-> KickByReloginP");
         }
     }
 }

@@ -38,7 +38,8 @@ namespace Logics.Auxiliary {
                 _freeList.Push(awaiter);
             }
 
-            _managers.ForEach(manager => {
+            // A copy, since a listener may register another (a panel it creates) meanwhile.
+            new List<IMessageListener>(_managers).ForEach(manager => {
                 // A listener gets the message only when its set mask shares a bit with the route's
                 // set.
                 if ((manager.MsgSetEnum & info.Route.Set) != 0) {

@@ -80,6 +80,7 @@ namespace UI.Common
         private LazyAssetBundle _assetBundle;
         private string _lastMsgTag;
         private Color _lastTextColor;
+        private int _shows;
 
         /// <summary>
         /// Created on first use from the "ui" bundle and parented to the main canvas; the bundle is
@@ -192,6 +193,7 @@ namespace UI.Common
                 return;
             }
             _buttons.SetActive(true);
+            BGClickable = false;
             _ok.gameObject.SetActive(hasOk != 0);
             _cancel.gameObject.SetActive(hasCancel != 0);
         }
@@ -207,10 +209,12 @@ namespace UI.Common
             _lastMsgTag = Tag;
             transform.SetAsLastSibling();
             gameObject.SetActive(true);
+            var shown = ++_shows;
             if (timer > 0f)
             {
-                // Auto-close after the timer counts as an OK press.
-                TimerWheel.AddUiTimer(timer, () => { OnButtonClick(); });
+                // Auto-close after the timer counts as an OK press, unless the box was shown again
+                // meanwhile.
+                TimerWheel.AddUiTimer(timer, () => { if (shown == _shows) OnButtonClick(); });
             }
             return this;
         }

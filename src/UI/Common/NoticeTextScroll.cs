@@ -15,7 +15,7 @@ namespace UI.Common
         RectTransform _rTransform;
         Text _textUI;
         public static NoticeTextScroll Instace;
-        private void Awake()
+        private async void Awake()
         {
             Instace = this;
 
@@ -23,7 +23,8 @@ namespace UI.Common
 
             _rTransform = GetComponent<RectTransform>();
 
-            Player.Instance.Chat.GetSystemNoticeAsync();
+            // The list is read once the request has been answered.
+            await Player.Instance.Chat.GetSystemNoticeAsync();
             List<SystemNoticeInfo> lst = Player.Instance.Chat.SystemNoticeInfos;
             //lst没有数据问题处理
             if (lst == null||lst.Count == 0)

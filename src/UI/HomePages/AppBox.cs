@@ -210,7 +210,7 @@ namespace UI.HomePages
                     {
                         if (_dragIn != _parent)
                         {
-                            SetApp(_dragIn.AppId, _dragIn.IsSlide);
+                            SetApp(_dragIn.AppId, _parent.IsSlide);
                         }
                         _dragIn.SetApp(item.AppId);
                         _dragIn = null;

@@ -39,8 +39,6 @@ namespace UI.HomePages
 
         private void Awake()
         {
-            // Only the level is set from a notice; Start does not set it, so it stays blank until
-            // UpdateSystemLevel is raised.
             Notifier.Register(Notice.UpdateSystemLevel, () => { _level.text = $"{Player.Instance.AppSets.SystemLevel}"; });
             Notifier.Register(Notice.UpdateGold, () => { _goldText.text = $"{Player.Instance.Gold}"; });
             Notifier.Register(Notice.UpdateDiamond, () => { _diamondText.text = $"{Player.Instance.Diamond}"; });
@@ -51,6 +49,7 @@ namespace UI.HomePages
         {
             Player appClient = Player.Instance;
             UpdateStamina();
+            _level.text = $"{appClient.AppSets.SystemLevel}";
             _goldText.text = $"{appClient.Gold}";
             _diamondText.text = $"{appClient.Diamond}";
         }
