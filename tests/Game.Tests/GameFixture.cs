@@ -22,9 +22,8 @@ namespace Game.Tests {
 
     // A whole start of the Player in a process of its own, and the stand-in servers in this one.
     public static class Start {
-        public static readonly string Repo = FindRepo(AppContext.BaseDirectory);
-
-        static string FindRepo(string dir) => File.Exists(Path.Combine(dir, "Game.sln")) ? dir : FindRepo(Path.GetDirectoryName(dir));
+        public static readonly string Repo = typeof(Start).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+            .Cast<System.Reflection.AssemblyMetadataAttribute>().Single(a => a.Key == "Repo").Value;
 
         public static string NewData() => Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
