@@ -1,6 +1,7 @@
 // Stand-in for Unity's UI (UnityEngine.UI): the graphics and controls, holding only the members
 // the game client calls.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 

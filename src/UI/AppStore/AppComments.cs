@@ -221,7 +221,9 @@ namespace UI.AppStore
             CommentsWriteButton.interactable = false;
             CommentsWriteGo.SetActive(false);
 
-            Logics.Players.SelfEvaluateInfo info = Player.Instance.AppSets.EvaluateReq(AppStoreManager.Instance.LastSelected.CfgId, _starChose, AppDes.text);
+            // Reviews are kept on the app, found by its app config id as Refresh looks them up.
+            var manager = AppStoreManager.Instance;
+            Logics.Players.SelfEvaluateInfo info = Player.Instance.AppSets.EvaluateReq(manager.AppStoreCfg.Cont[manager.LastSelected.CfgId].AppCfgId, _starChose, AppDes.text);
             AddComment(info);
         }
 
