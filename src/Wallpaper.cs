@@ -52,7 +52,7 @@ public class Wallpaper : IServerModule
                     GetWallpaperInfoP p = (GetWallpaperInfoP)msg;
                     RefreshTime = (int)p.RefreshTime;
                     WallpaperId = (int)p.WallpaperId;
-                    Unlocks = (int)p.WallpaperId;
+                    Unlocks = (int)p.Unlocks;
                     _isInited = true;
                 }
                 break;

@@ -205,6 +205,8 @@ namespace DG.Tweening.Core {
         public LoopType loopType;
         public bool autoPlay = true;
         public Tween tween;
+        // The event the prefab sets for the end of the animation (its persistent listeners).
+        public UnityEngine.Events.UnityEvent onComplete;
 
         protected abstract Tween CreateTween();
 
@@ -217,6 +219,7 @@ namespace DG.Tweening.Core {
             tween.loopType = loopType;
             tween.autoKill = false;
             tween.playing = autoPlay;
+            if (onComplete != null) tween.onComplete = onComplete.Invoke;
         }
 
         public void DOPlay() { if (tween != null) tween.playing = true; }

@@ -129,11 +129,23 @@ namespace UnityEngine {
         }
     }
 
+    // The one device records silence from Start: its position is the samples of the time held
+    // (wrapping when looping, else up to the clip's end); End stops it.
     public static class Microphone {
-        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) =>
-            AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
-        public static void End(string deviceName) { }
-        public static int GetPosition(string deviceName) => 0;
+        static AudioClip recording;
+        static float startedAt;
+        static bool looping;
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) {
+            startedAt = Time.realtimeSinceStartup;
+            looping = loop;
+            return recording = AudioClip.Create("Microphone", lengthSec * frequency, 1, frequency, false);
+        }
+        public static void End(string deviceName) => recording = null;
+        public static int GetPosition(string deviceName) {
+            if (recording == null) return 0;
+            var position = (int) ((Time.realtimeSinceStartup - startedAt) * recording.frequency);
+            return looping ? position % recording.samples : Math.Min(position, recording.samples);
+        }
     }
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }

@@ -67,6 +67,18 @@ namespace UnityEngine.EventSystems {
 
     public class EventSystem : UIBehaviour {
         public static EventSystem current { get; set; }
+
+        // The one selected object of the screen: selecting another deselects it first.
+        static GameObject selected;
+        public GameObject currentSelectedGameObject => selected;
+        public static void Select(GameObject go, BaseEventData eventData) {
+            if (selected == go) return;
+            var old = selected;
+            selected = go;
+            if (old != null)
+                foreach (var h in old.GetComponents<IDeselectHandler>()) h.OnDeselect(eventData);
+            foreach (var h in go.GetComponents<ISelectHandler>()) h.OnSelect(eventData);
+        }
     }
 
     public class BaseEventData {

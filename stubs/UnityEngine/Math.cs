@@ -287,6 +287,8 @@ namespace UnityEngine {
         public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
     [Serializable]
     public class AnimationCurve {
         public Keyframe[] keys;
@@ -294,10 +296,15 @@ namespace UnityEngine {
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
         public int length => keys.Length;
         public Keyframe this[int index] => keys[index];
+        public WrapMode preWrapMode { get; set; }
+        public WrapMode postWrapMode { get; set; }
 
-        // Linear between keys, clamped at the ends.
+        // Linear between keys, clamped at the ends unless that end's wrap mode is Loop.
         public float Evaluate(float time) {
             if (keys == null || keys.Length == 0) return 0f;
+            float first = keys[0].time, span = keys[keys.Length - 1].time - first;
+            if (span > 0 && (time < first && preWrapMode == WrapMode.Loop || time > first + span && postWrapMode == WrapMode.Loop))
+                time = first + (((time - first) % span) + span) % span;
             if (time <= keys[0].time) return keys[0].value;
             for (int i = 1; i < keys.Length; i++) {
                 if (time > keys[i].time) continue;

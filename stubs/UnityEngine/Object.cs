@@ -193,8 +193,9 @@ namespace UnityEngine {
                 return copy;
             }
             if (Serialization.IsPlainSerializable(value.GetType()) && !value.GetType().IsValueType) {
+                // The engine's own classes (an AnimationCurve) keep all their state.
                 var copy = Activator.CreateInstance(value.GetType(), true);
-                foreach (var f in Serialization.SerializedFields(value.GetType())) {
+                foreach (var f in Serialization.CopiedFields(value.GetType())) {
                     var v = f.GetValue(value);
                     f.SetValue(copy, v == null ? null : Remap(v, f.FieldType, map, depth + 1));
                 }

@@ -41,7 +41,10 @@ namespace UnityEngine.UI {
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler {
         Graphic graphic;
         public bool interactable { get; set; } = true;
-        public virtual void OnPointerDown(PointerEventData eventData) { }
+        // As Unity's does, a press selects it.
+        public virtual void OnPointerDown(PointerEventData eventData) {
+            if (IsInteractable()) EventSystem.Select(gameObject, eventData);
+        }
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
@@ -96,13 +99,25 @@ namespace UnityEngine.UI {
             set {
                 if (this.value == (value ?? "")) return;
                 this.value = value ?? "";
+                // It shows its text in its child Text, as the editor wires textComponent.
+                if (GetComponentsInChildren<Text>(true).FirstOrDefault() is Text shown) shown.text = this.value;
                 onValueChanged.Invoke(this.value);
             }
         }
     }
 
-    public class Slider : Selectable {
+    public class Slider : Selectable, IDragHandler {
         public class SliderEvent : UnityEvent<float> { }
+        // As Unity's slider does, a press or a drag puts the value where the finger is along the
+        // slider's rect, left to right.
+        public override void OnPointerDown(PointerEventData eventData) => UpdateDrag(eventData);
+        public virtual void OnDrag(PointerEventData eventData) => UpdateDrag(eventData);
+        void UpdateDrag(PointerEventData eventData) {
+            if (!IsActive() || !IsInteractable()) return;
+            var rect = ((RectTransform) transform).rect;
+            var local = transform.worldToLocalMatrix.MultiplyPoint(eventData.position);
+            value = Mathf.Lerp(minValue, maxValue, Mathf.Clamp01((local.x - rect.x) / rect.width));
+        }
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
@@ -201,6 +216,7 @@ namespace UnityEngine.UI {
 }
 
 namespace UnityEngine {
+    [System.Serializable]
     public class RectOffset {
         public int left, right, top, bottom;
         public RectOffset() { }

@@ -9,7 +9,7 @@ namespace Game.Tests {
             using var stand = new Stand();
             var data = Start.NewData();
             var url = stand.Url;
-            var first = Start.Player(data, url, Start.Then("tree", Start.Download, "tree"));
+            var first = Start.Player(data, url, Start.Then("wait 2", "tree", Start.Download, "tree"));
             Assert.Contains("ConfirmPanel", first);
             Assert.Contains("_loginTalveRexPanel", first);
             Assert.True(File.Exists(Path.Combine(data, "asset", "scene", "scene_login")));

@@ -63,6 +63,8 @@ namespace UI.Chats
                 return;
             }
             DataBase.UpdateLastChatInfo(_lastChatInfo);
+            // The next chat starts with nothing to save.
+            _lastChatInfo.Content = string.Empty;
         }
 
         public async void Display(long friendId)
@@ -160,6 +162,8 @@ namespace UI.Chats
 
         private void OnNoticeChatInfoMsg(NoticeChatInfoP msg)
         {
+            // Only the open friend's messages belong in this chat.
+            if ((long) msg.Info.PlayerId != _friendId) return;
             SelectDialogDialog((long) msg.Info.PlayerId, msg.Info.Info);
             _lastChatInfo.Content = msg.Info.Info;
             _lastChatInfo.Time = Gate.ServerTime;

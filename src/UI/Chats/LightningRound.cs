@@ -241,7 +241,7 @@ namespace UI.Chats
         {
             _leftTextItem.StopAnimation();
             _leftTextItem.Display(des);
-            // Only the left item is re-activated before it is resized; the right item is not.
+            // A pooled item comes back inactive, so it is activated before it is resized.
             _leftTextItem.gameObject.SetActive(true);
             _callingWithPlayerPanel.Scroll.ResizeLastItem(_leftTextItem);
         }
@@ -264,6 +264,7 @@ namespace UI.Chats
         {
             _rightTextItem.StopAnimation();
             _rightTextItem.Display(des);
+            _rightTextItem.gameObject.SetActive(true);
             _callingWithPlayerPanel.Scroll.ResizeLastItem(_rightTextItem);
         }
 

@@ -174,7 +174,8 @@ namespace UI.Common
             button.GetComponent<RectTransform>().sizeDelta = size;
             if (buttonName != string.Empty)
             {
-                button.GetComponentInChildren<Text>().text = buttonName;
+                // The box may still be hidden here, so its inactive label is looked up too.
+                button.GetComponentInChildren<Text>(true).text = buttonName;
             }
         }
 

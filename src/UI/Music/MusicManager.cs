@@ -77,9 +77,7 @@ namespace UI.Music
 			await CycleScrollView.GetAwaiter();
 			CalcBeginCfgIndex(music);
 			var currCenterItem = (MusicCoverItem)CycleScrollView.CurrentCenterItem;
-			// The argument of 1 is passed as the call stands. Only the awaited completion is used
-			// before the center info is refreshed.
-			await Player.Instance.Music.GetRewardAsync(1);
+			// Opening claims nothing: the gift is claimed only from the gift button once it is due.
 			RefreshCenterInfo(currCenterItem);
 		}
 

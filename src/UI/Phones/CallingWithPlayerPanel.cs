@@ -294,7 +294,9 @@ namespace UI.Phones
             switch ((NetMsg.PhoneEnum)messageTag)
             {
                 case NetMsg.PhoneEnum.NoticeHangUpP:
-                    OnHangUpCall();
+                    // Only during a call: hidden, another panel's call ended.
+                    if (IsVisible)
+                        OnHangUpCall();
                     break;
                 case NetMsg.PhoneEnum.NoticeSpeakP:
                     LeftVoiceInputShow();

@@ -31,6 +31,7 @@ namespace UI.Phones
 
         protected override void Awake()
         {
+            base.Awake();
             HangupBt.onClick.AddListener(OnHangupBt);
             _phoneCfg = new LazyScriptCfg<PhoneCfg>();
         }

@@ -189,7 +189,9 @@ namespace UI.Phones
             {
                 // 对方挂断电话
                 case (PhoneEnum.NoticeHangUpP):
-                    FrameStack.Backrack();
+                    // Only while it rings: once picked up, the live call panel ends the call.
+                    if (IsVisible)
+                        FrameStack.Backrack();
                     break;
             }
         }

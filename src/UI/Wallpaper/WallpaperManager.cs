@@ -26,15 +26,17 @@ namespace UI.Wallpaper
         protected override void OnRefresh(App app)
         {
             base.OnRefresh(app);
+            // The rows stay from the first open; the window keeps the one in use up to date.
+            if (Parent.childCount != 0) return;
             WallpaperCfgs cfg = WallpaperCfg.Cont;
             global::Wallpaper wp = Player.Instance.Wallpaper;
-            // Bit i of the unlock mask marks config entry i as unlocked; BitVector32 holds only 32
-            // flags.
+            // Bit i of the unlock mask marks config entry i (ids from 1) as unlocked; BitVector32
+            // holds only 32 flags and its indexer takes a mask.
             BitVector32 vactor32 = new BitVector32(wp.Unlocks);
-            for (int i = 0; i < cfg.Length; i++)
+            for (int i = 1; i <= cfg.Length; i++)
             {
                 WallpaperCfg wallpaper = cfg[i];
-                if (vactor32[i])
+                if (vactor32[1 << i])
                 {
                     if (i == wp.WallpaperId)
                     {
@@ -123,15 +125,14 @@ namespace UI.Wallpaper
             switch (p.Result)
             {
                 case NetMsg.ChangeWallpaperResult.Success:
-                    // The previous row's slider is closed and the selection moves to the new row;
-                    // if no wallpaper was in use, _useItem stays null and the path lookup below
-                    // throws.
+                    // The previous row's slider, if any, is closed and the selection moves to the
+                    // new row.
                     if (_useItem != null)
                     {
                         _useItem.SliderState = SliderState.Off;
-                        _useItem = _changeItem;
-                        _changeItem = null;
                     }
+                    _useItem = _changeItem;
+                    _changeItem = null;
                     string path = WallpaperCfg.Cont[_useItem.WallpaperId].Background;
                     Sprite spr = _asset.LoadAsset<Sprite>(path);
                     WindowManager.HomePage.ChangeWallpaper(spr);
