@@ -7,9 +7,10 @@ using Xunit;
 namespace Game.Tests {
     // The music, wallpaper and settings apps of the home page, against the stand-in servers.
     public class MusicWallpaperSetTests {
-        const string OpenMusic = "click Apps/MyPosition/PageBox[5]/AppBox";
-        const string OpenWallpaper = "click Dock/MyPosition/PageBox[3]/AppBox";
-        const string OpenSettings = "click Apps/MyPosition/PageBox[4]/AppBox";
+        // A window shows once the server has answered what it waits for.
+        static readonly string[] OpenMusic = {"click Apps/MyPosition/PageBox[5]/AppBox", "wait 1"};
+        static readonly string[] OpenWallpaper = {"click Dock/MyPosition/PageBox[3]/AppBox", "wait 1"};
+        static readonly string[] OpenSettings = {"click Apps/MyPosition/PageBox[4]/AppBox", "wait 1"};
         // The centered cover is drawn on top, the last of its siblings.
         const string CenterCover = "click Covers/MusicCoverItem[2]";
 
@@ -27,7 +28,7 @@ namespace Game.Tests {
             using var stand = new Stand();
             var data = Start.NewData();
             stand.Servers.Reply(nameof(GetMusicInfoP), "{\"Unlocks\": 6}");
-            var output = Home(stand, data, "music", OpenMusic, "wait 0.5", "tree",
+            var output = Home(stand, data, "music", OpenMusic, "tree",
                 CenterCover, "drag VolumeSlider/Handle VolumeSlider", "click LeftButton", "wait 0.5", CenterCover, "tree",
                 "click LeftButton", "wait 0.5", CenterCover, "tree", "quit");
             var trees = Trees(output);
@@ -41,7 +42,7 @@ namespace Game.Tests {
 
             stand.Servers.Reply(nameof(GetMusicInfoP), "{\"Unlocks\": 6, \"MusicId\": 2, \"PlayRecords\": [{\"MusicId\": 2, \"Time\": 1}]}");
             var again = Start.Player(data, stand.Url, Start.Then(Start.Login("music", "pw1234"), Start.Enter,
-                OpenMusic, "wait 0.5", "tree", CenterCover, "wait 0.5", "tree", "quit"));
+                OpenMusic, "tree", CenterCover, "wait 0.5", "tree", "quit"));
             Assert.Matches("Play\\s+(\\S+\\s+){2}MusicName \"Night Drive\"", Trees(again)[0]);
             Assert.Matches("Pause\\s+(\\S+\\s+){2}MusicName \"Night Drive\"", Trees(again)[1]);
             Assert.DoesNotContain("[Exception]", again);
@@ -53,7 +54,7 @@ namespace Game.Tests {
         public void TheGiftCountsDownWhileItsSongPlaysAndIsClaimedOnlyFromItsButton() {
             using var stand = new Stand();
             stand.Servers.Reply(nameof(GetMusicInfoP), "{\"Unlocks\": 6, \"PlayRecords\": [{\"MusicId\": 1, \"Time\": 100}]}");
-            var output = Home(stand, Start.NewData(), "gift", OpenMusic, "wait 0.5", "tree",
+            var output = Home(stand, Start.NewData(), "gift", OpenMusic, "tree",
                 "click LeftButton", "wait 0.5", "tree", CenterCover, "wait 2.5", "tree",
                 "click GiftButton", "click MusicGetGift", "click GiftButton", "tree", "click SureButton", "wait 0.5", "tree", "quit");
             var trees = Trees(output);
@@ -70,8 +71,8 @@ namespace Game.Tests {
         public void SlidingAnUnlockedWallpaperPastHalfAppliesItAndTheListStaysOnceOnReopening() {
             using var stand = new Stand();
             stand.Servers.Reply(nameof(GetWallpaperInfoP), "{\"WallpaperId\": 0, \"Unlocks\": 6}");
-            var output = Home(stand, Start.NewData(), "wallpaper", OpenWallpaper, "wait 0.5", "tree",
-                "drag WallpaperItem[1]/Slider/Handle WallpaperItem[1]/Slider/Use", "wait 0.5", "key Escape", OpenWallpaper, "wait 0.5", "tree");
+            var output = Home(stand, Start.NewData(), "wallpaper", OpenWallpaper, "tree",
+                "drag WallpaperItem[1]/Slider/Handle WallpaperItem[1]/Slider/Use", "wait 0.5", "key Escape", OpenWallpaper, "tree");
             var trees = Trees(output);
             Assert.Matches("EffectText \"Waves\"(\\s+\\S+)+\\s+EffectText \"Falling leaves\"(\\s+\\S+)+\\s+Lock \".*Lv5", trees[0]);
             stand.WaitFor("<- ChangeWallpaperQ");
@@ -84,7 +85,7 @@ namespace Game.Tests {
             using var stand = new Stand();
             stand.Servers.Reply(nameof(GetWallpaperInfoP), "{\"WallpaperId\": 3, \"Unlocks\": 10}");
             stand.Servers.Reply(nameof(ChangeWallpaperP), "{\"Result\": \"Locked\"}");
-            var output = Home(stand, Start.NewData(), "locked", OpenWallpaper, "wait 0.5", "tree",
+            var output = Home(stand, Start.NewData(), "locked", OpenWallpaper, "tree",
                 "drag WallpaperItem[0]/Slider/Handle WallpaperItem[0]/Slider", "drag WallpaperItem[0]/Slider/Handle WallpaperItem[0]/Slider/Use", "wait 0.5", "tree");
             var trees = Trees(output);
             Assert.Matches("EffectText \"Waves\"(\\s+\\S+)+\\s+Lock \".*Lv2.*\"\\s+Preview\\s+WallpaperItem\\S*\\s+Info\\s+Effect\\s+Title \"Effect\"\\s+EffectText \"Snowflakes\"", trees[0]);
@@ -97,7 +98,7 @@ namespace Game.Tests {
         [Fact]
         public void SettingsShowThePlayerChangeTheAvatarAndQuitToTheLogin() {
             using var stand = new Stand();
-            var output = Home(stand, Start.NewData(), "settings", OpenSettings, "wait 0.5", "tree",
+            var output = Home(stand, Start.NewData(), "settings", OpenSettings, "tree",
                 "click SetHead", "click HeadItem[1]", "click CancelBt",
                 "click SetHead", "tree", "click HeadItem[2]", "click SureBt", "wait 0.5", "tree", "click QuitBt", "wait 2", "tree");
             var trees = Trees(output);

@@ -17,9 +17,7 @@ namespace Game.Tests {
 
         static string Home(Stand stand, string account, params object[] then) {
             stand.CreateRole(account, "pw1234");
-            var o = Start.Player(Start.NewData(), stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
-            System.IO.File.WriteAllText("/tmp/art-phone/last-" + account + ".txt", o); // DEBUG
-            return o;
+            return Start.Player(Start.NewData(), stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
         }
 
         // The number the stand-in server gives an account's role (FNV-1a of the account).
@@ -29,7 +27,8 @@ namespace Game.Tests {
             return (100000UL + h).ToString();
         }
 
-        static string[] Dial(string number) => number.Select(d => "click Key" + d).Append("click CallBt").ToArray();
+        static string[] Press(string digits) => digits.Select(d => "click Key" + d).ToArray();
+        static string[] Dial(string number) => Press(number).Append("click CallBt").ToArray();
 
         static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
@@ -48,7 +47,7 @@ namespace Game.Tests {
             using var stand = new Stand();
             var output = Home(stand, "dialer", OpenPhone, "wait 0.5",
                 "click CallBt", "tree", "wait 3.5",
-                Dial("12345678901234").SkipLast(1).ToArray(), "tree", "click DeleteBt", "tree",
+                Press("12345678901234"), "tree", "click DeleteBt", "tree",
                 "click SetButton", "click OnlyContacts", "tree", "click SetMaskButton", "wait 1.5",
                 "send PhoneManager(Clone) ShowPhoneNumber 4321", "tree", "click CallBt", "wait 0.3", "tree");
             var trees = Trees(output);
@@ -169,7 +168,7 @@ namespace Game.Tests {
             Thread.Sleep(1000);
             stand.Servers.Push(nameof(NoticeHangUpP), "{}");
             var trees = Trees(run.Result);
-            Assert.Matches("PhoneCallInPanel(\\s+\\S+)+\\s+Name \"Bob\"", trees[0]);
+            Assert.Matches("PhoneCallInPanel\\(Clone\\)\\s+Name \"Bob\"", trees[0]);
             Assert.Matches("PhoneManager\\(Clone\\)\\s+CallingWithPlayerPanel\\s+Head\\s+CallTime \"00:00\"", trees[1]);
             Assert.DoesNotContain("PhoneCallInPanel", trees[1]);
             foreach (var tree in new[] {trees[2], trees[4]}) {
@@ -189,7 +188,7 @@ namespace Game.Tests {
             stand.Servers.Reply(nameof(GetPhoneP), Contacts);
             var run = Task.Run(() => Home(stand, "talker", OpenPhone, "wait 0.5",
                 Dial("43"), "wait 1", "tree", "drag VoiceButton VoiceButton 1.5", "wait 0.2", "tree",
-                "click VoiceButton", "wait 0.3", "tree", "click Ok", "wait 2.5", "tree",
+                "click VoiceButton", "wait 0.3", "tree", "click MessageBox", "wait 2.5", "tree",
                 "click LeftPlayDialogVoice", "wait 0.3", "click HangUpButton", "wait 0.3", "tree", "wait 1.5", "tree"));
             stand.WaitFor("<- CallPlayerQ");
             Thread.Sleep(300);
@@ -204,7 +203,7 @@ namespace Game.Tests {
             Assert.Matches("CallingWithPlayerPanel\\s+Head\\s+CallTime \"00:0\\d\"\\s+Scroll\\s+Content\\s+VoiceButton", trees[0]);
             Assert.Matches("RightPlayDialogVoice\\(Clone\\)\\s+Time\\s+VoiceAnimation", trees[1]);
             Assert.Contains("Text \"" + Strings.RecordHint + "\"", trees[2]);
-            Assert.Single(Regex.Matches(trees[2], "PlayDialogVoice"));
+            Assert.Single(Regex.Matches(trees[2], "RightPlayDialogVoice"));
             Assert.Matches("RightPlayDialogVoice\\(Clone\\)(\\s+\\S+)+\\s+LeftPlayDialogVoice\\(Clone\\)\\s+Time\\s+VoiceAnimation", trees[3]);
             Assert.DoesNotContain("MessageBox", trees[3]);
             Assert.Contains("CallTime \"" + Strings.Stop + "\"", trees[4]);

@@ -14,8 +14,8 @@ using UnityEngine.UI;
 namespace UI.Duel
 {
     /// <summary>
-    /// Matching overlay. It blocks back navigation while visible. Any CardAction message is treated
-    /// as match found.
+    /// Matching overlay. It blocks back navigation while visible. The enter-battlefield message
+    /// while it is shown is the match found.
     /// </summary>
     public class MatchingPanel : Widget, IMessageListener
     {
@@ -106,7 +106,8 @@ namespace UI.Duel
 
         public void Dispatch(MsgSetEnum a, uint messageTag, IUnPackable iUnPackable)
         {
-            // The tag is not checked, so every message in this set enters battle.
+            // Only the enter-battlefield message ends a match still being waited for.
+            if (!IsVisible || !(iUnPackable is ActionEnterBattlefieldP)) return;
             OnEnterBattleField(iUnPackable);
         }
 

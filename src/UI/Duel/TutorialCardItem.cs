@@ -86,6 +86,8 @@ namespace UI.Duel
             _nameText.text = cardCfg.Name;
             _hpImage.sprite = _numAsset.LoadAsset<Sprite>(numCfg.MediumSizedNumbers[cardCfg.Hp]);
             _attackImage.sprite = _numAsset.LoadAsset<Sprite>(numCfg.LargeSizeNumbers[cardCfg.Attack]);
+            // A card with no skill (SkillId 0) has no skill config to show.
+            if (skillCfg == null) return;
             _skillTagImage.sprite = _shareAsset.LoadAsset<Sprite>(shareCfg.SkillUseTime[(int) skillCfg.UseTime]);
             _skillDescText.text = skillCfg.Describe;
         }

@@ -294,7 +294,7 @@ namespace UI.Phones
             switch ((NetMsg.PhoneEnum)messageTag)
             {
                 case NetMsg.PhoneEnum.NoticeHangUpP:
-                    // Only during a call: hidden, another panel's call ended.
+                    // Only during a call: a caller hanging up before the pick-up is the call-in panel's.
                     if (IsVisible)
                         OnHangUpCall();
                     break;

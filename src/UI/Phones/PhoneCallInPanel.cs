@@ -189,7 +189,7 @@ namespace UI.Phones
             {
                 // 对方挂断电话
                 case (PhoneEnum.NoticeHangUpP):
-                    // Only while it rings: once picked up, the live call panel ends the call.
+                    // Only while it rings: after a pick-up, the live call panel ends the call.
                     if (IsVisible)
                         FrameStack.Backrack();
                     break;

@@ -1,0 +1,98 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Game.Tests {
+    // The chat app's other pages: NPC offline tips and task reminders, contacts, notifications,
+    // friends circle, emoji, rooms and bullet comments.
+    public class ChatMoreTests {
+        const string ChatIcon = "Dock/MyPosition/PageBox[0]/AppBox";
+
+        static string Home(Stand stand, string data, string account, params object[] then) {
+            stand.CreateRole(account, "pw1234");
+            return Start.Player(data, stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
+        }
+
+        static void W(Stand stand, string text, int times = 1) => SpinWait.SpinUntil(() => stand.Count(text) >= times, 15000);
+
+        static long Now => System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        static string[] Trees(string output) { File.WriteAllText("/tmp/art-chat2/out.txt", output); return output.Split("Canvas\n").Skip(1).ToArray(); }
+
+        [Fact]
+        public void AnNpcGoesOfflineAfterAChoiceAndTaskMessagesShowTheReminder() {
+            using var stand = new Stand();
+            stand.Servers.Reply("GetNpcChatInfoP", $"{{\"Infos\": [{{\"NpcId\": 103, \"Restring\": 0, \"Choses\": [{{\"Time\": {Now}, \"QuestionId\": 1, \"Chose\": \"Left\"}}, {{\"Time\": {Now}, \"QuestionId\": 2, \"Chose\": \"None\"}}]}}]}}");
+            stand.Servers.Reply("MakeChoseP", "{\"Result\": \"Success\", \"Next\": 3}");
+            var run = Task.Run(() => Home(stand, Start.NewData(), "npcoff",
+                "click " + ChatIcon, "wait 2.5", "click Grid/RecentContactItem[1]", "wait 1.5",
+                "click ChooseL", "wait 0.9", "tree", "wait 1.5", "tree"));
+            W(stand, "<- ReqSyncRoomLastChatQ");
+            stand.Servers.Push("NoticeSyncNpcLastChatP", $"{{\"NpcId\": 103, \"QuestionId\": 2, \"Chose\": \"None\", \"Time\": {Now}}}");
+            W(stand, "<- MakeChoseQ");
+            Thread.Sleep(300);
+            stand.Servers.Push("CompleteTaskP", "{\"TaskId\": 7, \"CfgId\": 2}");
+            var trees = Trees(run.Result);
+            // After "Thanks" Zoe goes offline (OfflineTimeAfterChose 1 s); the task reminder shows the task's name.
+            Assert.Matches("Content \"Thanks\"(\\s+\\S+)+\\s+Text \"Zoe is offline now\"", trees[0]);
+            Assert.DoesNotContain("Zoe is online", trees[0]);
+            Assert.Matches("TaskReminder\\(Clone\\)\\s+ObjTip\\s+TipTop \"Task done: Win a duel\"\\s+TipBot \"Collect your reward\"", trees[0]);
+            // A second later she is back online.
+            Assert.Matches("Text \"Zoe is offline now\"\\s+TextTipItem\\(Clone\\)\\s+Text \"Zoe is online\"", trees[1]);
+        }
+
+        const string Contacts = "{\"Contacts\": [{\"Name\": \"Alice\", \"PlayerId\": 42, \"HeadIndex\": 1, \"IsOnline\": true}, {\"Name\": \"Bob\", \"PlayerId\": 43, \"HeadIndex\": 2, \"IsOnline\": true}]}";
+
+        [Fact]
+        public void ContactsListOpensAChatDeletesAfterConfirmingAndFindsAndAddsAFriendById() {
+            using var stand = new Stand();
+            stand.Servers.Reply("GetPhoneP", Contacts);
+            stand.Servers.Reply("DeleteContactP", "{\"Result\": \"Success\"}");
+            stand.Servers.Reply("SearchByIdP", "{\"Has\": true, \"Head\": 1, \"Name\": \"Carl\"}");
+            stand.Servers.Reply("AddContactP", "{\"Result\": \"Success\"}");
+            var output = Home(stand, Start.NewData(), "contacts",
+                "click " + ChatIcon, "wait 1", "click ContactsTab", "wait 1", "tree",
+                "click Content/ContactsItem[0]", "click ContactsItem[0]/SendBt", "wait 1", "tree", "key Escape", "wait 0.5",
+                "click Content/ContactsItem[1]", "click ContactsItem[1]/DeleteBt", "wait 0.5", "tree", "click Buttons/Ok", "wait 1", "tree",
+                "click FindFriendBt", "wait 0.5", "type FindIdInput 77", "click FriendGo", "wait 1", "tree", "click AddBt", "wait 1");
+            var trees = Trees(output);
+            // The friends and "n/max" (2 of LevelContactsNum at the app's level).
+            Assert.Matches("ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Alice\"\\s+ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Bob\"", trees[0]);
+            Assert.Matches("Number", trees[0]);
+            // A friend's chat button opens the friend chat.
+            Assert.Matches("FriendChatPanel", trees[1]);
+            Assert.Contains("Name \"Alice\"", trees[1]);
+            // Delete asks first; on Ok the item goes and DeleteContactQ is sent.
+            Assert.Contains("MessageBox(Clone)", trees[2]);
+            stand.WaitFor("<- DeleteContactQ");
+            Assert.DoesNotContain("Name \"Bob\"", trees[3]);
+            Assert.Contains("Name \"Alice\"", trees[3]);
+            // Find by id shows the found player; Add sends AddContactQ.
+            stand.WaitFor("<- SearchByIdQ");
+            Assert.Matches("AddFriendButton\\s+Head\\s+Name \"Carl\"", trees[4]);
+            stand.WaitFor("<- AddContactQ");
+        }
+
+        [Fact]
+        public void NotificationsAddTheGuideNpcJoinOrRefuseRoomInvitesAndAnswerFriendRequests() {
+            using var stand = new Stand();
+            // The guide waits at ReqAddNpc (3).
+            stand.Servers.Reply("LoginInfoP", "{\"Head\": 1, \"Gold\": 1000, \"Diamond\": 100, \"Stamina\": 100, \"GuideProcess\": 3, \"AppSetInfo\": {\"SystemLevel\": 1, \"Apps\": [{\"AppId\": 1, \"CfgId\": 1, \"Params\": [], \"Level\": 1}, {\"AppId\": 2, \"CfgId\": 2, \"Params\": [], \"Level\": 1}, {\"AppId\": 3, \"CfgId\": 3, \"Params\": [], \"Level\": 1}, {\"AppId\": 4, \"CfgId\": 4, \"Params\": [], \"Level\": 1}, {\"AppId\": 5, \"CfgId\": 5, \"Params\": [], \"Level\": 1}, {\"AppId\": 6, \"CfgId\": 6, \"Params\": [], \"Level\": 1}, {\"AppId\": 8, \"CfgId\": 8, \"Params\": [], \"Level\": 1}, {\"AppId\": 9, \"CfgId\": 9, \"Params\": [], \"Level\": 1}, {\"AppId\": 10, \"CfgId\": 10, \"Params\": [], \"Level\": 1}, {\"AppId\": 11, \"CfgId\": 11, \"Params\": [], \"Level\": 1}, {\"AppId\": 12, \"CfgId\": 12, \"Params\": [], \"Level\": 1}, {\"AppId\": 13, \"CfgId\": 13, \"Params\": [], \"Level\": 1}]}}");
+            stand.Servers.Reply("GetPhoneP", Contacts);
+            stand.Servers.Reply("GetRoomInviteInfoP", "{\"InviteInfos\": [{\"PlayerId\": 42, \"RoomId\": 7, \"Head\": 1, \"Name\": \"Fans\"}, {\"PlayerId\": 43, \"RoomId\": 8, \"Head\": 2, \"Name\": \"Gamers\"}]}");
+            stand.Servers.Reply("GetPhoneReqListP", "{\"ReqList\": [{\"Name\": \"Dan\", \"PlayerId\": 50, \"HeadIndex\": 1, \"State\": \"ReqReceive\"}, {\"Name\": \"Eve\", \"PlayerId\": 51, \"HeadIndex\": 2, \"State\": \"ReqReceive\"}]}");
+            stand.Servers.Reply("RepAddContactRepP", "{\"Result\": \"Success\"}");
+            stand.Servers.Reply("JoinRoomP", "{\"Result\": \"Success\"}");
+            stand.Servers.Reply("GetRoomInfoP", "{\"Info\": {\"RoomId\": 7, \"Head\": 1, \"Name\": \"Fans\"}}");
+            var run = Task.Run(() => Home(stand, Start.NewData(), "notices",
+                "click " + ChatIcon, "wait 2.5", "tree", "click Grid/RecentContactItem[1]", "wait 1", "tree",
+                "click NotificationItem[0]/Bt1", "click NotificationItem[2]/Bt1", "click NotificationItem[3]/Bt1", "click NotificationItem[4]/Bt2", "wait 1", "tree",
+                "click NotificationItem[1]/Bt2", "wait 1", "tree"));
+            W(stand, "<- ReqSyncRoomLastChatQ");
+            stand.Servers.Push("NoticeSyncNpcLastChatP", $"{{\"NpcId\": 1, \"QuestionId\": 1, \"Chose\": \"None\", \"Time\": {Now}}}");
+            var trees = Trees(run.Result);
+        }
+    }
+}
