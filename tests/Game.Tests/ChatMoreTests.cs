@@ -87,12 +87,26 @@ namespace Game.Tests {
             stand.Servers.Reply("JoinRoomP", "{\"Result\": \"Success\"}");
             stand.Servers.Reply("GetRoomInfoP", "{\"Info\": {\"RoomId\": 7, \"Head\": 1, \"Name\": \"Fans\"}}");
             var run = Task.Run(() => Home(stand, Start.NewData(), "notices",
-                "click " + ChatIcon, "wait 2.5", "tree", "click Grid/RecentContactItem[1]", "wait 1", "tree",
-                "click NotificationItem[0]/Bt1", "click NotificationItem[2]/Bt1", "click NotificationItem[3]/Bt1", "click NotificationItem[4]/Bt2", "wait 1", "tree",
+                "click " + ChatIcon, "wait 1.5", "click Grid/RecentContactItem", "wait 1", "tree",
+                "click NotificationItem[0]/Bt1", "click NotificationItem[2]/Bt1", "click NotificationItem[3]/Bt1", "wait 0.5", "click NotificationItem[4]/Bt2", "wait 0.5", "tree",
                 "click NotificationItem[1]/Bt2", "wait 1", "tree"));
-            W(stand, "<- ReqSyncRoomLastChatQ");
-            stand.Servers.Push("NoticeSyncNpcLastChatP", $"{{\"NpcId\": 1, \"QuestionId\": 1, \"Chose\": \"None\", \"Time\": {Now}}}");
             var trees = Trees(run.Result);
+            // The guide's NPC request, two room invites (inviter's text from StringCfg.SystemJoinRoom),
+            // two friend requests, in this order.
+            Assert.Matches("Name \"Zoe\"\\s+Des \"wants to be your friend\"(\\s+\\S+)+\\s+Name \"Fans\"(\\s+\\S+)+\\s+Name \"Gamers\"(\\s+\\S+)+\\s+Label \"Refuse\"\\s+Bt2\\s+Label \"Accept\"(\\s+\\S+)+\\s+Name \"Dan\"(\\s+\\S+)+\\s+Name \"Eve\"", trees[0]);
+            // Accepting Zoe adds her (AddChatNpcQ) and moves the guide on; the room refusal, Dan's
+            // acceptance and Eve's refusal each answer the server and drop the buttons.
+            stand.WaitFor("<- AddChatNpcQ");
+            stand.WaitFor("<- UpgradeGuideQ");
+            stand.WaitFor("<- RefuseRoomInviteQ");
+            Assert.Equal(2, stand.Count("<- RepAddContactRepQ"));
+            Assert.Matches("Name \"Zoe\"\\s+Des \"You are friends now\"\\s+Date \\S+\\s+Time \\S+\\s+NotificationItem\\(Clone\\)\\s+Head\\s+Name \"Fans\"", trees[1]);
+            Assert.Matches("Name \"Gamers\"\\s+Des\\s+Date", trees[1]);
+            Assert.Matches("Name \"Dan\"\\s+Des \"You are friends now\"", trees[1]);
+            Assert.Matches("Name \"Eve\"\\s+Des \"You refused\"", trees[1]);
+            // Accepting an invite joins the room and opens its chat.
+            stand.WaitFor("<- JoinRoomQ");
+            Assert.Matches("TitleArea\\s+Name \"Fans\"", trees[2]);
         }
     }
 }
