@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -19,7 +18,7 @@ namespace Game.Tests {
 
         static long Now => System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
-        static string[] Trees(string output) { File.WriteAllText("/tmp/art-chat2/out.txt", output); return output.Split("Canvas\n").Skip(1).ToArray(); }
+        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         [Fact]
         public void AnNpcGoesOfflineAfterAChoiceAndTaskMessagesShowTheReminder() {
@@ -107,6 +106,19 @@ namespace Game.Tests {
             // Accepting an invite joins the room and opens its chat.
             stand.WaitFor("<- JoinRoomQ");
             Assert.Matches("TitleArea\\s+Name \"Fans\"", trees[2]);
+        }
+
+        [Fact]
+        public void TheFriendsCircleShowsTheNpcPostsAndShowsThemAgainWhenReopened() {
+            using var stand = new Stand();
+            stand.Servers.Reply("GetFriendCircleP", $"{{\"Version\": 1, \"Infos\": [{{\"NpcId\": 103, \"Content\": \"Lovely day at the beach\", \"Time\": {Now}}}, {{\"NpcId\": 102, \"Content\": \"New song out\", \"Time\": {Now}}}]}}");
+            var output = Home(stand, Start.NewData(), "circle",
+                "click " + ChatIcon, "wait 1", "click SocialTab", "wait 1", "tree", "click ChatsTab", "wait 0.5", "click SocialTab", "wait 1", "tree");
+            var trees = Trees(output);
+            var posts = "FriendsCircleItem\\(Clone\\)\\s+Head\\s+Bubble\\s+Des \"Lovely day at the beach\"(\\s+\\S+)+\\s+Name \"Zoe\"(\\s+\\S+)+\\s+Des \"New song out\"(\\s+\\S+)+\\s+Name \"Leo\"(\\s+\\S+)+\\s+Reminder";
+            Assert.Matches(posts, trees[0]);
+            Assert.Matches(posts, trees[1]);
+            stand.WaitFor("<- GetFriendCircleQ", 2);
         }
     }
 }

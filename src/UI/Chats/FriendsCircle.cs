@@ -69,6 +69,8 @@ namespace UI.Chats
             {
                 var friendsCircleItem = _freeList.Alloc();
                 friendsCircleItem.transform.SetParent(_parent, false);
+                // A reused item was hidden by Recycle.
+                friendsCircleItem.gameObject.SetActive(true);
                 FriendCircleInfo info = retMsg.Infos[i];
 
                 friendsCircleItem.Display(info);
