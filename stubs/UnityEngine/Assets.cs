@@ -30,8 +30,6 @@ namespace UnityEngine {
         public Texture2D texture { get; internal set; }
         public Vector4 border { get; internal set; }
         public Rect rect { get; internal set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite {texture = texture, rect = rect, name = texture?.name ?? ""};
     }
 
     public class AudioClip : Object {
@@ -148,8 +146,6 @@ namespace UnityEngine {
         }
     }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, Depth = 3, Nothing = 4 }
-
     public class RenderTexture : Texture { }
 
     public class Camera : Behaviour {
@@ -184,8 +180,6 @@ namespace UnityEngine {
         public bool enabled { get; set; } = true;
     }
 
-    public class MeshRenderer : Renderer { }
-
     public class Projector : Behaviour {
         public Material material { get; set; }
         public float aspectRatio { get; set; }
@@ -204,7 +198,6 @@ namespace UnityEngine {
         public float speed { get; set; } = 1f;
         public void SetTrigger(string name) => parameters[name] = true;
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && (bool) v;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void Play(string stateName) { }

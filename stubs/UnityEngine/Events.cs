@@ -82,7 +82,6 @@ namespace UnityEngine.EventSystems {
     }
 
     public class BaseEventData {
-        public GameObject selectedObject { get; set; }
     }
 
     public struct RaycastResult {
@@ -93,7 +92,6 @@ namespace UnityEngine.EventSystems {
         public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }

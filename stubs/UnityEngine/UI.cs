@@ -31,11 +31,6 @@ namespace UnityEngine.UI {
         public Sprite sprite { get; set; }
         public Type type { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public void SetNativeSize() { }
-    }
-
-    public class RawImage : MaskableGraphic {
-        public Texture texture { get; set; }
     }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler {
@@ -71,7 +66,6 @@ namespace UnityEngine.UI {
     public class Toggle : Selectable, IPointerClickHandler {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public ToggleGroup group { get; set; }
         bool on;
         public bool isOn {
             get => on;
@@ -85,8 +79,6 @@ namespace UnityEngine.UI {
             if (isActiveAndEnabled && IsInteractable()) isOn = !isOn;
         }
     }
-
-    public class ToggleGroup : UIBehaviour { }
 
     public class InputField : Selectable {
         public class SubmitEvent : UnityEvent<string> { }
@@ -183,17 +175,8 @@ namespace UnityEngine.UI {
         public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 
-    public class Mask : UIBehaviour { }
-    public class RectMask2D : UIBehaviour { }
-
-    public class CanvasScaler : UIBehaviour { }
-
     public class LayoutElement : UIBehaviour {
-        public float minWidth { get; set; } = -1;
-        public float minHeight { get; set; } = -1;
-        public float preferredWidth { get; set; } = -1;
         public float preferredHeight { get; set; } = -1;
-        public bool ignoreLayout { get; set; }
     }
 
     public abstract class LayoutGroup : UIBehaviour {
@@ -203,16 +186,7 @@ namespace UnityEngine.UI {
         public float spacing { get; set; }
     }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup {
-        public Vector2 cellSize { get; set; } = new Vector2(100, 100);
-        public Vector2 spacing { get; set; }
-    }
-    public class ContentSizeFitter : UIBehaviour { }
 
-    public static class LayoutRebuilder {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-    }
 }
 
 namespace UnityEngine {
@@ -223,8 +197,6 @@ namespace UnityEngine {
         public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     public class Canvas : Behaviour {
         // A screen-space canvas covers the screen: its centre is the screen's.
         internal override void OnAdded() {
@@ -232,16 +204,11 @@ namespace UnityEngine {
             ((RectTransform) transform).sizeDelta = new Vector2(Screen.width, Screen.height);
         }
         public float scaleFactor { get; set; } = 1f;
-        public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
     }
 
     public class CanvasGroup : Behaviour {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public static class RectTransformUtility {
