@@ -100,7 +100,7 @@ namespace Game.Tests {
             stand.WaitFor("<- RefuseRoomInviteQ");
             Assert.Equal(2, stand.Count("<- RepAddContactRepQ"));
             Assert.Matches("Name \"Zoe\"\\s+Des \"You are friends now\"\\s+Date \\S+\\s+Time \\S+\\s+NotificationItem\\(Clone\\)\\s+Head\\s+Name \"Fans\"", trees[1]);
-            Assert.Matches("Name \"Gamers\"\\s+Des\\s+Date", trees[1]);
+            Assert.Matches("Name \"Gamers\"\\s+Des \"\\w+ invites you to Gamers\"\\s+Date", trees[1]);
             Assert.Matches("Name \"Dan\"\\s+Des \"You are friends now\"", trees[1]);
             Assert.Matches("Name \"Eve\"\\s+Des \"You refused\"", trees[1]);
             // Accepting an invite joins the room and opens its chat.

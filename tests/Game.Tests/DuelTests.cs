@@ -77,7 +77,7 @@ namespace Game.Tests {
             Assert.Equal("Archer,Wall,Healer,Mage", Shown(0));
             Assert.Contains("PageText \"1/2\"", trees[0]);
             // Fight with a deck short of cards only shows the hint.
-            Assert.Matches("Hint\\s+HintText\\s+FightBtn", trees[1]);
+            Assert.Matches("Hint\\s+HintText \"The deck is not complete\"\\s+FightBtn", trees[1]);
             Assert.False(stand.Logged("<- SignMatchQ"));
             Assert.Equal("Scout", Shown(2));
             Assert.Contains("PageText \"2/2\"", trees[2]);
