@@ -17,10 +17,7 @@ namespace Game.Tests {
             return stand;
         }
 
-        static string Run(Stand stand, string account, params object[] then) {
-            stand.CreateRole(account, "pw1234");
-            return Start.Player(Start.NewData(), stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
-        }
+        static string Run(Stand stand, string account, params object[] then) => Start.Home(stand, Start.NewData(), account, then);
 
         [Fact]
         public void TheStoreShowsEachAppAndInstallsForGoldOrSaysWhyNot() {

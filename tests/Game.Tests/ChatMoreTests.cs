@@ -9,11 +9,6 @@ namespace Game.Tests {
     public class ChatMoreTests {
         const string ChatIcon = "Dock/MyPosition/PageBox[0]/AppBox";
 
-        static string Home(Stand stand, string data, string account, params object[] then) {
-            stand.CreateRole(account, "pw1234");
-            return Start.Player(data, stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
-        }
-
         static void W(Stand stand, string text, int times = 1) => SpinWait.SpinUntil(() => stand.Count(text) >= times, 15000);
 
         static long Now => System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -25,7 +20,7 @@ namespace Game.Tests {
             using var stand = new Stand();
             stand.Servers.Reply("GetNpcChatInfoP", $"{{\"Infos\": [{{\"NpcId\": 103, \"Restring\": 0, \"Choses\": [{{\"Time\": {Now}, \"QuestionId\": 1, \"Chose\": \"Left\"}}, {{\"Time\": {Now}, \"QuestionId\": 2, \"Chose\": \"None\"}}]}}]}}");
             stand.Servers.Reply("MakeChoseP", "{\"Result\": \"Success\", \"Next\": 3}");
-            var run = Task.Run(() => Home(stand, Start.NewData(), "npcoff",
+            var run = Task.Run(() => Start.Home(stand, Start.NewData(), "npcoff",
                 "click " + ChatIcon, "wait 2.5", "click Grid/RecentContactItem[1]", "wait 1.5",
                 "click ChooseL", "wait 0.9", "tree", "wait 1.5", "tree"));
             W(stand, "<- ReqSyncRoomLastChatQ");
@@ -51,7 +46,7 @@ namespace Game.Tests {
             stand.Servers.Reply("DeleteContactP", "{\"Result\": \"Success\"}");
             stand.Servers.Reply("SearchByIdP", "{\"Has\": true, \"Head\": 1, \"Name\": \"Carl\"}");
             stand.Servers.Reply("AddContactP", "{\"Result\": \"Success\"}");
-            var output = Home(stand, Start.NewData(), "contacts",
+            var output = Start.Home(stand, Start.NewData(), "contacts",
                 "click " + ChatIcon, "wait 1", "click ContactsTab", "wait 1", "tree",
                 "click Content/ContactsItem[0]", "click ContactsItem[0]/SendBt", "wait 1", "tree", "key Escape", "wait 0.5",
                 "click Content/ContactsItem[1]", "click ContactsItem[1]/DeleteBt", "wait 0.5", "tree", "click Buttons/Ok", "wait 1", "tree",
@@ -85,7 +80,7 @@ namespace Game.Tests {
             stand.Servers.Reply("RepAddContactRepP", "{\"Result\": \"Success\"}");
             stand.Servers.Reply("JoinRoomP", "{\"Result\": \"Success\"}");
             stand.Servers.Reply("GetRoomInfoP", "{\"Info\": {\"RoomId\": 7, \"Head\": 1, \"Name\": \"Fans\"}}");
-            var run = Task.Run(() => Home(stand, Start.NewData(), "notices",
+            var run = Task.Run(() => Start.Home(stand, Start.NewData(), "notices",
                 "click " + ChatIcon, "wait 1.5", "click Grid/RecentContactItem", "wait 1", "tree",
                 "click NotificationItem[0]/Bt1", "click NotificationItem[2]/Bt1", "click NotificationItem[3]/Bt1", "wait 0.5", "click NotificationItem[4]/Bt2", "wait 0.5", "tree",
                 "click NotificationItem[1]/Bt2", "wait 1", "tree"));
@@ -112,7 +107,7 @@ namespace Game.Tests {
         public void TheFriendsCircleShowsTheNpcPostsAndShowsThemAgainWhenReopened() {
             using var stand = new Stand();
             stand.Servers.Reply("GetFriendCircleP", $"{{\"Version\": 1, \"Infos\": [{{\"NpcId\": 103, \"Content\": \"Lovely day at the beach\", \"Time\": {Now}}}, {{\"NpcId\": 102, \"Content\": \"New song out\", \"Time\": {Now}}}]}}");
-            var output = Home(stand, Start.NewData(), "circle",
+            var output = Start.Home(stand, Start.NewData(), "circle",
                 "click " + ChatIcon, "wait 1", "click SocialTab", "wait 1", "tree", "click ChatsTab", "wait 0.5", "click SocialTab", "wait 1", "tree");
             var trees = Trees(output);
             var posts = "FriendsCircleItem\\(Clone\\)\\s+Head\\s+Bubble\\s+Des \"Lovely day at the beach\"(\\s+\\S+)+\\s+Name \"Zoe\"(\\s+\\S+)+\\s+Des \"New song out\"(\\s+\\S+)+\\s+Name \"Leo\"(\\s+\\S+)+\\s+Reminder";

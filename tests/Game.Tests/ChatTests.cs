@@ -9,11 +9,6 @@ namespace Game.Tests {
     public class ChatTests {
         const string ChatIcon = "Dock/MyPosition/PageBox[0]/AppBox";
 
-        static string Home(Stand stand, string data, string account, params object[] then) {
-            stand.CreateRole(account, "pw1234");
-            return Start.Player(data, stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
-        }
-
         static void W(Stand stand, string text, int times = 1) => SpinWait.SpinUntil(() => stand.Count(text) >= times, 15000);
 
         static long Now => System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -30,11 +25,11 @@ namespace Game.Tests {
             stand.Servers.Reply("GetPhoneP", Contacts);
             // Four in the history, the ring buffer keeps the last three (FriendChatRecordMax).
             stand.Servers.Reply("GetFriendChatInfoP", "{\"Infos\": [{\"PlayerId\": 42, \"Info\": \"h1\"}, {\"PlayerId\": 42, \"Info\": \"h2\"}, {\"PlayerId\": 1, \"Info\": \"h3\"}, {\"PlayerId\": 42, \"Info\": \"h4\"}]}");
-            var run = Task.Run(() => Home(stand, data, "recent", "wait 1.5", "tree",
+            var run = Task.Run(() => Start.Home(stand, data, "recent", "wait 1.5", "tree",
                 "click " + ChatIcon, "wait 1.5", "tree", "key Escape", "click " + ChatIcon, "wait 1.5",
                 "click Grid/RecentContactItem[2]", "wait 1", "click SendBt", "wait 0.5", "tree",
                 "type FriendChatPanel/Input hello", "click SendBt", "wait 1", "tree", "wait 1.5", "key Escape", "wait 1.5", "tree",
-                "click Grid/RecentContactItem[2]", "wait 1", "tree"));
+                "click Grid/RecentContactItem[1]", "wait 1", "tree"));
             stand.WaitFor("-> LoginInfoP", 2);
             Thread.Sleep(800);
             stand.Servers.Push("NoticeChatInfoP", FriendSays(42, "hi there", Now - 60));
@@ -44,7 +39,7 @@ namespace Game.Tests {
             W(stand, "<- SendChatInfoQ");
             Thread.Sleep(300);
             stand.Servers.Push("NoticeChatInfoP", FriendSays(42, "welcome back", Now));
-            stand.Servers.Push("NoticeChatInfoP", FriendSays(43, "from bob", Now));
+            stand.Servers.Push("NoticeChatInfoP", FriendSays(43, "from bob", Now - 30));
             var trees = run.Result.Split("Canvas\n").Skip(1).ToArray();
             // A message while the app is closed badges the chat icon (Notice.NewChatInfo).
             Assert.Matches("Name \"Chat\"\\s+Notice", trees[0]);
@@ -73,7 +68,7 @@ namespace Game.Tests {
             using var stand = new Stand();
             stand.Servers.Reply("GetNpcChatInfoP", $"{{\"Infos\": [{{\"NpcId\": 103, \"Restring\": 0, \"Choses\": [{{\"Time\": {Now}, \"QuestionId\": 1, \"Chose\": \"None\"}}]}}]}}");
             stand.Servers.Reply("MakeChoseP", "{\"Result\": \"Success\", \"Next\": 2}");
-            var run = Task.Run(() => Home(stand, Start.NewData(), "npcchat",
+            var run = Task.Run(() => Start.Home(stand, Start.NewData(), "npcchat",
                 "click " + ChatIcon, "wait 1.5", "click Grid/RecentContactItem[1]", "wait 0.2", "tree", "wait 2",
                 "click ChooseL", "wait 0.8", "tree", "wait 2", "tree", "click NpcChatHeadDialogItemL[2]/Bubble", "wait 0.5", "key Escape", "wait 1.5", "tree"));
             W(stand, "<- ReqSyncRoomLastChatQ");

@@ -19,10 +19,7 @@ namespace Game.Tests {
         const string Fire = "{\"EggId\": 12, \"CfgId\": 2, \"Slot\": [1, 0]}";
         const string Ice = "{\"EggId\": 13, \"CfgId\": 3, \"Slot\": [0]}";
 
-        static string Run(Stand stand, string account, params object[] then) {
-            stand.CreateRole(account, "pw1234");
-            return Start.Player(Start.NewData(), stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
-        }
+        static string Run(Stand stand, string account, params object[] then) => Start.Home(stand, Start.NewData(), account, then);
 
         static void HoldEggs(Stand stand, params string[] eggs) =>
             stand.Servers.Reply(nameof(GetHatchInfoP), $"{{\"Eggs\": [{string.Join(",", eggs)}]}}");

@@ -40,6 +40,12 @@ namespace Game.Tests {
             "wait 2.2", "click SexAnswer", "wait 2.2", "click PartnerAnswer", "wait 2.2", "click Female", "wait 2",
             "click RandomBt", "click SureBt", "wait 2.2", "click QuestionAnswer", "wait 4"
         };
+        // A role made by another device, then a start of the Player that logs it in and goes on.
+        public static string Home(Stand stand, string data, string account, params object[] then) {
+            stand.CreateRole(account, "pw1234");
+            return Player(data, stand.Url, Then(Download, Login(account, "pw1234"), Enter, Then(then)));
+        }
+
         public static string[] Then(params object[] parts) =>
             parts.SelectMany(p => p as string[] ?? new[] {(string) p}).ToArray();
 

@@ -9,16 +9,11 @@ using Xunit;
 namespace Game.Tests {
     // The main scene's home page, for an account whose role exists.
     public class HomePageTests {
-        static string Home(Stand stand, string data, string account, params object[] then) {
-            stand.CreateRole(account, "pw1234");
-            return Start.Player(data, stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
-        }
-
         [Fact]
         public void TheAppsFillThePagesAndADraggedIconKeepsItsPlaceAcrossAStart() {
             using var stand = new Stand();
             var data = Start.NewData();
-            var first = Home(stand, data, "pages", "tree", "drag Apps/MyPosition/PageBox[1]/AppBox AppPage/MyPosition/PageBox[2] 1", "quit");
+            var first = Start.Home(stand, data, "pages", "tree", "drag Apps/MyPosition/PageBox[1]/AppBox AppPage/MyPosition/PageBox[2] 1", "quit");
             Assert.Matches("Dock(\\s+\\S+)+\\s+Name \"Chat\"(\\s+\\S+)+\\s+Name \"Phone\"", first);
             Assert.Contains("[[3,6,4,12],[1,0,5,8,9,11,13,10],[0,0,2,0,0,0,0,0]]", File.ReadAllText(Path.Combine(data, "PageSaveInfo.json")));
 
@@ -29,7 +24,7 @@ namespace Game.Tests {
         [Fact]
         public void AnIconOpensItsWindowOnceAndEscapeGoesBackHome() {
             using var stand = new Stand();
-            var output = Home(stand, Start.NewData(), "windows",
+            var output = Start.Home(stand, Start.NewData(), "windows",
                 "click Apps/MyPosition/PageBox[4]/AppBox", "wait 0.5", "click SetHead", "key Escape", "tree",
                 "click Apps/MyPosition/PageBox[4]/AppBox", "wait 0.5", "tree");
             var trees = output.Split("Canvas\n").Skip(1).ToArray();
@@ -42,7 +37,7 @@ namespace Game.Tests {
         [Fact]
         public void TheStatusBarClockAndWeatherShowThePlayerAndTheHostsAnswer() {
             using var stand = new Stand();
-            var run = Task.Run(() => Home(stand, Start.NewData(), "status", "wait 2", "tree",
+            var run = Task.Run(() => Start.Home(stand, Start.NewData(), "status", "wait 2", "tree",
                 "send Logic PluginMessage 8 5 Paris2 215 Sunny", "send Logic PluginMessage 8 5 Paris1 95 Snowy", "tree"));
             stand.WaitFor("-> LoginInfoP", 2);
             Thread.Sleep(1000);
@@ -61,7 +56,7 @@ namespace Game.Tests {
         [Fact]
         public void AnIncomingCallShowsTheCallerAndHangingUpRejectsIt() {
             using var stand = new Stand();
-            var run = Task.Run(() => Home(stand, Start.NewData(), "callee", "wait 2", "tree", "click HangUpButton", "wait 0.5"));
+            var run = Task.Run(() => Start.Home(stand, Start.NewData(), "callee", "wait 2", "tree", "click HangUpButton", "wait 0.5"));
             stand.WaitFor("-> LoginInfoP", 2);
             Thread.Sleep(1000);
             stand.Servers.Push(nameof(NoticeCallP), "{\"Summary\": {\"PlayerId\": 42, \"Name\": \"Alice\", \"HeadIndex\": 1}}");
@@ -74,7 +69,7 @@ namespace Game.Tests {
         public void TheFirstGuideStepRingsAndAnsweringItAdvancesTheGuideAndBadgesTheMap() {
             using var stand = new Stand();
             var data = Start.NewData();
-            var first = Home(stand, data, "novice", "tree", "click AnswerBt", "wait 4", "tree");
+            var first = Start.Home(stand, data, "novice", "tree", "click AnswerBt", "wait 4", "tree");
             Assert.Contains("NoviceTurialCallIn", first.Split("AnswerBt").First());
             Assert.Matches("Name \"Map\"\\s+Notice\\s+GuideEffect", first.Split("AnswerBt").Last());
             stand.WaitFor("<- UpgradeGuideQ");

@@ -14,11 +14,6 @@ namespace Game.Tests {
         // The centered cover is drawn on top, the last of its siblings.
         const string CenterCover = "click Covers/MusicCoverItem[2]";
 
-        static string Home(Stand stand, string data, string account, params object[] then) {
-            stand.CreateRole(account, "pw1234");
-            return Start.Player(data, stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
-        }
-
         static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         static int Count(string text, string what) => Regex.Matches(text, Regex.Escape(what)).Count;
@@ -28,7 +23,7 @@ namespace Game.Tests {
             using var stand = new Stand();
             var data = Start.NewData();
             stand.Servers.Reply(nameof(GetMusicInfoP), "{\"Unlocks\": 6}");
-            var output = Home(stand, data, "music", OpenMusic, "tree",
+            var output = Start.Home(stand, data, "music", OpenMusic, "tree",
                 CenterCover, "drag VolumeSlider/Handle VolumeSlider", "click LeftButton", "wait 0.5", CenterCover, "tree",
                 "click LeftButton", "wait 0.5", CenterCover, "tree", "quit");
             var trees = Trees(output);
@@ -54,7 +49,7 @@ namespace Game.Tests {
         public void TheGiftCountsDownWhileItsSongPlaysAndIsClaimedOnlyFromItsButton() {
             using var stand = new Stand();
             stand.Servers.Reply(nameof(GetMusicInfoP), "{\"Unlocks\": 6, \"PlayRecords\": [{\"MusicId\": 1, \"Time\": 100}]}");
-            var output = Home(stand, Start.NewData(), "gift", OpenMusic, "tree",
+            var output = Start.Home(stand, Start.NewData(), "gift", OpenMusic, "tree",
                 "click LeftButton", "wait 0.5", "tree", CenterCover, "wait 2.5", "tree",
                 "click GiftButton", "click MusicGetGift", "click GiftButton", "tree", "click SureButton", "wait 0.5", "tree", "quit");
             var trees = Trees(output);
@@ -71,7 +66,7 @@ namespace Game.Tests {
         public void SlidingAnUnlockedWallpaperPastHalfAppliesItAndTheListStaysOnceOnReopening() {
             using var stand = new Stand();
             stand.Servers.Reply(nameof(GetWallpaperInfoP), "{\"WallpaperId\": 0, \"Unlocks\": 6}");
-            var output = Home(stand, Start.NewData(), "wallpaper", OpenWallpaper, "tree",
+            var output = Start.Home(stand, Start.NewData(), "wallpaper", OpenWallpaper, "tree",
                 "drag WallpaperItem[1]/Slider/Handle WallpaperItem[1]/Slider/Use", "wait 0.5", "key Escape", OpenWallpaper, "tree");
             var trees = Trees(output);
             Assert.Matches("EffectText \"Waves\"(\\s+\\S+)+\\s+EffectText \"Falling leaves\"(\\s+\\S+)+\\s+Lock \".*Lv5", trees[0]);
@@ -85,7 +80,7 @@ namespace Game.Tests {
             using var stand = new Stand();
             stand.Servers.Reply(nameof(GetWallpaperInfoP), "{\"WallpaperId\": 3, \"Unlocks\": 10}");
             stand.Servers.Reply(nameof(ChangeWallpaperP), "{\"Result\": \"Locked\"}");
-            var output = Home(stand, Start.NewData(), "locked", OpenWallpaper, "tree",
+            var output = Start.Home(stand, Start.NewData(), "locked", OpenWallpaper, "tree",
                 "drag WallpaperItem[0]/Slider/Handle WallpaperItem[0]/Slider", "drag WallpaperItem[0]/Slider/Handle WallpaperItem[0]/Slider/Use", "wait 0.5", "tree");
             var trees = Trees(output);
             Assert.Matches("EffectText \"Waves\"(\\s+\\S+)+\\s+Lock \".*Lv2.*\"\\s+Preview\\s+WallpaperItem\\S*\\s+Info\\s+Effect\\s+Title \"Effect\"\\s+EffectText \"Snowflakes\"", trees[0]);
@@ -98,7 +93,7 @@ namespace Game.Tests {
         [Fact]
         public void SettingsShowThePlayerChangeTheAvatarAndQuitToTheLogin() {
             using var stand = new Stand();
-            var output = Home(stand, Start.NewData(), "settings", OpenSettings, "tree",
+            var output = Start.Home(stand, Start.NewData(), "settings", OpenSettings, "tree",
                 "click SetHead", "click HeadItem[1]", "click CancelBt",
                 "click SetHead", "tree", "click HeadItem[2]", "click SureBt", "wait 0.5", "tree", "click QuitBt", "wait 2", "tree");
             var trees = Trees(output);

@@ -15,10 +15,7 @@ namespace Game.Tests {
                                 "{\"Name\": \"Bob\", \"PlayerId\": 43, \"HeadIndex\": 2, \"IsOnline\": true}]}";
         static readonly Config.Script.StringCfg Strings = new Config.Script.StringCfg();
 
-        static string Home(Stand stand, string account, params object[] then) {
-            stand.CreateRole(account, "pw1234");
-            return Start.Player(Start.NewData(), stand.Url, Start.Then(Start.Download, Start.Login(account, "pw1234"), Start.Enter, Start.Then(then)));
-        }
+        static string Home(Stand stand, string account, params object[] then) => Start.Home(stand, Start.NewData(), account, then);
 
         // The number the stand-in server gives an account's role (FNV-1a of the account).
         static string NumberOf(string account) {
