@@ -13,8 +13,10 @@ using UnityEngine;
 namespace UnityPlayer {
     public static class Program {
         // Settings: --data DIR (or GAME_DATA), the data folder, default ./data; --update URL (or
-        // GAME_UPDATE_URL), the update service, default the one in FirstScene.json.
+        // GAME_UPDATE_URL), the update service, default the one in FirstScene.json; --camera FILE
+        // (or GAME_CAMERA), the picture the device camera sees.
         public static void Main(string[] args) {
+            WebCamTexture.ImageFile = Setting(args, "--camera", "GAME_CAMERA");
             var data = Setting(args, "--data", "GAME_DATA") ?? Path.Combine(Directory.GetCurrentDirectory(), "data");
             Start(data, Setting(args, "--update", "GAME_UPDATE_URL"));
             var lines = new BlockingCollection<string>();

@@ -18,12 +18,35 @@ namespace UnityEngine {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
+    // The camera sees the picture in the image file named by ImageFile (the Player's --camera
+    // setting), read again at each Play; without one it sees black at the requested size.
     public class WebCamTexture : Texture {
+        public static string ImageFile;
+        Color[] pixels = new Color[0];
         public bool isPlaying { get; private set; }
         public WebCamTexture(int requestedWidth, int requestedHeight, int requestedFPS) { width = requestedWidth; height = requestedHeight; }
-        public void Play() => isPlaying = true;
+        public void Play() {
+            isPlaying = true;
+            if (!File.Exists(ImageFile)) return;
+            var image = StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(ImageFile), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+            width = image.Width;
+            height = image.Height;
+            pixels = new Color[width * height];
+            // Unity's rows run from the bottom of the picture up.
+            for (int i = 0; i < pixels.Length; i++) {
+                var p = ((height - 1 - i / width) * width + i % width) * 4;
+                pixels[i] = new Color(image.Data[p] / 255f, image.Data[p + 1] / 255f, image.Data[p + 2] / 255f, image.Data[p + 3] / 255f);
+            }
+        }
         public void Stop() => isPlaying = false;
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) => new Color[blockWidth * blockHeight];
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight) {
+            if (!PlayerLoop.OnMainThread) throw new InvalidOperationException("GetPixels can only be called from the main thread.");
+            var block = new Color[blockWidth * blockHeight];
+            for (int row = 0; row < blockHeight; row++)
+            for (int col = 0, i = (y + row) * width + x; col < blockWidth; col++, i++)
+                if (x + col < width && i < pixels.Length) block[row * blockWidth + col] = pixels[i];
+            return block;
+        }
     }
 
     public class Sprite : Object {

@@ -26,6 +26,7 @@ namespace UnityEngine {
 
         public static bool IsQuitting => quitting;
         internal static double RealTime => clock.Elapsed.TotalSeconds;
+        internal static bool OnMainThread => Thread.CurrentThread == mainThread;
 
         // Makes the calling thread the main thread: awaits in game code resume in the loop.
         public static void Initialize() {

@@ -1,10 +1,15 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using NetMsg;
+using StbImageWriteSharp;
 using Xunit;
 using Xunit.Abstractions;
+using ZXing;
+using ZXing.QrCode;
 
 namespace Game.Tests {
     // The card-duel app, opened from the home page of a new role.
@@ -115,6 +120,40 @@ namespace Game.Tests {
             Assert.Contains("DuelManager", trees[2]);
             var battle = output.LastIndexOf("\nCardBattle\n");
             Assert.True(battle > output.LastIndexOf("DuelManager"));
+        }
+
+        // The scan tab: the device camera sees a picture of a QR code (GAME_CAMERA, the Player's
+        // --camera); only the code's known text unlocks the dragon card.
+        [Fact]
+        public void TheScanDecodesTheCameraPictureAndOnlyTheKnownCodeUnlocks() {
+            using var stand = new Stand();
+            var picture = Start.NewData() + ".png";
+            Environment.SetEnvironmentVariable("GAME_CAMERA", picture);
+            try {
+                QrPicture(picture, "hello");
+                var other = Duel(stand, "scanners", "click ScanTab", "wait 1.5", "tree", "click BackButton", "wait 0.5", "tree");
+                QrPicture(picture, "\u96f7\u795e\u9f99001");
+                var known = Duel(stand, "unlockers", "click ScanTab", "wait 1.5", "tree", "wait 3", "click Unlock/Mask", "click Dragon", "wait 0.2", "tree");
+                // Another code is read and ignored; back leaves the scanner for the match page.
+                var otherTrees = other.Split("Canvas\n");
+                Assert.Contains("DuelScan", otherTrees[0]);
+                Assert.Matches("DuelMatch\\s+TutorialBtn", otherTrees[1]);
+                Assert.DoesNotContain("Unlock", other);
+                var trees = known.Split("Canvas\n").Skip(1).ToArray();
+                Assert.DoesNotContain("DuelScan", trees[0]);
+                Assert.Matches("Unlock\\s+Card\\s", trees[0]);
+                Assert.Matches("DragonItem\\s+StartPos\\s+FrontBg\\s+Box\\s+Dragon \\(on\\)\\s+Mash", trees[1]);
+            }
+            finally {
+                Environment.SetEnvironmentVariable("GAME_CAMERA", null);
+            }
+        }
+
+        static void QrPicture(string file, string text) {
+            var options = new QrCodeEncodingOptions {Width = 300, Height = 300, Margin = 10, CharacterSet = "UTF-8"};
+            var code = new BarcodeWriterPixelData {Format = BarcodeFormat.QR_CODE, Options = options}.Write(text);
+            using var stream = File.Create(file);
+            new ImageWriter().WritePng(code.Pixels, code.Width, code.Height, ColorComponents.RedGreenBlueAlpha, stream);
         }
     }
 }

@@ -82,7 +82,7 @@ namespace UI.Duel
             _numberCfg = new LazyScriptCfg<NumberCfg>();
             _dragonShareCfg = new LazyScriptCfg<DragonShareCfg>();
 
-            // Each bundle handle is released in OnDestory, so every one created here needs a
+            // Each bundle handle is released in OnDestroy, so every one created here needs a
             // matching Dispose call there.
             _cardBkgAsset = new LazyAssetBundle("ui", "cardbackground");
             _numberAsset = new LazyAssetBundle("ui", "number");
@@ -90,7 +90,7 @@ namespace UI.Duel
         }
 
         /// <summary>清理</summary>
-        public void OnDestory()
+        public void OnDestroy()
         {
             _cardCfgs.Dispose();
             _skillCfgs.Dispose();

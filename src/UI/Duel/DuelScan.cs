@@ -137,11 +137,12 @@ namespace UI.Duel
             if (_frame % ScanInterval != 0)
                 return;
             _isDecoding = true;
+            // The sample region comes from DelayInit. If a decode starts before DelayInit has
+            // run, _blockSize and _target are still unset. The pixels are read here: the texture
+            // can only be read on the main thread.
+            var colors = _webCamTex.GetPixels(_posX, _posY, _blockSize, _blockSize);
             new Thread(() =>
             {
-                // The sample region comes from DelayInit. If a decode starts before DelayInit has
-                // run, _blockSize and _target are still unset.
-                var colors = _webCamTex.GetPixels(_posX, _posY, _blockSize, _blockSize);
                 for (int x = 0; x != _blockSize; ++x)
                 {
                     for (int y = 0; y != _blockSize; ++y)

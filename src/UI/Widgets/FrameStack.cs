@@ -24,8 +24,10 @@ namespace UI.Widgets
 
             if (head != null)
             {
-                // Re-enabling the frame already on top does not push it a second time.
-                if (head.Value == frame) return;
+                // Re-enabling a frame already in the stack does not push it a second time (the
+                // window under the camera scanner comes back with the canvas before the scanner
+                // is popped).
+                if (frame.IsInFrameStack) return;
                 
                 head.Value.OnPause();
             }
