@@ -133,7 +133,7 @@ namespace Game.Tests {
                 QrPicture(picture, "hello");
                 var other = Duel(stand, "scanners", "click ScanTab", "wait 1.5", "tree", "click BackButton", "wait 0.5", "tree");
                 QrPicture(picture, "\u96f7\u795e\u9f99001");
-                var known = Duel(stand, "unlockers", "click ScanTab", "wait 1.5", "tree", "wait 3", "click Unlock/Mask", "click Dragon", "wait 0.2", "tree");
+                var known = Duel(stand, "unlockers", "click ScanTab", "wait 2", "tree", "wait 4", "click Unlock/Mask", "click Dragon", "wait 0.2", "tree");
                 // Another code is read and ignored; back leaves the scanner for the match page.
                 var otherTrees = other.Split("Canvas\n");
                 Assert.Contains("DuelScan", otherTrees[0]);

@@ -42,11 +42,11 @@ namespace UI.Breed
             RefreshCard();
         }
         /// <summary>
-        /// This name does not match Unity's OnDestroy message, so these resources are freed only if
-        /// it is called directly.
+        /// Frees the bundle and configs this panel made itself.
         /// </summary>
-        public void OnDestory()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             _numberAssets.Dispose();
             NumberCfg.Dispose();
             _cardSkilCfg.Dispose();

@@ -24,10 +24,10 @@ namespace UI.Widgets
 
             if (head != null)
             {
-                // Re-enabling a frame already in the stack does not push it a second time (the
-                // window under the camera scanner comes back with the canvas before the scanner
-                // is popped).
-                if (frame.IsInFrameStack) return;
+                // Re-enabling the frame already on top does not push it a second time, nor one
+                // already in the stack while the top is closing (the window under the camera
+                // scanner comes back with the canvas before the scanner is popped).
+                if (head.Value == frame || frame.IsInFrameStack && !head.Value.IsVisible) return;
                 
                 head.Value.OnPause();
             }
