@@ -86,7 +86,7 @@ namespace Game.Tests {
             var output = Run(stand, "poor", Eggs, "wait 0.5", Press(0, "IdentifyBt"), "tree", "wait 1.2", Press(1, "IdentifyBt"), "tree", "wait 1.2", "tree");
             var trees = Trees(output);
             Assert.Matches("IdentifyBt(\\s+\\S+)+\\s+IdentifyMessageBox\\(Clone\\)\\s+Text \"金币不足\"", trees[0]);
-            Assert.Matches("NameText \"Fire Egg\"(\\s+\\S+)+\\s+IdentifyMessageBox\\(Clone\\)\\s+Text \"钻石不足\"", trees[1]);
+            Assert.Matches("NameText \"Fire Egg\"(\\s+\\S+)+\\s+IdentifyMessageBox\\(Clone\\)\\s+Text \"Not enough diamonds\"", trees[1]);
             Assert.DoesNotContain("IdentifyMessageBox", trees[2]);
             Assert.Contains("_goldText \"100\"", trees[2]);
             Assert.False(stand.Logged("<- IdentifyQ") || stand.Logged("<- AnalyzeQ"));

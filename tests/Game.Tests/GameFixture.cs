@@ -105,8 +105,10 @@ namespace Game.Tests {
         public void CreateRole(string account, string password) {
             CreateAccount(account, password);
             using var client = LogIn(account, password);
+            // Counted before the request, so a reply that comes back at once is not waited for twice.
+            var created = Count("-> CreateP");
             Send(client, new NetMsg.CreateQ {Account = account, Name = account, Sex = NetMsg.Sex.Female});
-            WaitFor("-> CreateP", Count("-> CreateP") + 1);
+            WaitFor("-> CreateP", created + 1);
         }
 
         static void Send(System.Net.Sockets.TcpClient client, NetWorkMsg.IPackable message) {

@@ -122,9 +122,10 @@ namespace Logics.Players
             FireDef -= (int) Equip.FireDef;
             StormDef -= (int) Equip.StormDef;
             PoisonDef -= (int) Equip.PoisonDef;
-            // Returns the same object, now marked as not worn, so Equip itself reads as empty.
-            Equip.EquipId = 0;
-            return Equip;
+            // Returns the taken-off gear with its id kept; Equip itself becomes empty.
+            var takenOff = Equip;
+            Equip = new EquipInfo();
+            return takenOff;
         }
         public void ModifyExp(int val)
         {

@@ -351,7 +351,7 @@ namespace UI.Breed
                 var uiObj = UninstallBt.transform.GetChild(1).gameObject;
                 uiObj.GetChildComponent<Text>(0).text = StringCfgs.Cont.CanNotUnInstallFighter;
                 uiObj.SetActive(true);
-                await AsyncTools.GetAwaiter(2);
+                await AsyncTools.GetAwaiter(2f); // seconds: an int would count frames
                 uiObj.SetActive(false);
             }
             else

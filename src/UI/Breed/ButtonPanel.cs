@@ -49,8 +49,10 @@ namespace UI.Breed
 
 		public void Show(ButtonType types, bool show)
 		{
-			for (ButtonType i = ButtonType.Upgrade; i <= ButtonType.Resolve; i++)
+			// Buttons[i] goes with the flag 1 << i.
+			for (int i = 0; i < Buttons.Length; i++)
 			{
+				if (((int)types & (1 << i)) != 0) Buttons[i].gameObject.SetActive(show);
 			}
 		}
 	}

@@ -32,6 +32,7 @@ namespace UI.Breed
 
         protected override void Awake()
         {
+            base.Awake();
             _freeList = new FreeUsedList<EquipItem>(CreatEquipItem);
             _strCfg = new LazyScriptCfg<StringCfg>();
             _noEquipmentText = NoEquipmentObj.transform.GetChild(0).GetComponent<Text>();
@@ -128,8 +129,9 @@ namespace UI.Breed
 
         private void RefreshOrder()
         {
-            // Only active rows are renumbered, starting from 1 by child position.
-            Transform trans = GetComponent<ScrollRect>().transform;
+            // Only active rows are renumbered, starting from 1 by child position; the rows are the
+            // scroll view's content children.
+            Transform trans = GetComponent<ScrollRect>().content;
             for (int i = 0; i < trans.childCount; ++i)
             {
                 EquipItem item = trans.GetChild(i).GetComponent<EquipItem>();
@@ -153,6 +155,7 @@ namespace UI.Breed
             }
             if (!player.Equip.CheckDeductMaterial(equipCostCfg.UpgradeMatCount))
             {
+                player.ModifyGold(equipCostCfg.UpgradeGold); // gives back the gold taken above
                 manager.MessageBox.Show(stringCfg.NeedMoreMaterial);
                 return;
             }
@@ -172,15 +175,16 @@ namespace UI.Breed
         /// </summary>
         private void OnUpgrade(UpgradeP msg)
         {
-            // The row is refreshed before the new data is stored, so it still shows the previous
-            // values.
-            _lastSelected.RefreshMutable();
             if (_lastSelected.IsEquiped)
             {
                 BreedManager.Instance.DragonInfo.EquipUpgrade(msg.Info);
-                return;
             }
-            Player.Instance.Equip.Upgrade(_lastSelected.EquipInfo.EquipId, msg.Info);
+            else
+            {
+                Player.Instance.Equip.Upgrade(_lastSelected.EquipInfo.EquipId, msg.Info);
+            }
+            // The row is refreshed once the new data is stored.
+            _lastSelected.RefreshMutable();
         }
 
         public void OnPutEquipClick()

@@ -199,8 +199,10 @@ namespace UI.Breed
             BreedManager breedMgr = BreedManager.Instance;
             breedMgr.CurrentPanelType = PanelType.Property;
             //1.属性界面按钮
-            breedMgr.FoodBt.SetText(breedMgr.StringCfgs.Cont.BreedFood);
+            // Shown before SetText, which finds the label only on an active button (the equip page
+            // hides it).
             breedMgr.FoodBt.gameObject.SetActive(true);
+            breedMgr.FoodBt.SetText(breedMgr.StringCfgs.Cont.BreedFood);
 
             breedMgr.EquipObj.gameObject.SetActive(true);
             UpgradeBt.gameObject.SetActive(true);

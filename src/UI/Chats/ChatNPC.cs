@@ -117,6 +117,8 @@ namespace UI.Chats
             {
                 DataBase.UpdateLastChatInfo(_lastChatInfo);
                 Notifier.Dispatch(Notice.NewChatInfo);
+                // The next chat starts with nothing to save.
+                _lastChatInfo.Content = string.Empty;
             }
         }
 

@@ -231,14 +231,15 @@ namespace UI.Chats
 
         private void FreeAll()
         {
-            for (var j = 0; j < _freeUsedList.Length; j++)
+            // The bubbles out on screen showing barrages (collider off) go back to their stacks;
+            // the stacks themselves are not enumerated while they are pushed into, and the blank
+            // bubbles stay to be shot.
+            foreach (var bubble in GetComponentsInChildren<Bubble>())
             {
-                var usedList = _freeUsedList[j];
-                foreach (var bubble in usedList)
-                {
-                    bubble.Recycle();
-                    usedList.Push(bubble);
-                }
+                if (bubble.GetComponent<BoxCollider2D>().enabled) continue;
+                var usedList = _freeUsedList[(int)bubble.BubbleType];
+                bubble.Recycle();
+                if (!usedList.Contains(bubble)) usedList.Push(bubble);
             }
         }
 

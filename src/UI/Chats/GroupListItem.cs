@@ -65,8 +65,9 @@ namespace UI.Chats
                     t = Instantiate(LableGo);
                     t.transform.SetParent(Grid, false);
                 }
-                t.GetComponentInChildren<Text>().text = tagName;
+                // A reused label may have been hidden, and an inactive one yields no Text.
                 t.SetActive(true);
+                t.GetComponentInChildren<Text>().text = tagName;
             }
             for (int i = 0; i < tags.Length; i++)
             {

@@ -329,9 +329,9 @@ namespace UI.Chats {
         {
             Player player = Player.Instance;
             ChatManager manger = ChatManager.Instance;
-            // When CheckDeductGold returns true, the insufficient-diamond box is shown and no
-            // purchase request is sent.
-            if (player.CheckDeductGold(manger.ChatCfg.Cont.BuyTimePrice))
+            // When CheckDeductGold finds too little money, the insufficient-diamond box is shown
+            // and no purchase request is sent.
+            if (!player.CheckDeductGold(manger.ChatCfg.Cont.BuyTimePrice))
             {
                 await MessageBox.ShowCommon(manger.StrCfgs.Cont.DiamondInsufficient);
                 return;

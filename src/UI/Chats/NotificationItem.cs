@@ -62,11 +62,13 @@ namespace UI.Chats
                 // Old listeners are cleared first, because a recycled item would otherwise fire
                 // the handlers from its earlier use.
                 button.onClick.RemoveAllListeners();
+                // A recycled item and its buttons are hidden, and a hidden button yields no Text.
+                gameObject.SetActive(true);
+                button.gameObject.SetActive(true);
                 button.SetText(info.Item1);
                 // Every action button is hidden before the callback runs, so each notification can
                 // be acted on only once.
                 button.AddListener(() => { To(info.Item2); });
-                button.gameObject.SetActive(true);
             }
         }
 

@@ -85,6 +85,8 @@ namespace UI.Chats
             _lastChatInfo.Head = (int)_roomInfo.Head;
             _lastChatInfo.TypeId = LastChatInfo.MakeTypeId(ChatType.Room, _roomId);
             DataBase.UpdateLastChatInfo(_lastChatInfo);
+            // The next chat starts with nothing to save.
+            _lastChatInfo.Content = string.Empty;
         }
 
         public async void Display(uint roomId)
@@ -157,8 +159,8 @@ namespace UI.Chats
             var messageBox = MessageBox.Instance;
             var assetBundle = ChatManager.Instance.UIAsset;
             // The shared message box is restyled only when another prompt last used it; the tag
-            // marks which style it currently holds.
-            if (messageBox.Tag != "ChatAddFriend")
+            // marks which style it currently holds (ChatPanel's warning has a style of its own).
+            if (messageBox.Tag != "RoomAddFriend")
             {
                 messageBox.SetStyle(MessageBoxStyle.Picture | MessageBoxStyle.Text | MessageBoxStyle.Ok | MessageBoxStyle.Cancel);
                 var bg = assetBundle.LoadAsset<Sprite>("c_button_30");
@@ -168,7 +170,7 @@ namespace UI.Chats
                 messageBox.SetTextColor(Color.black);
                 messageBox.SetBackground(bg, MessageBackground);
                 messageBox.SetButton(btn, MessageButton, Color.grey, StrCfg.Ok, StrCfg.Cancel);
-                messageBox.Tag = "ChatAddFriend";
+                messageBox.Tag = "RoomAddFriend";
             }
             var result = await messageBox.Show();
             if(result== MessageBoxButton.Ok)
@@ -215,6 +217,8 @@ namespace UI.Chats
             // Stores the message in the room's chat record before showing it, and keeps it as the
             // preview saved on close.
             Player.Instance.Chat.ChangRoomChatInfo(msg.RoomId, playerId, head, name, content);
+            // Only the open room's messages belong in this chat.
+            if (msg.RoomId != _roomId) return;
             SelectDialogDialog(playerId, content, playerId == (long)_roomInfo.Owner, head, name);
             _lastChatInfo.Content = msg.Info.Content;
             _lastChatInfo.Time = msg.Info.Time;
@@ -222,12 +226,14 @@ namespace UI.Chats
 
         private void OnJoinRoomMsg(NoticeJoinRoomP msg)
         {
+            if (msg.RoomId != _roomId) return;
             var cont = string.Format(ChatManager.Instance.ChatCfg.Cont.Str.JoinInMessage, msg.Name);
             ShowTextTip(cont);
         }
 
         private async void OnNoticeExitMsg(NoticeExitP msg)
         {
+            if (msg.RoomId != _roomId) return;
             var cont = string.Format(ChatManager.Instance.ChatCfg.Cont.Str.ExitMessage, msg.Name);
             ShowTextTip(cont);
         }
