@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace UnityEngine {
@@ -172,7 +173,9 @@ namespace UnityEngine {
     public class RenderTexture : Texture { }
 
     public class Camera : Behaviour {
-        public static Camera main { get; internal set; }
+        // As in Unity: the first enabled camera of an active object tagged "MainCamera".
+        public static Camera main => SceneManagement.SceneManager.Roots().SelectMany(r => r.Tree())
+            .Where(g => g.activeInHierarchy && g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
         public float fieldOfView { get; set; } = 60f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
@@ -219,11 +222,23 @@ namespace UnityEngine {
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo {length = 1f};
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed { get; set; } = 1f;
-        public void SetTrigger(string name) => parameters[name] = true;
-        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetTrigger(string name) { parameters[name] = true; Enter(name); }
+        public void SetBool(string name, bool value) { parameters[name] = value; if (value) Enter(name); }
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void Play(string stateName) { }
+
+        // The animation events of the controller's clips: the trigger (or bool set true) that
+        // starts a state -> "SECONDS:Method", the message its clip sends to the object's behaviours
+        // that long after; "" is the entry state, played each time the object becomes active.
+        // A clip stops when its object goes inactive, and its event with it.
+        public Dictionary<string, string> events = new Dictionary<string, string>();
+
+        internal void Enter(string state) {
+            if (events == null || !events.TryGetValue(state, out var e)) return;
+            var parts = e.Split(':');
+            PlayerLoop.AnimationEvent(this, float.Parse(parts[0], System.Globalization.CultureInfo.InvariantCulture), parts[1]);
+        }
     }
 
     public class Collider : Component {
@@ -234,6 +249,63 @@ namespace UnityEngine {
         public Vector3 center { get; set; }
         public float radius { get; set; }
         public float height { get; set; }
+    }
+
+    // The physics step's triggers, run before Update as in Unity: two capsules of active objects
+    // that overlap, one of them a trigger, send OnTriggerEnter(the other) to the behaviours of
+    // both once as they meet. A capsule runs along its local y axis (a sphere when its height is
+    // at most twice the radius); scale is left out and no Rigidbody is asked for.
+    internal static class Triggers {
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        internal static void Step() {
+            var colliders = SceneManagement.SceneManager.Roots().SelectMany(r => r.Tree()).Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.GetComponents<CapsuleCollider>()).Where(c => c.enabled).ToArray();
+            var now = new HashSet<(Collider, Collider)>();
+            for (var i = 0; i < colliders.Length; i++)
+            for (var j = i + 1; j < colliders.Length; j++)
+                if ((colliders[i].isTrigger || colliders[j].isTrigger) && Overlap(colliders[i], colliders[j])) now.Add((colliders[i], colliders[j]));
+            var entered = now.Where(p => !touching.Contains(p)).ToArray();
+            touching = now;
+            foreach (var (a, b) in entered) {
+                Enter(a, b);
+                Enter(b, a);
+            }
+        }
+
+        static void Enter(Collider self, Collider other) {
+            if (!self.gameObject.activeInHierarchy) return;
+            foreach (var mb in self.gameObject.GetComponents<MonoBehaviour>()) PlayerLoop.Send(mb, "OnTriggerEnter", other);
+        }
+
+        static bool Overlap(CapsuleCollider a, CapsuleCollider b) {
+            Segment(a, out var a0, out var a1);
+            Segment(b, out var b0, out var b1);
+            return Distance(a0, a1, b0, b1) <= a.radius + b.radius;
+        }
+
+        static void Segment(CapsuleCollider c, out Vector3 p0, out Vector3 p1) {
+            var half = Vector3.up * Math.Max(0f, c.height / 2 - c.radius);
+            var m = c.transform.localToWorldMatrix;
+            p0 = m.MultiplyPoint(c.center + half);
+            p1 = m.MultiplyPoint(c.center - half);
+        }
+
+        // The closest distance of two segments.
+        static float Distance(Vector3 p1, Vector3 q1, Vector3 p2, Vector3 q2) {
+            Vector3 d1 = q1 - p1, d2 = q2 - p2, r = p1 - p2;
+            float a = Vector3.Dot(d1, d1), e = Vector3.Dot(d2, d2), f = Vector3.Dot(d2, r), s = 0f, t = 0f;
+            if (a > 1e-6f && e <= 1e-6f) s = Mathf.Clamp01(-Vector3.Dot(d1, r) / a);
+            else if (a <= 1e-6f && e > 1e-6f) t = Mathf.Clamp01(f / e);
+            else if (a > 1e-6f) {
+                float b = Vector3.Dot(d1, d2), c = Vector3.Dot(d1, r), denom = a * e - b * b;
+                s = denom > 1e-6f ? Mathf.Clamp01((b * f - c * e) / denom) : 0f;
+                t = (b * s + f) / e;
+                if (t < 0f) { t = 0f; s = Mathf.Clamp01(-c / a); }
+                else if (t > 1f) { t = 1f; s = Mathf.Clamp01((b - c) / a); }
+            }
+            return (p1 + d1 * s - (p2 + d2 * t)).magnitude;
+        }
     }
     public class Collider2D : Behaviour { }
     public class BoxCollider2D : Collider2D {

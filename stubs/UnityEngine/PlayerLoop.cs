@@ -17,6 +17,7 @@ namespace UnityEngine {
         static readonly MainThreadContext context = new MainThreadContext();
         static readonly List<(Object obj, float at)> toDestroy = new List<(Object, float)>();
         static readonly List<Coroutine> endOfFrame = new List<Coroutine>();
+        static readonly List<(Animator animator, float at, string method)> animationEvents = new List<(Animator, float, string)>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static double lastFrame;
@@ -35,7 +36,7 @@ namespace UnityEngine {
             lastFrame = RealTime;
         }
 
-        // One frame: Start, Update, coroutines, queued continuations, LateUpdate, end of frame,
+        // One frame: Start, the triggers, Update, coroutines, queued continuations, LateUpdate, end of frame,
         // then the objects destroyed in it.
         public static void RunFrame() {
             var now = RealTime;
@@ -52,9 +53,14 @@ namespace UnityEngine {
                     mb.started = true;
                     if (Send(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine);
                 }
+            Triggers.Step();
             foreach (var mb in behaviours)
                 if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) Send(mb, "Update");
             foreach (var c in behaviours.SelectMany(mb => mb.coroutines).ToArray()) c.Resume(false);
+            var due = animationEvents.Where(e => e.at <= Time.time).ToArray();
+            animationEvents.RemoveAll(e => e.at <= Time.time);
+            foreach (var e in due)
+                if (e.animator && e.animator.gameObject.activeInHierarchy) e.animator.gameObject.SendMessage(e.method);
             context.RunQueued();
             SceneManagement.SceneManager.Step();
             foreach (var mb in behaviours)
@@ -156,6 +162,8 @@ namespace UnityEngine {
         internal static void ActivationChanged(GameObject root, bool nowActive) {
             foreach (var go in root.Tree().ToArray()) {
                 if (go.activeInHierarchy != nowActive) continue;
+                if (nowActive) foreach (var a in go.components.OfType<Animator>().ToArray()) a.Enter("");
+                else animationEvents.RemoveAll(e => e.animator.gameObject == go);
                 foreach (var mb in go.components.OfType<MonoBehaviour>().ToArray())
                     if (nowActive) Wake(mb);
                     else Sleep(mb);
@@ -170,6 +178,9 @@ namespace UnityEngine {
                 Send(mb, "OnDisable");
             }
         }
+
+        internal static void AnimationEvent(Animator animator, float after, string method) =>
+            animationEvents.Add((animator, Time.time + after, method));
 
         internal static void DestroyLater(Object obj, float delay) {
             lock (toDestroy) toDestroy.Add((obj, Time.time + delay));

@@ -130,7 +130,7 @@ namespace UnityEngine {
         static Transform Find(string path, Context context) =>
             path == "" ? context.Holder.transform : context.Holder.transform.Find(path) ?? context.Root.transform.Find(path);
 
-        // The JSON of one object: {"name", "active", "components": {type: {member: value}},
+        // The JSON of one object: {"name", "active", "tag", "components": {type: {member: value}},
         // "children": [...]}. Member values are set once the whole tree stands.
         internal static GameObject Build(string name, JObject json, Context context) {
             var go = BuildTree(name, json, context);
@@ -150,6 +150,7 @@ namespace UnityEngine {
             if (json?["children"] is JArray children)
                 foreach (var child in children.OfType<JObject>())
                     BuildTree(null, child, context).transform.SetParent(go.transform, false);
+            if (json?["tag"] is JValue tag) go.tag = (string) tag;
             if (json?["active"] is JValue active) go.SetActive((bool) active);
             return go;
         }

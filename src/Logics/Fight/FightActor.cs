@@ -281,7 +281,7 @@ namespace Logics.Fight {
             ChangeActorState(Death);
         }
 
-        private void CheckEnter() => SkillApplyCheck(x => x.CheckEnd());
+        private void CheckEnter() => SkillApplyCheck(x => x.CheckEnter());
 
         private void CheckHpChange() => SkillApplyCheck(x => x.CheckHpChange());
 

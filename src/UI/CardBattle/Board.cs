@@ -223,7 +223,8 @@ namespace UI.CardBattle
             for (int i = 0; i < args.Length; i++)
             {
                 var item = args[i];
-                if (item == 0) continue;
+                // -1/-2 (max/min) are picked in SelectBoxes, not matched as values here.
+                if (item <= 0) continue;
                 switch (i)
                 {
                     case 0:
@@ -235,13 +236,13 @@ namespace UI.CardBattle
                         }
                         break;
                     case 1:
-                        if (card.Attack != item)
+                        if (card.Health != item)
                         {
                             return false;
                         }
                         break;
                     case 2:
-                        if (card.Health != item)
+                        if (card.Attack != item)
                         {
                             return false;
                         }

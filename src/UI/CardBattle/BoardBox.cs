@@ -159,7 +159,8 @@ namespace UI.CardBattle
                 if (!_isTutoBox) return;
                 manager.ExecuteTutorial();
             }
-            panel.AddSelectedArg(Position, Board.Fighter);
+            // The tutorial's click only runs its script; a real cast would send UseSkillQ.
+            else panel.AddSelectedArg(Position, Board.Fighter);
             manager.Fighters.ForEach(x => x.Board.HideSelected());
             manager.SetCastingCancelBtn(false);
         }

@@ -241,7 +241,7 @@ namespace UI.CardBattle
             }
             if (SelectTargetPanel.isActiveAndEnabled)
             {
-                SelectCardPanel.Hide();
+                SelectTargetPanel.Hide();
             }
         }
 

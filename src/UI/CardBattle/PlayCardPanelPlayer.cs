@@ -191,11 +191,11 @@ namespace UI.CardBattle
                 : NetMsg.UseSKillTime.EnemyRound;
 
             // The result alternates as side flag then argument for each target. The flag is 0 if
-            // the fighter is the offensive side and 1 otherwise. A null fighter is still stored
-            // under its key, so reading fighter.Type on it would throw.
+            // the fighter is the offensive side and 1 otherwise. A pick with no side (a null
+            // fighter) sends its argument alone.
             for (int i = 0; i < Card.Skill.Targets.Length; i++)
             {
-                if (_selectFighters.TryGetValue(i,out var fighter))
+                if (_selectFighters.TryGetValue(i,out var fighter) && fighter != null)
                 {
                     var type = _manager.IsOffensiver(fighter.Type) ? 0 : 1;
                     _selectResult.Add(type);

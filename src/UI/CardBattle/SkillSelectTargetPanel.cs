@@ -162,7 +162,7 @@ namespace UI.CardBattle {
         /// A column is the pair of slots index*2 and index*2+1; column 2 is slots 4 and 5.
         /// </summary>
         private bool IsBoardColEmpty(Board board, int index) {
-            return board.Boxs[index * 2] == null && board.Boxs[index * 2 + 1] == null;
+            return board.Boxs[index * 2].Card == null && board.Boxs[index * 2 + 1].Card == null;
         }
     }
 }

@@ -218,12 +218,12 @@ namespace UI.Fight {
             var player = Player.Instance;
             // Price scales with distance, e.g. distance 250, UnitRange 100, RoamPrice 3 gives
             // floor(7.5) = 7 gold.
-            var needGold = Mathf.FloorToInt(p.Distance / _mapCfg.Cont.UnitRange * _mapCfg.Cont.RoamPrice);
+            var needGold = Mathf.FloorToInt((float)p.Distance / _mapCfg.Cont.UnitRange * _mapCfg.Cont.RoamPrice);
             // Gold is checked and deducted before the request; on failure nothing is sent.
             if(!player.CheckDeductGold(needGold)) return;
             // Travel time in the same units as RoamSpeed, plus NetDelay to allow for latency; the
             // cast truncates the fractional part.
-            var delta = (int)(p.Distance / _mapCfg.Cont.UnitRange * _mapCfg.Cont.RoamSpeed + _mapCfg.Cont.NetDelay);
+            var delta = (int)((float)p.Distance / _mapCfg.Cont.UnitRange * _mapCfg.Cont.RoamSpeed + _mapCfg.Cont.NetDelay);
             player.Map.RoamToTargetReq(p, delta);
         }
         #endregion
@@ -234,7 +234,7 @@ namespace UI.Fight {
             p.UnPack(stream);
             // Same distance pricing as roaming but with FlyPrice; there is no travel time because
             // flying is immediate.
-            var needGold = Mathf.FloorToInt(p.Distance / _mapCfg.Cont.UnitRange * _mapCfg.Cont.FlyPrice);
+            var needGold = Mathf.FloorToInt((float)p.Distance / _mapCfg.Cont.UnitRange * _mapCfg.Cont.FlyPrice);
             var player = Player.Instance;
             if(!player.CheckDeductGold(needGold)) return;
             player.Map.FlyToTargetReq(p);

@@ -93,7 +93,7 @@ namespace UI.Fight
 
         protected override void UpdateUiSp()
         {
-            base.UpdateUiHp();
+            base.UpdateUiSp();
             // Stamina maps to ten cells; for example, 0.37 floors to 3 cells. This assumes the
             // grid has at least ten children.
             int spPos = Mathf.FloorToInt(SpPercent * 10);
