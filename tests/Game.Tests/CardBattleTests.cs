@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -165,6 +166,57 @@ namespace Game.Tests {
             Assert.Matches("Surrender\\s+SurrenderHint\\s+BattleOverPanel(\\s+\\S+)*\\s+DuelCoinText \"\\+25\"", trees[6]);
             Assert.Contains("HomePage", trees[7]);
             Assert.DoesNotContain("\nCardBattle\n", output.Substring(output.LastIndexOf("Canvas\n")));
+        }
+
+        // The names the pick panel offers, box by box.
+        static string[] Picks(string tree) {
+            var panel = tree.Substring(tree.IndexOf("SelectCardPanel", StringComparison.Ordinal));
+            panel = panel.Substring(0, panel.IndexOf("PickTimer", StringComparison.Ordinal));
+            return Regex.Matches(panel, "_nameText \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToArray();
+        }
+
+        [Fact]
+        public void TheOpeningHandSwapsUpToTheLimitAndATurnThatRunsOutWaitsForTheServersAutoFight() {
+            // A Sport deck of six (2 vanguards, 4 guards), so three cards are left to swap with.
+            using var stand = BattleStand();
+            stand.WriteAsset("cfg/cfg_duelcfg", File.ReadAllText(Path.Combine(Start.Repo, "assets", "cfg", "cfg_duelcfg"))
+                .Replace("\"GuardNum\": 1, \"ApCost\": 5", "\"GuardNum\": 4, \"ApCost\": 6"));
+            stand.Servers.Reply(nameof(GetBrandGroupP), "{\"CardIds\": [7, 13, 9, 10, 11, 12]}");
+            var output = Battle(stand, "mulligans", id => {
+                Enter(stand, id);
+                stand.WaitFor("<- ClientOpEndQ");
+                Push<ActionBeginPickP>(stand, $"{{\"TimeStamp\": {Now(30)}}}");
+                stand.WaitFor("<- PickUpQ");
+                Push<ActionPickUpEndP>(stand, "{\"Hand\": [13, 9, 10], \"Deck\": [7, 11, 12]}");
+                Push<ActionTurnBeginP>(stand, "{\"IsOffensive\": true}");
+                Push<ActionEnterTurnP>(stand, $"{{\"TimeStamp\": {Now(3)}}}");
+                // The server ends the turn once its time is out.
+                Thread.Sleep(6500);
+                Push<ActionAutoFightP>(stand, "{}");
+                Push<ActionAutoFightEndP>(stand, "{}");
+            }, "wait 4.1", "tree", "click Pick0", "click Pick1", "tree", "click DoneBtn", "tree", "wait 5.5", "tree", "wait 2.5", "tree");
+            var trees = Trees(output);
+            // One swap (SelectNumLimit 1): the first box shows a card of the deck, the second keeps its card.
+            var offered = Picks(trees[0]);
+            var swapped = Picks(trees[1]);
+            Assert.Equal(3, offered.Length);
+            Assert.DoesNotContain(swapped[0], offered);
+            Assert.Equal(offered.Skip(1), swapped.Skip(1));
+            // Done sends the picks with the deck of three left, and the picks make the hand.
+            Assert.Contains("DoneText \"Waiting\"", trees[2]);
+            Assert.Equal(1, stand.Count("<- PickUpQ"));
+            var player = Side(trees[2], "Player");
+            Assert.Equal(swapped.OrderBy(n => n), Hand(player).Split(',').OrderBy(n => n));
+            Assert.Contains("DeckNum \"3\"", player);
+            // The turn's time ran out: the client sends no end turn and the hand stays playable until the server's auto fight.
+            player = Side(trees[3], "Player");
+            Assert.Equal("Martyr,Striker,Hunter", Hand(player));
+            Assert.Equal(3, Playable(player));
+            Assert.Contains("EndTurnText \"End turn\"", trees[3]);
+            Assert.Equal(0, Playable(Side(trees[4], "Player")));
+            stand.WaitFor("<- ClientOpEndQ", 2);
+            Assert.False(stand.Logged("<- EndFightTurnQ"));
+            Assert.DoesNotContain("[Exception]", output);
         }
 
         [Fact]

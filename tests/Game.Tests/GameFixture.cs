@@ -85,6 +85,9 @@ namespace Game.Tests {
 
         public string Url => $"http://127.0.0.1:{Servers.HttpPort}";
 
+        // Its copy of one assets file (e.g. "cfg/cfg_duelcfg") replaced, for a test of other data.
+        public void WriteAsset(string file, string text) => File.WriteAllText(Path.Combine(Servers.Settings.Assets, file), text);
+
         // An account made through the sign-in service, as the register panel makes it.
         public void CreateAccount(string account, string password) =>
             new System.Net.Http.HttpClient().GetStringAsync(Protocol.HTTP.URL.CreateAccount(Url, account, password)).Wait();
