@@ -28,7 +28,7 @@ namespace Game.Tests {
         public static string NewData() => Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
         // The console commands of the Player's jobs.
-        public static readonly string[] Download = {"wait 2", "click ConfirmButton", "wait 2"};
+        public static readonly string[] Download = {"wait 3", "click ConfirmButton", "wait 3"};
         public const string OpenRegister = "click _registerButton";
         public static string[] Register(string account, string password) => new[] {
             $"type _account {account}", $"type _password {password}", $"type _passwordConfirm {password}", "click _registerButton", "wait 1"
