@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using NetMsg;
 using Xunit;
+using static Game.Tests.Start;
 
 namespace Game.Tests {
     // The dragon app (a dragon's icon on the second home page) and its breed scene: stats, upgrade,
@@ -30,8 +31,6 @@ namespace Game.Tests {
 
         static void HoldEquips(Stand stand, int materials) => stand.Servers.Reply(nameof(GetEquipBagP), $"{{\"Material\": {materials}, \"Equips\": [" +
             "{\"EquipId\": 6, \"CfgId\": 2, \"Level\": 1, \"Attack\": 5}, {\"EquipId\": 7, \"CfgId\": 3, \"Level\": 2, \"Health\": 30, \"IceDef\": 4}]}");
-
-        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         [Fact]
         public void TheSceneShowsTheChosenDragonTheArrowsSwitchAndBackLoadsTheMainScene() {

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using NetMsg;
 using Xunit;
 using Xunit.Abstractions;
+using static Game.Tests.Start;
 
 namespace Game.Tests {
     // The card battle: online matches played by the server's action stream, and the two tutorial quests.
@@ -50,8 +51,6 @@ namespace Game.Tests {
             Push<ActionEnterBattlefieldP>(stand, $"{{\"Enemy\": {{\"PlayerId\": 7, \"Name\": \"Rival\", \"HeadIndex\": 2}}, \"Offensive\": {id}}}");
 
         static void Push<T>(Stand stand, string json) => stand.Servers.Push(typeof(T).Name, json);
-
-        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         // One fighter's part of a battle tree.
         static string Side(string tree, string side) {

@@ -2,18 +2,14 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
+using static Game.Tests.Start;
+using static Game.Tests.ChatTests;
 
 namespace Game.Tests {
     // The chat app's other pages: NPC offline tips and task reminders, contacts, notifications,
     // friends circle, emoji, rooms and bullet comments.
     public class ChatMoreTests {
         const string ChatIcon = "Dock/MyPosition/PageBox[0]/AppBox";
-
-        static void W(Stand stand, string text, int times = 1) => SpinWait.SpinUntil(() => stand.Count(text) >= times, 15000);
-
-        static long Now => System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-
-        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         [Fact]
         public void AnNpcGoesOfflineAfterAChoiceAndTaskMessagesShowTheReminder() {

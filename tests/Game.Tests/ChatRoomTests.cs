@@ -3,17 +3,13 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
+using static Game.Tests.Start;
+using static Game.Tests.ChatTests;
 
 namespace Game.Tests {
     // The chat app's rooms, emoji and bullet comments, opened from the home page's chat icon.
     public class ChatRoomTests {
         const string ChatIcon = "Dock/MyPosition/PageBox[0]/AppBox";
-
-        static void W(Stand stand, string text, int times = 1) => SpinWait.SpinUntil(() => stand.Count(text) >= times, 15000);
-
-        static long Now => System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-
-        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         // The game server stand-in's player id of an account (FNV-1a of its name).
         static ulong PlayerIdOf(string account) {

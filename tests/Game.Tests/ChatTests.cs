@@ -9,9 +9,9 @@ namespace Game.Tests {
     public class ChatTests {
         const string ChatIcon = "Dock/MyPosition/PageBox[0]/AppBox";
 
-        static void W(Stand stand, string text, int times = 1) => SpinWait.SpinUntil(() => stand.Count(text) >= times, 15000);
+        internal static void W(Stand stand, string text, int times = 1) => SpinWait.SpinUntil(() => stand.Count(text) >= times, 15000);
 
-        static long Now => System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        internal static long Now => System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
         const string Contacts = "{\"Contacts\": [{\"Name\": \"Alice\", \"PlayerId\": 42, \"HeadIndex\": 1, \"IsOnline\": true}, {\"Name\": \"Bob\", \"PlayerId\": 43, \"HeadIndex\": 2, \"IsOnline\": true}]}";
 

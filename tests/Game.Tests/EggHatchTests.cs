@@ -6,6 +6,7 @@ using Config.Script;
 using NetMsg;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Start;
 
 namespace Game.Tests {
     // The eggs app (a new role's Eggs icon) and the hatching app: the eggs the server holds,
@@ -40,8 +41,6 @@ namespace Game.Tests {
 
         // Pressing an egg's card opens its buttons; the card hands the release over a button to it.
         static string Press(int egg, string button) => $"drag Grid/EggItem[{egg}] Grid/EggItem[{egg}]/ButtonPanel/{button}";
-
-        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         [Fact]
         public void TheEggListCountsTheEggsAgainstTheLevelsLimitAndPushedEggsJoinIt() {

@@ -46,6 +46,9 @@ namespace Game.Tests {
             return Player(data, stand.Url, Then(Download, Login(account, "pw1234"), Enter, Then(then)));
         }
 
+        // The trees a run printed (`tree`), each from its Canvas on.
+        public static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
+
         public static string[] Then(params object[] parts) =>
             parts.SelectMany(p => p as string[] ?? new[] {(string) p}).ToArray();
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using NetMsg;
 using Xunit;
+using static Game.Tests.Start;
 
 namespace Game.Tests {
     // The music, wallpaper and settings apps of the home page, against the stand-in servers.
@@ -13,8 +14,6 @@ namespace Game.Tests {
         static readonly string[] OpenSettings = {"click Apps/MyPosition/PageBox[4]/AppBox", "wait 1"};
         // The centered cover is drawn on top, the last of its siblings.
         const string CenterCover = "click Covers/MusicCoverItem[2]";
-
-        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         static int Count(string text, string what) => Regex.Matches(text, Regex.Escape(what)).Count;
 

@@ -6,6 +6,7 @@ using Auxiliary.Utils;
 using NetMsg;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Start;
 
 namespace Game.Tests {
     // The phone app, opened from the home page's dock, with the stand-in servers.
@@ -26,8 +27,6 @@ namespace Game.Tests {
 
         static string[] Press(string digits) => digits.Select(d => "click Key" + d).ToArray();
         static string[] Dial(string number) => Press(number).Append("click CallBt").ToArray();
-
-        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         // The texts shown under an object, in order, from one tree.
         static string[] Shown(string tree, string under) {

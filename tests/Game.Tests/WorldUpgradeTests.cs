@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using NetMsg;
 using Xunit;
+using static Game.Tests.Start;
 
 namespace Game.Tests {
     // The parallel world (drift bottles) and the upgrade window, opened from the home page.
@@ -21,8 +22,6 @@ namespace Game.Tests {
             change(info);
             stand.Servers.Reply(nameof(LoginInfoP), info.ToString());
         }
-
-        static string[] Trees(string output) => output.Split("Canvas\n").Skip(1).ToArray();
 
         [Fact]
         public void AMatchedBottleShowsItsSenderAndASignInWritesOneThatStartsBothCoolDowns() {
