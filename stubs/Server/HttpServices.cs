@@ -117,7 +117,7 @@ namespace Server {
                     Files = Directory.GetFiles(d, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
                         .Select(f => new UpdateFile {
                             Name = Path.GetRelativePath(d, f).Replace(Path.DirectorySeparatorChar, '/'),
-                            Size = (int) new FileInfo(f).Length,
+                            Size = Read(f).Length,
                         }).ToArray(),
                 }).ToArray();
             }
@@ -131,7 +131,18 @@ namespace Server {
                 Send(res, 404, "not found");
                 return;
             }
-            Send(res, 200, File.ReadAllBytes(full), "application/octet-stream");
+            Send(res, 200, Read(full), "application/octet-stream");
+        }
+
+        /// <summary>An asset's bytes; cfg_logincfg hands out this service's own sign-in address.</summary>
+        private byte[] Read(string file) {
+            byte[] body = File.ReadAllBytes(file);
+            if (Path.GetFileName(file) != "cfg_logincfg") {
+                return body;
+            }
+            JObject cfg = JObject.Parse(Encoding.UTF8.GetString(body));
+            cfg["logincfg"]["AccountUrl"] = string.Format("http://127.0.0.1:{0}", Port);
+            return Encoding.UTF8.GetBytes(cfg.ToString());
         }
 
         private void Upload(HttpListenerRequest req) {

@@ -110,7 +110,16 @@ namespace UnityEngine {
             return "";
         }
 
+        // Text into an InputField, or the option of a Dropdown shown with that text.
         static string Type(GameObject target, string text) {
+            var drop = target.GetComponent<Dropdown>();
+            if (drop != null) {
+                var option = drop.options.FindIndex(o => o.text == text);
+                if (option < 0) throw new ArgumentException(target.name + " has no option " + text);
+                Handle(drop, d => d.value = option);
+                PlayerLoop.RunFrame();
+                return "";
+            }
             var input = target.GetComponent<InputField>() ?? throw new ArgumentException(target.name + " has no InputField");
             Handle(input, i => {
                 i.text = text;

@@ -73,7 +73,8 @@ namespace Game.Tests {
                 "click FightBtn", "tree", "click RightArrow", "tree", "click LeftArrow",
                 "drag Cards/Card1 DeckItems", "drag Cards/Card3 DeckItems", "drag Cards/Card2 DeckItems", "tree",
                 "click Types/Guard", "click Aps/Ap1", "tree", "drag Cards/Card0 DeckItems", "tree",
-                "click DeckEditItem[2]", "tree", "key Escape", "wait 0.2");
+                "click DeckEditItem[2]", "tree", "type DeckSelect Deck 2", "wait 0.5", "drag Cards/Card0 DeckItems", "tree",
+                "type DeckSelect Deck 1", "wait 0.2", "tree", "key Escape", "wait 0.2");
             var trees = output.Split("Canvas\n").Skip(1).ToArray();
             string Deck(int i) => string.Join(",", Regex.Matches(trees[i], "CardName \"([^\"]*)\"").Select(m => m.Groups[1].Value.Replace("\\n", "")));
             string Shown(int i) => string.Join(",", Regex.Matches(trees[i], "_nameText \"([^\"]*)\"").Select(m => m.Groups[1].Value));
@@ -93,9 +94,13 @@ namespace Game.Tests {
             Assert.Equal("Knight,Wall,Healer", Deck(5));
             Assert.Equal("Knight,Wall", Deck(6));
             Assert.Equal("Healer", Shown(6));
-            // Only the changed group is saved, when the editor hides.
-            stand.WaitFor("<- SetBrandGroupQ");
-            Assert.Equal(1, stand.Count("<- SetBrandGroupQ"));
+            // The second group is fetched and edited apart from the first.
+            Assert.Equal("Knight,Healer", Deck(7));
+            Assert.Equal("Knight,Wall", Deck(8));
+            Assert.Equal(2, stand.Count("<- GetBrandGroupQ"));
+            // Only the changed groups are saved, when the editor hides.
+            stand.WaitFor("<- SetBrandGroupQ", 2);
+            Assert.Equal(2, stand.Count("<- SetBrandGroupQ"));
         }
 
         [Fact]

@@ -71,7 +71,7 @@ namespace Game.Tests {
         public readonly Server.Servers Servers;
         readonly ConcurrentQueue<string> log = new ConcurrentQueue<string>();
 
-        // It hands out a copy of assets/ whose sign-in address is its own.
+        // It hands out a copy of assets/, which a test may change (WriteAsset).
         public Stand(int gamePort = 0) {
             var assets = Start.NewData();
             foreach (var file in Directory.GetFiles(Path.Combine(Start.Repo, "assets"), "*", SearchOption.AllDirectories)) {
@@ -82,8 +82,6 @@ namespace Game.Tests {
             Servers = new Server.Servers(new Server.Settings {Assets = assets, HttpPort = 0, GamePort = gamePort, Uploads = Start.NewData()})
                 {Log = log.Enqueue};
             Servers.Start();
-            var loginCfg = Path.Combine(assets, "cfg", "cfg_logincfg");
-            File.WriteAllText(loginCfg, File.ReadAllText(loginCfg).Replace("http://127.0.0.1:5080", Url));
         }
 
         public string Url => $"http://127.0.0.1:{Servers.HttpPort}";

@@ -26,8 +26,10 @@ namespace Game.Tests {
             using var stand = new Stand();
             var output = Start.Home(stand, Start.NewData(), "windows",
                 "click Apps/MyPosition/PageBox[4]/AppBox", "wait 0.5", "click SetHead", "key Escape", "tree",
-                "click Apps/MyPosition/PageBox[4]/AppBox", "wait 0.5", "tree");
+                "click Apps/MyPosition/PageBox[4]/AppBox", "wait 0.5", "tree", "key Escape", "click Apps/MyPosition/PageBox[0]/AppBox", "wait 2");
             var trees = output.Split("Canvas\n").Skip(1).ToArray();
+            // The map opens on the server's default fighters, sending the map to the Android host.
+            Assert.Contains("[Android] com.talverex.onepercent.MainActivity.receiveMsg(0 ", output);
             Assert.DoesNotContain("SetManager", trees[^2]);
             Assert.Contains("HomePage", trees[^2]);
             Assert.Contains("HeadPage", trees[^1]);
@@ -59,7 +61,7 @@ namespace Game.Tests {
             var run = Task.Run(() => Start.Home(stand, Start.NewData(), "callee", "wait 2", "tree", "click HangUpButton", "wait 0.5"));
             stand.WaitFor("-> LoginInfoP", 2);
             Thread.Sleep(1000);
-            stand.Servers.Push(nameof(NoticeCallP), "{\"Summary\": {\"PlayerId\": 42, \"Name\": \"Alice\", \"HeadIndex\": 1}}");
+            stand.Servers.Push(nameof(NoticeCallP), "{\"Summary\": {\"PlayerId\": 42, \"Name\": \"Alice\", \"HeadIndex\": 3}}");
             Assert.Contains("Name \"Alice\"", run.Result);
             Assert.Contains("PhoneNumber \"42\"", run.Result);
             stand.WaitFor("<- ReplyCallQ");

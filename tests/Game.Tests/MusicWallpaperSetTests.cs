@@ -97,7 +97,7 @@ namespace Game.Tests {
                 "click SetHead", "tree", "click HeadItem[2]", "click SureBt", "wait 0.5", "tree", "click QuitBt", "wait 2", "tree");
             var trees = Trees(output);
             Assert.Matches("NameInput \\[settings\\]\\s+IDText \"\\d+\"", trees[0]);
-            Assert.Equal(3, Count(trees[1], "HeadItem"));
+            Assert.Equal(4, Count(trees[1], "HeadItem"));
             Assert.DoesNotContain("HeadPage", trees[2]);
             Assert.Contains("_loginButton", trees[3]);
             Assert.DoesNotContain("SetManager", trees[3]);
