@@ -132,17 +132,15 @@ namespace UI.Chats
         {
             for (int i = 1; i <= _maxEmoji; i++)
             {
-                var item = _chatPanel.EmojiFreeList.Alloc();
-                item.transform.SetParent(_gridTransform, false);
-
                 // Emoji IDs start at 1, so page 2 with 24 per page covers IDs 25 to 48.
                 var emojiIndex = (PageIndex - 1) * _maxEmoji + i;
-                // On the last page the loop stops at the first ID past the config length, so that
-                // slot has already been allocated but is not filled.
                 if (emojiIndex > _emojiCfgs.Cont.Length)
                 {
                     return;
                 }
+                var item = _chatPanel.EmojiFreeList.Alloc();
+                item.transform.SetParent(_gridTransform, false);
+
                 var cfg = _emojiCfgs.Cont[emojiIndex];
                 item.Display(this, cfg.Picture, emojiIndex);
             }

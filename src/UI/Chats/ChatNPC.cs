@@ -392,6 +392,8 @@ namespace UI.Chats
         NpcChatHeadDialogItem GetNpcDialogItem(bool isNotInLoad = true)
         {
             var item = _npcFreeUsedList.Alloc();
+            var cfg = ChatManager.Instance.NpcCfg.Cont[(int)_chatNpcInfo.NpcId];
+            item.SetRoleInfo(ChatManager.Instance.GetHeadSprite(cfg.Head), cfg.Name);
             item.gameObject.SetActive(true);
             if (isNotInLoad)
             {

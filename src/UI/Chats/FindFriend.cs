@@ -53,7 +53,7 @@ namespace UI.Chats
 
             FindIdInput.onValueChanged.AddListener(OnInput);
             FriendGo.GetComponent<Button>().AddListener(OnFindClick);
-            AddFriendButton.GetComponentInChildren<Button>().AddListener(OnAddFriendClick);
+            AddFriendButton.GetComponentInChildren<Button>(true).AddListener(OnAddFriendClick);
         }
 
         public override void Show()

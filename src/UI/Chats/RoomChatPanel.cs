@@ -177,7 +177,7 @@ namespace UI.Chats
             {
                 // The outcome is reported by the server's AddContactP reply, which
                 // AddContactCallBack turns into a message.
-                await Player.Instance.Phone.AddContactAsync(playerId);
+                AddContactCallBack(await Player.Instance.Phone.AddContactAsync(playerId));
             }
         }
         private void AddContactCallBack(IUnPackable ipackable)
