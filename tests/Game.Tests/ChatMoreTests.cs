@@ -18,7 +18,7 @@ namespace Game.Tests {
             stand.Servers.Reply("MakeChoseP", "{\"Result\": \"Success\", \"Next\": 3}");
             var run = Task.Run(() => Start.Home(stand, Start.NewData(), "npcoff",
                 "click " + ChatIcon, "wait 2.5", "click Grid/RecentContactItem[1]", "wait 1.5",
-                "click ChooseL", "wait 0.9", "tree", "wait 1.5", "tree"));
+                "click ChooseL", "wait 0.9", "tree", "wait 1.5", "tree", "wait 1", "tree"));
             W(stand, "<- ReqSyncRoomLastChatQ");
             stand.Servers.Push("NoticeSyncNpcLastChatP", $"{{\"NpcId\": 103, \"QuestionId\": 2, \"Chose\": \"None\", \"Time\": {Now}}}");
             W(stand, "<- MakeChoseQ");
@@ -31,6 +31,8 @@ namespace Game.Tests {
             Assert.Matches("TaskReminder\\(Clone\\)\\s+ObjTip\\s+TipTop \"Task done: Win a duel\"\\s+TipBot \"Collect your reward\"", trees[0]);
             // A second later she is back online.
             Assert.Matches("Text \"Zoe is offline now\"\\s+TextTipItem\\(Clone\\)\\s+Text \"Zoe is online\"", trees[1]);
+            // Then her last question (3) with its choices.
+            Assert.Matches("Text \"Zoe is online\"(\\s+\\S+)+\\s+Content \"See you\"(\\s+\\S+)+\\s+ChooseL\\s+Text \"Bye Zoe\"", trees[2]);
         }
 
         const string Contacts = "{\"Contacts\": [{\"Name\": \"Alice\", \"PlayerId\": 42, \"HeadIndex\": 1, \"IsOnline\": true}, {\"Name\": \"Bob\", \"PlayerId\": 43, \"HeadIndex\": 2, \"IsOnline\": true}]}";
@@ -46,7 +48,8 @@ namespace Game.Tests {
                 "click " + ChatIcon, "wait 1", "click ContactsTab", "wait 1", "tree",
                 "click Content/ContactsItem[0]", "click ContactsItem[0]/SendBt", "wait 1", "tree", "key Escape", "wait 0.5",
                 "click Content/ContactsItem[1]", "click ContactsItem[1]/DeleteBt", "wait 0.5", "tree", "click Buttons/Ok", "wait 1", "tree",
-                "click FindFriendBt", "wait 0.5", "type FindIdInput 77", "click FriendGo", "wait 1", "tree", "click AddBt", "wait 1");
+                "click FindFriendBt", "wait 0.5", "tree", "type FindIdInput 77", "click FriendGo", "wait 1", "tree", "click AddBt", "wait 1",
+                "type FindIdInput " + ChatRoomTests.PlayerIdOf("contacts"), "click FriendGo", "wait 1", "click AddBt", "wait 0.5", "tree");
             var trees = Trees(output);
             // The friends and "n/max" (2 of LevelContactsNum at the app's level).
             Assert.Matches("ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Alice\"\\s+ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Bob\"", trees[0]);
@@ -59,10 +62,14 @@ namespace Game.Tests {
             stand.WaitFor("<- DeleteContactQ");
             Assert.DoesNotContain("Name \"Bob\"", trees[3]);
             Assert.Contains("Name \"Alice\"", trees[3]);
-            // Find by id shows the found player; Add sends AddContactQ.
+            // Find by id shows the found player (no Add before a search); Add sends AddContactQ.
+            Assert.DoesNotContain("AddFriendButton", trees[4]);
             stand.WaitFor("<- SearchByIdQ");
-            Assert.Matches("AddFriendButton\\s+Head\\s+Name \"Carl\"", trees[4]);
+            Assert.Matches("AddFriendButton\\s+Head\\s+Name \"Carl\"", trees[5]);
             stand.WaitFor("<- AddContactQ");
+            // One's own id is refused without a request.
+            Assert.Contains("Text \"You cannot add yourself\"", trees[6]);
+            Assert.Equal(1, stand.Count("<- AddContactQ"));
         }
 
         [Fact]
@@ -72,7 +79,7 @@ namespace Game.Tests {
             stand.Servers.Reply("LoginInfoP", "{\"Head\": 1, \"Gold\": 1000, \"Diamond\": 100, \"Stamina\": 100, \"GuideProcess\": 3, \"AppSetInfo\": {\"SystemLevel\": 1, \"Apps\": [{\"AppId\": 1, \"CfgId\": 1, \"Params\": [], \"Level\": 1}, {\"AppId\": 2, \"CfgId\": 2, \"Params\": [], \"Level\": 1}, {\"AppId\": 3, \"CfgId\": 3, \"Params\": [], \"Level\": 1}, {\"AppId\": 4, \"CfgId\": 4, \"Params\": [], \"Level\": 1}, {\"AppId\": 5, \"CfgId\": 5, \"Params\": [], \"Level\": 1}, {\"AppId\": 6, \"CfgId\": 6, \"Params\": [], \"Level\": 1}, {\"AppId\": 8, \"CfgId\": 8, \"Params\": [], \"Level\": 1}, {\"AppId\": 9, \"CfgId\": 9, \"Params\": [], \"Level\": 1}, {\"AppId\": 10, \"CfgId\": 10, \"Params\": [], \"Level\": 1}, {\"AppId\": 11, \"CfgId\": 11, \"Params\": [], \"Level\": 1}, {\"AppId\": 12, \"CfgId\": 12, \"Params\": [], \"Level\": 1}, {\"AppId\": 13, \"CfgId\": 13, \"Params\": [], \"Level\": 1}]}}");
             stand.Servers.Reply("GetPhoneP", Contacts);
             stand.Servers.Reply("GetRoomInviteInfoP", "{\"InviteInfos\": [{\"PlayerId\": 42, \"RoomId\": 7, \"Head\": 1, \"Name\": \"Fans\"}, {\"PlayerId\": 43, \"RoomId\": 8, \"Head\": 2, \"Name\": \"Gamers\"}]}");
-            stand.Servers.Reply("GetPhoneReqListP", "{\"ReqList\": [{\"Name\": \"Dan\", \"PlayerId\": 50, \"HeadIndex\": 1, \"State\": \"ReqReceive\"}, {\"Name\": \"Eve\", \"PlayerId\": 51, \"HeadIndex\": 2, \"State\": \"ReqReceive\"}]}");
+            stand.Servers.Reply("GetPhoneReqListP", "{\"ReqList\": [{\"Name\": \"Dan\", \"PlayerId\": 50, \"HeadIndex\": 1, \"State\": \"ReqReceive\"}, {\"Name\": \"Eve\", \"PlayerId\": 51, \"HeadIndex\": 2, \"State\": \"ReqReceive\"}, {\"Name\": \"Fay\", \"PlayerId\": 52, \"HeadIndex\": 2, \"State\": \"ReqSend\"}]}");
             stand.Servers.Reply("RepAddContactRepP", "{\"Result\": \"Success\"}");
             stand.Servers.Reply("JoinRoomP", "{\"Result\": \"Success\"}");
             stand.Servers.Reply("GetRoomInfoP", "{\"Info\": {\"RoomId\": 7, \"Head\": 1, \"Name\": \"Fans\"}}");
@@ -82,8 +89,11 @@ namespace Game.Tests {
                 "click NotificationItem[1]/Bt2", "wait 1", "tree"));
             var trees = Trees(run.Result);
             // The guide's NPC request, two room invites (inviter's text from StringCfg.SystemJoinRoom),
-            // two friend requests, in this order.
+            // the friend requests, in this order.
             Assert.Matches("Name \"Zoe\"\\s+Des \"wants to be your friend\"(\\s+\\S+)+\\s+Name \"Fans\"(\\s+\\S+)+\\s+Name \"Gamers\"(\\s+\\S+)+\\s+Label \"Refuse\"\\s+Bt2\\s+Label \"Accept\"(\\s+\\S+)+\\s+Name \"Dan\"(\\s+\\S+)+\\s+Name \"Eve\"", trees[0]);
+            // Each row shows only its own buttons: one for the guide's, none for a sent request.
+            Assert.Matches("Name \"Zoe\"\\s+Des \"wants to be your friend\"\\s+Date \\S+\\s+Time \\S+\\s+Bt1\\s+Label \"Accept\"\\s+NotificationItem", trees[0]);
+            Assert.Matches("Name \"Fay\"\\s+Des \"Friend request sent\"\\s+Date \\S+\\s+Time \"[^\"]*\"(?!\\s+Bt)", trees[0]);
             // Accepting Zoe adds her (AddChatNpcQ) and moves the guide on; the room refusal, Dan's
             // acceptance and Eve's refusal each answer the server and drop the buttons.
             stand.WaitFor("<- AddChatNpcQ");

@@ -12,7 +12,7 @@ namespace Game.Tests {
         const string ChatIcon = "Dock/MyPosition/PageBox[0]/AppBox";
 
         // The game server stand-in's player id of an account (FNV-1a of its name).
-        static ulong PlayerIdOf(string account) {
+        internal static ulong PlayerIdOf(string account) {
             uint h = 2166136261;
             foreach (var b in System.Text.Encoding.UTF8.GetBytes(account)) h = (h ^ b) * 16777619;
             return 100000UL + h;
@@ -73,7 +73,7 @@ namespace Game.Tests {
             var run = Task.Run(() => Start.Home(stand, Start.NewData(), "roomchat",
                 "click " + ChatIcon, "wait 1.5", "click Grid/RecentContactItem[1]", "wait 1", "click RoomChatPanel/SendBt", "wait 0.3",
                 "type RoomChatPanel/Input hi all", "click RoomChatPanel/SendBt", "wait 1.5", "tree",
-                "click HeadDialogItemL[1]/Head", "wait 0.5", "tree", "click Buttons/Ok", "wait 0.5",
+                "click HeadDialogItemL[1]/Head", "wait 0.5", "tree", "click Buttons/Ok", "wait 0.5", "tree", "click MessageBox",
                 "key Escape", "wait 1", "click ContactsTab", "wait 0.5", "click ChatsTab", "wait 1.5", "tree",
                 "click Grid/RecentContactItem[1]", "wait 1", "tree", "key Escape", "wait 1", "click ContactsTab", "wait 0.5", "click ChatsTab", "wait 1.5", "tree"));
             W(stand, "<- ReqSyncRoomLastChatQ");
@@ -103,12 +103,14 @@ namespace Game.Tests {
             // After the empty-send warning, a member's head still offers to add them.
             Assert.Matches("Text \"Add as a friend\\?\"\\s+Buttons\\s+Ok", trees[1]);
             stand.WaitFor("<- AddContactQ");
+            // The server's reply (Success) shows as its message.
+            Assert.Contains("Text \"" + new Config.Script.StringCfg().ReqSend + "\"", trees[2]);
             // On close the room's last line is its recent-chat row; room 8 keeps its own.
-            Assert.Matches("Name \"Fans\"\\s+RoomTimer\\s+LastMsg \"hi all\"", trees[2]);
-            Assert.Matches("Name \"Gamers\"\\s+RoomTimer\\s+LastMsg \"other room\"", trees[2]);
+            Assert.Matches("Name \"Fans\"\\s+RoomTimer\\s+LastMsg \"hi all\"", trees[3]);
+            Assert.Matches("Name \"Gamers\"\\s+RoomTimer\\s+LastMsg \"other room\"", trees[3]);
             // Room 8 opened and closed without a message leaves its row as it was.
-            Assert.Matches("TitleArea\\s+Name \"Gamers\"", trees[3]);
-            Assert.Matches("Name \"Gamers\"\\s+RoomTimer\\s+LastMsg \"other room\"", trees[4]);
+            Assert.Matches("TitleArea\\s+Name \"Gamers\"", trees[4]);
+            Assert.Matches("Name \"Gamers\"\\s+RoomTimer\\s+LastMsg \"other room\"", trees[5]);
             Assert.DoesNotContain("[Exception]", output);
         }
 
@@ -190,8 +192,8 @@ namespace Game.Tests {
                 "click " + ChatIcon, "wait 1", "click ContactsTab", "wait 1", "click Content/ContactsItem[0]", "click ContactsItem[0]/SendBt", "wait 1",
                 "click EmojiBt", "wait 0.5", "tree", "click Grid/EmojiItem[1]", "wait 1", "tree", "key Escape", "wait 0.5");
             var trees = Trees(output);
-            // The panel's first page holds the configured emoji.
-            Assert.Matches("ChatEmojiPanel\\s+Grid\\s+EmojiItem\\(Clone\\)\\s+EmojiItem\\(Clone\\)\\s+EmojiItem\\(Clone\\)", trees[0]);
+            // The panel's first page holds the configured emoji and no blank slot.
+            Assert.Matches("ChatEmojiPanel\\s+Grid\\s+EmojiItem\\(Clone\\)\\s+EmojiItem\\(Clone\\)\\s+EmojiItem\\(Clone\\)\\s+Points", trees[0]);
             // The pick goes out as "#emoji_002" and shows as the player's picture line; the panel closes.
             stand.WaitFor("<- SendChatInfoQ");
             Assert.Matches("HeadDialogItemR\\(Clone\\)\\s+Head\\s+Name \"emoji\"\\s+Bubble\\s+Picture", trees[1]);
@@ -292,6 +294,9 @@ namespace Game.Tests {
             Assert.Matches("Name \"Zoe\"\\s+RoomTimer\\s+LastMsg \"Are you new here\\?\"(\\s+\\S+)+\\s+Name \"Leo\"\\s+RoomTimer\\s+LastMsg \"Sure\"", trees[0]);
             // Leo's shows his past answer only and saves nothing of Zoe's.
             Assert.Matches("TitleArea\\s+Name \"Leo\"(\\s+\\S+)+\\s+Content \"Sure\"", trees[1]);
+            // Zoe's pooled bubbles come back under Leo's name.
+            Assert.Matches("NpcChatHeadDialogItemL\\(Clone\\)\\s+Head\\s+Name \"Leo\"", trees[1]);
+            Assert.DoesNotContain("Zoe", trees[1]);
             Assert.Matches("Name \"Leo\"\\s+RoomTimer\\s+LastMsg \"Sure\"", trees[2]);
         }
     }
