@@ -100,7 +100,7 @@ namespace Game.Tests {
         [Fact]
         public void AnNpcsNumberPlaysItsLineOffersTwoRepliesAndGoesOnAsTheServerSays() {
             using var stand = new Stand();
-            stand.Servers.Reply(nameof(GetNpcChatInfoP), "{\"Infos\": [{\"NpcId\": 101, \"Choses\": [{\"QuestionId\": 1}]}, {\"NpcId\": 102, \"Choses\": [{\"QuestionId\": 2}]}]}");
+            stand.Servers.Reply(nameof(GetNpcChatInfoP), "{\"Infos\": [{\"NpcId\": 101, \"Choses\": [{\"QuestionId\": 1}]}, {\"NpcId\": 102, \"Choses\": [{\"QuestionId\": 3}]}]}");
             stand.Servers.Reply(nameof(MakeChoseP), "{\"Result\": \"Success\", \"Next\": 2}");
             var run = Task.Run(() => Home(stand, "npccall", OpenPhone, "wait 0.5",
                 Dial("102"), "wait 0.3", "tree", "wait 2.2", "tree",
