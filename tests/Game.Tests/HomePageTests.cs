@@ -24,7 +24,8 @@ namespace Game.Tests {
         [Fact]
         public void AnIconOpensItsWindowOnceAndEscapeGoesBackHome() {
             using var stand = new Stand();
-            var output = Start.Home(stand, Start.NewData(), "windows",
+            // A short drag from a dock icon leaves the icons clickable.
+            var output = Start.Home(stand, Start.NewData(), "windows", "drag Dock/MyPosition/PageBox[1]/AppBox Dock/MyPosition/PageBox[0]",
                 "click Apps/MyPosition/PageBox[4]/AppBox", "wait 0.5", "click SetHead", "key Escape", "tree",
                 "click Apps/MyPosition/PageBox[4]/AppBox", "wait 0.5", "tree");
             var trees = output.Split("Canvas\n").Skip(1).ToArray();

@@ -228,8 +228,7 @@ namespace UI.HomePages
                 }
                 case HomePage.MenuState.Slide:
                 {
-                    if (_isCanSlide)
-                        homePage.OnEndDragSp(eventData);
+                    homePage.OnEndDragSp(eventData);
                     break;
                 }
             }
