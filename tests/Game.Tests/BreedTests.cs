@@ -43,6 +43,8 @@ namespace Game.Tests {
             Assert.Matches("EquipBt\\s+Icon\\s+Lv \"Lv.1\"\\s+Name \"Iron Scale\"", trees[0]);
             Assert.Matches("DragonMod\\s+dragon_ice\\(Clone\\)\\s+Left\\s+HudongBt", trees[1]);
             Assert.Matches("PropertyPanel\\s+Name \"Ice Dragon\"\\s+Attr\\s+Level \"1\"", trees[1]);
+            Assert.Matches("Title\\s+ChangeNameBt\\s+Name \"Ice Dragon\"", trees[1]);
+            Assert.Matches("EquipBt\\s+Add\\s+Lv\\s+Name\\s+Desc \"Equip\"", trees[1]);
             Assert.Contains("Ice \"+10%\"", trees[1]);
             Assert.Contains("HomePage", trees[^1]);
             Assert.DoesNotContain("BreedManager", trees[^1]);
@@ -87,8 +89,8 @@ namespace Game.Tests {
             const string Feed = "click FoodBt";
             var output = Run(stand, "feeder", 1000, Feed, "wait 0.3", "tree", Feed, "tree", "click MessageBox",
                 "click Cake/Box0/FoodItem", Feed, "tree", "click Fruit/Box0/FoodItem", Feed, "tree",
-                "click Sugar/Box0/FoodItem", Feed, "click Fruit/Box1/FoodItem", Feed, "key Escape", "click Right", "click Left", "tree",
-                "click Right", Feed, "wait 0.3", "click Fruit/Box0/FoodItem", Feed, "tree", "key Escape", "click Left", "click Right", "tree");
+                "click Sugar/Box0/FoodItem", Feed, "click Fruit/Box1/FoodItem", Feed, "key Escape", "tree",
+                "click Right", Feed, "wait 0.3", "click Fruit/Box0/FoodItem", Feed, "tree", "key Escape", "tree");
             var trees = Trees(output);
             Assert.Matches("Cake\\s+Des\\s+Box0\\s+Shadow\\s+FoodItem\\(Clone\\)\\s+Icon\\s+Count \"2\"\\s+Box1\\s+Box2\\s+" +
                 "Fruit\\s+Des\\s+Box0\\s+Shadow\\s+FoodItem\\(Clone\\)\\s+Icon\\s+Count \"2\"\\s+Box1\\s+Shadow\\s+FoodItem\\(Clone\\)\\s+Icon\\s+Count \"1\"\\s+Box2\\s+" +
@@ -121,7 +123,7 @@ namespace Game.Tests {
             var run = Task.Run(() => Run(stand, "smith", 1000, "click EquipBt", "wait 0.5", "click List/EquipItem[0]", "tree",
                 "click List/EquipItem[1]", "click List/EquipItem[1]/ButtonPanel/Upgrade", "wait 0.3", "tree",
                 "click List/EquipItem[0]", "click List/EquipItem[0]/ButtonPanel/Upgrade", "wait 1", "tree",
-                "click List/EquipItem[1]", "click List/EquipItem[1]/ButtonPanel/Equip", "tree",
+                "click List/EquipItem[2]", "click List/EquipItem[2]/ButtonPanel/Equip", "tree",
                 "click List/EquipItem[2]", "click List/EquipItem[2]/ButtonPanel/Resolve", "tree", "click Sure",
                 "key Escape", "click EquipBt", "wait 0.3", "tree", "key Escape", "click RetureBt", "wait 1", "tree"));
             stand.WaitFor("<- DragonEquipUpgradeQ");
@@ -130,10 +132,13 @@ namespace Game.Tests {
             // The worn Iron Scale comes first; its buttons leave out Wear.
             Assert.Matches("List\\s+EquipItem\\(Clone\\)(\\s+\\S+)\\s+Name \"Iron Scale\"(\\s+\\S+)+\\s+Worn \"Worn\"(\\s+\\S+){3}\\s+ButtonPanel\\s+Upgrade\\s+Label \"Upgrade\"\\s+Resolve\\s+Label \"Dismantle\"\\s+" +
                 "EquipItem\\(Clone\\)(\\s+\\S+)\\s+Name \"Fang Blade\"(\\s+\\S+)+\\s+Name \"Frost Shield\"", trees[0]);
-            Assert.Matches("Name \"Fang Blade\"\\s+Lv \"Lv.2\"\\s+Des \"[^\"]*\"\\s+Attack \"战斗力\\+8\"(\\s+\\S+)+\\s+Coin \"600\"", trees[1]);
+            Assert.Matches("Name \"Fang Blade\"\\s+Lv \"Lv.2\"\\s+Des \"[^\"]*\"\\s+Attack \"战斗力\\+8\"\\s+Property\\s+" +
+                "Materials \"<color=#ADFF6BFF>20</color>（当前<color=#ADFF6BFF>30</color>）\"\\s+GetMaterials \"10\"(\\s+\\S+)+\\s+Coin \"600\"", trees[1]);
             Assert.Matches("Name \"Iron Scale\"\\s+Lv \"Lv.2\"\\s+Des \"[^\"]*\"\\s+Attack \"生命上限\\+30\"", trees[2]);
-            // Wearing the Fang Blade takes the Iron Scale off into the bag, last.
-            Assert.Matches("List\\s+EquipItem\\(Clone\\)(\\s+\\S+)\\s+Name \"Fang Blade\"(\\s+\\S+)+\\s+Worn \"Worn\"(\\s+\\S+)+\\s+Name \"Frost Shield\"(\\s+\\S+)+\\s+Name \"Iron Scale\"", trees[3]);
+            // Wearing the Frost Shield takes the Iron Scale off into the bag, last, in the shield's
+            // row without its ice text.
+            Assert.Matches("List\\s+EquipItem\\(Clone\\)(\\s+\\S+)\\s+Name \"Frost Shield\"(\\s+\\S+)+\\s+Worn \"Worn\"(\\s+\\S+)+\\s+Name \"Fang Blade\"(\\s+\\S+)+\\s+" +
+                "Name \"Iron Scale\"\\s+Lv \"[^\"]*\"\\s+Des \"[^\"]*\"\\s+Attack \"[^\"]*\"\\s+Property\\s+Materials", trees[3]);
             Assert.Matches("Title \"Dismantle\"\\s+Equip(\\s+\\S+)+\\s+Count \"10\"", trees[4]);
             // 40 materials - 10 - 10 for the upgrades + 10 for the level 2 Iron Scale.
             Assert.DoesNotContain("Iron Scale", trees[5]);

@@ -269,6 +269,7 @@ namespace UI.Breed
             RefreshDragonModel();
 			RefreshEquipBox();
 		    PropertyPanel.Refresh();
+			UpdateBgAndTitle();
 		}
 
 		void RefeshDragonSwitchArrow(Dragon[] dragons)
@@ -315,10 +316,13 @@ namespace UI.Breed
 
 		void RefreshEquipBox()
 		{
-			// An EquipId of 0 means nothing is equipped; the box keeps whatever state it already
-			// shows.
+			// An EquipId of 0 means nothing is equipped; the box goes back to its empty state.
 			if (DragonInfo.Equip.EquipId == 0)
 			{
+				_equipImage.gameObject.SetActive(false);
+				_equipLvlText.text = _equipNameText.text = string.Empty;
+				_addEquipImage.gameObject.SetActive(true);
+				_equipBtnDesc.gameObject.SetActive(true);
 				return;
 			}
 			var cfg = EquipCfgs.Cont[(int)DragonInfo.Equip.CfgId];

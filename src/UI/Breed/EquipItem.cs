@@ -75,12 +75,6 @@ namespace UI.Breed
             EquipDesText.text = equipCfg.Description;
             EquipNameText.text = equipCfg.Name;
             EquipIcon.sprite = _manager.EquipAsset.LoadAsset<Sprite>(equipCfg.Icon);
-            // Cost config is indexed by the current level, so every level below full needs an
-            // entry.
-            EquipCostCfg equipCostCfg = _manager.EquipCostCfgs.Cont[(int)EquipInfo.Level];
-            // Format arguments are required materials first, then the materials the player owns.
-            MaterialsCount.text = string.Format(strCfg.EquipMaterials, equipCostCfg.UpgradeMatCount, Player.Instance.Equip.Materials);
-            GetMaterialsCountText.text = equipCostCfg.ResolveCount.ToString();
             RefreshMutable();
         }
 
@@ -88,6 +82,12 @@ namespace UI.Breed
         {
             StringCfg strCfg = _manager.StringCfgs.Cont;
             EquipCfg equipCfg = _manager.EquipCfgs.Cont[(int)EquipInfo.CfgId];
+            // Cost config is indexed by the current level, so every level below full needs an
+            // entry.
+            EquipCostCfg equipCostCfg = _manager.EquipCostCfgs.Cont[(int)EquipInfo.Level];
+            // Format arguments are required materials first, then the materials the player owns.
+            MaterialsCount.text = string.Format(strCfg.EquipMaterials, equipCostCfg.UpgradeMatCount, Player.Instance.Equip.Materials);
+            GetMaterialsCountText.text = equipCostCfg.ResolveCount.ToString();
             RefreshMainAttr(EquipInfo, equipCfg, strCfg);
             RefreshEquipAttr(EquipInfo);
             EquipLvText.text = string.Format(strCfg.EquipLv, EquipInfo.Level);
@@ -133,6 +133,7 @@ namespace UI.Breed
         {
             DragonShareCfg dragonShareCfg = _manager.DragonShareCfg.Cont;
             StringCfg stringCfg = _manager.StringCfgs.Cont;
+            PropertyText.text = string.Empty;
             // Walks Ice through Poison in enum order and shows only the first element with nonzero
             // defence, so one element line is shown at most.
             for (DragonAttribute type = DragonAttribute.Ice; type <= DragonAttribute.Poison; ++type)

@@ -211,7 +211,7 @@ namespace UI.Breed
                 dragonInfo.ModifyFriendship(foodCfg.FriendInc);
             }
             _lastSelectedFood.RefreshCount();
-            _propertyPanel.RefreshBaseProperty();
+            _propertyPanel.Refresh();
         }
         /// <summary>
         /// 喂食特效
