@@ -185,7 +185,7 @@ namespace Game.Tests {
             var run = Task.Run(() => Home(stand, "talker", OpenPhone, "wait 0.5",
                 Dial("43"), "wait 1", "tree", "drag VoiceButton VoiceButton 1.5", "wait 0.2", "tree",
                 "click VoiceButton", "wait 0.3", "tree", "click MessageBox", "wait 2.5", "tree",
-                "click LeftPlayDialogVoice", "wait 0.3", "click HangUpButton", "wait 0.3", "tree", "wait 1.5", "tree"));
+                "click LeftPlayDialogVoice", "wait 0.3", "click HangUpButton", "wait 0.9", "tree", "wait 0.9", "tree"));
             stand.WaitFor("<- CallPlayerQ");
             Thread.Sleep(300);
             stand.Servers.Push(nameof(NoticeReplyCallP), "{\"Accept\": true}");
@@ -242,7 +242,7 @@ namespace Game.Tests {
             Assert.Equal("Choose a question", offered[0]);
             Assert.All(offered.Skip(1), q => Assert.Contains(q, answers.Keys));
             Assert.Equal(new[] {offered[1]}, Shown(trees[1], "Content"));
-            Assert.Equal("Waiting for the answer", Shown(trees[1], "LightningRound")[0]);
+            Assert.Equal(new[] {"Waiting for the answer"}, Shown(trees[1], "LightningRound"));
             var next = Shown(trees[2], "LightningRound");
             Assert.Equal(new[] {offered[1], answers[offered[1]][1]}, Shown(trees[2], "Content"));
             var talk = Shown(trees[3], "Content");
@@ -251,7 +251,7 @@ namespace Game.Tests {
             Assert.Equal(answers[talk[2]][0], talk[3]);
             Assert.DoesNotContain("LightningRound", trees[3]);
 
-            Assert.Equal("Waiting for a question", Shown(trees[4], "LightningRound")[0]);
+            Assert.Equal(new[] {"Waiting for a question"}, Shown(trees[4], "LightningRound"));
             Assert.Equal(new[] {"Sea or hills?", "Sea or hills?", "Sea", "Hills"}, Shown(trees[5], "LightningRound").Prepend(Shown(trees[5], "Content").Single()));
             talk = Shown(trees[6], "Content");
             Assert.Equal(new[] {"Sea or hills?", "Hills", "Day or night?"}, talk.Take(3));

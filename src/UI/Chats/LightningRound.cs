@@ -91,6 +91,7 @@ namespace UI.Chats
         {
             _currIdList.Clear();
             _contentText.text = _phoneCfg.Cont.PleseChose;
+            _buttonsBg.SetActive(true); // shown first: SetText finds a label only on a shown button
             for (int i = 0; i < _chooseButtons.Length; i++)
             {
                 Button btn = _chooseButtons[i];
@@ -108,7 +109,6 @@ namespace UI.Chats
         private void StartAskTimer()
         {
             RightTextInputShow();
-            _buttonsBg.SetActive(true);
             _rightTimerTweener = _rightTimerImg.DOFillAmount(1f, _phoneCfg.Cont.LightningRoundInterval).OnComplete(
                 () =>
                 {
@@ -185,6 +185,7 @@ namespace UI.Chats
             RightTextShow(cfg.Question);
             // Each button shows the answer with the same index, so the config needs at least as
             // many answers as there are buttons.
+            _buttonsBg.SetActive(true); // shown first: SetText finds a label only on a shown button
             for (int i = 0; i < _chooseButtons.Length; i++)
             {
                 var btn = _chooseButtons[i];
@@ -199,7 +200,6 @@ namespace UI.Chats
         private void StartAnswerTimer()
         {
             LeftTextInputShow();
-            _buttonsBg.SetActive(true);
             _leftTimerTweener = _leftTimerImg.DOFillAmount(1f, _phoneCfg.Cont.LightningRoundInterval).OnComplete(
                 () =>
                 {

@@ -256,6 +256,7 @@ namespace UI.Phones
         }
         void OnHangUpCall()
         {
+            StopAllCoroutines(); // the call timer would overwrite the stop text
             // Color takes 0..1 floats, so 195 and 255 both saturate to 1; the text is shown as
             // full red.
             CallTime.color = new Color(195, 0, 0, 255);
