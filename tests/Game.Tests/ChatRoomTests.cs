@@ -122,7 +122,7 @@ namespace Game.Tests {
             stand.Servers.Reply("BuyTimeP", "{\"Result\": \"Success\"}");
             stand.Servers.Reply("GetPhoneP", Contacts);
             var run = Task.Run(() => Start.Home(stand, Start.NewData(), "owner", Start.Then(OpenSettings, "tree",
-                "type NameInput Fan Club", "type DescInput Only fans", "click HeadBt", "wait 0.5", "click HeadListPanel/Grid/GroupHeadItem[1]",
+                "type NameInput Fan Club", "type DescInput Only fans", "type TypeDropdown Cartoon", "click HeadBt", "wait 0.5", "click HeadListPanel/Grid/GroupHeadItem[1]",
                 "click Labels/GroupLabelItem", "wait 0.5", "click LabelListPanel/GroupLabelItem[1]", "click CloseLabelBt", "wait 0.5", "tree",
                 "key Escape", "wait 1", "click GroupSetBt", "wait 1", "tree", "click AddTimeBt", "wait 1", "tree",
                 "click InviteBt", "wait 1", "click InviteFriendItem[0]/InviteBt", "wait 0.5", "tree")));
@@ -135,8 +135,8 @@ namespace Game.Tests {
                            "RoomTimer \"00:59 h\"\\s+DiamondImg\\s+DiamondTxt \"10\"", trees[0]);
             // A tag picked in the tag panel shows once it closes.
             Assert.Matches("NameInput \\[Fan Club\\](\\s+\\S+)+\\s+DescInput \\[Only fans\\](\\s+\\S+)+\\s+Labels\\s+GroupLabelItem\\(Clone\\)\\s+Text \"Music\"", trees[1]);
-            // Closing sends what changed (head, tags; description, name) and keeps it.
-            Assert.Equal(2, stand.Count("<- ChangeRoomNumOptionQ"));
+            // Closing sends what changed (head, type, tags; description, name) and keeps it.
+            Assert.Equal(3, stand.Count("<- ChangeRoomNumOptionQ"));
             Assert.Equal(2, stand.Count("<- ChangeRoomStrOptionQ"));
             Assert.Matches("NameInput \\[Fan Club\\](\\s+\\S+)+\\s+DescInput \\[Only fans\\](\\s+\\S+)+\\s+Text \"Music\"", trees[2]);
             // Buying time takes its price from the player's money and asks the server.

@@ -185,7 +185,7 @@ namespace Game.Tests {
             var run = Task.Run(() => Home(stand, "talker", OpenPhone, "wait 0.5",
                 Dial("43"), "wait 1", "tree", "drag VoiceButton VoiceButton 1.5", "wait 0.2", "tree",
                 "click VoiceButton", "wait 0.3", "tree", "click MessageBox", "wait 2.5", "tree",
-                "click LeftPlayDialogVoice", "wait 0.3", "click HangUpButton", "wait 0.9", "tree", "wait 0.9", "tree"));
+                "click LeftPlayDialogVoice", "wait 0.3", "click HangUpButton", "wait 0.8", "tree", "wait 1", "tree"));
             stand.WaitFor("<- CallPlayerQ");
             Thread.Sleep(300);
             stand.Servers.Push(nameof(NoticeReplyCallP), "{\"Accept\": true}");
