@@ -117,13 +117,14 @@ namespace Game.Tests {
         public void TheFightIsLostWhenTheTimeRunsOutOrTheDragonDies() {
             using var stand = Stand(4, 30);
             var output = Start.Home(stand, Start.NewData(), "loser", OpenMap, "wait 2", Host("4 1 ."), "wait 2.5", "tree", "wait 14.5", "tree",
-                "click Continue", "wait 1.5", Host("4 2 ."), "wait 2.5", "send M TuHuo", "wait 4", "tree");
+                "click Continue", "wait 1.5", Host("5 1 8 ."), Host("4 2 ."), "wait 2.5", Shoot, "wait 2.5", "send M TuHuo", "wait 2", "send M TuHuo", "wait 4", "tree");
             var trees = Trees(output);
             // The skill adds 4 s to the 10 s of a fight.
             Assert.Contains("_fightTimer \"14\"", trees[0]);
             Assert.Contains("Result \"You lost\"", trees[1]);
             Assert.Contains("_hpText \"30/200\"", trees[1]);
-            Assert.Contains("_hpText \"0/200\"", trees[2]);
+            // The ice dragon (Attack 30) in the centre: its shot hits, two of the monster's kill it.
+            Assert.Matches("_monsterHpText \"170/200\"[\\s\\S]*\\s_hpText \"0/90\"[\\s\\S]*\\s_dragonNameText \"Ice Dragon\"", trees[2]);
             Assert.Contains("Result \"You lost\"", trees[2]);
             Assert.Equal(0, stand.Count("<- GetMonsterRewardQ"));
         }
