@@ -330,6 +330,7 @@ namespace Game.Tests {
             Assert.Equal("0,2", Boxes(Side(trees[3], "Enemy"), "Aimed"));
             Assert.Equal("2", Boxes(Side(trees[3], "Enemy"), "TutoArrow(Clone)"));
             Assert.Equal("0", Boxes(Side(trees[4], "Enemy"), "BoardCard(Clone)"));
+            Assert.Equal("", Boxes(Side(trees[4], "Enemy"), "Aimed"));
             Assert.Contains("Title \"Skills\"", trees[4]);
             Assert.Equal("1,2,5", Boxes(Side(trees[5], "Player"), "BoardCard(Clone)"));
             Assert.Matches("EndTurnBtn\\s+EndTurnText \"End turn\"\\s+TutoHand\\(Clone\\)", trees[5]);
@@ -340,6 +341,7 @@ namespace Game.Tests {
             stand.WaitFor("<- UpgradeCardProgressQ");
             Assert.False(stand.Logged("<- UseSkillQ"));
             Assert.False(stand.Logged("<- PutOnQ"));
+            Assert.DoesNotContain("[Exception]", output);
             // Continue goes back to the main scene, where the duel app shows again.
             Assert.Contains("DuelManager", trees[8]);
             Assert.DoesNotContain("\nCardBattle\n", trees[8]);
@@ -370,11 +372,13 @@ namespace Game.Tests {
             Assert.Equal("Striker", Hand(Side(trees[2], "Player")));
             var enemy = Side(trees[3], "Enemy");
             Assert.Equal("0", Boxes(enemy, "BoardCard(Clone)"));
+            Assert.Equal("", Boxes(enemy, "Aimed"));
             Assert.Equal("0,1,0", Crystals(enemy));
             Assert.Equal("1,2,2", Crystals(Side(trees[3], "Player")));
             Assert.Contains("BattleOverPanel", trees[3]);
             Assert.False(stand.Logged("<- UpgradeCardProgressQ"));
             Assert.False(stand.Logged("<- UseSkillQ"));
+            Assert.DoesNotContain("[Exception]", output);
         }
     }
 }

@@ -363,8 +363,8 @@ namespace UI.CardBattle
         {
             gameObject.SetActive(false);
             transform.SetParent(null, false);
-            BoardBox = null;
             _animController.OnRecycle();
+            BoardBox = null;
         }
 
         public void Dispose()

@@ -253,6 +253,7 @@ namespace UI.CardBattle
         {
             _sleepAnimObj.SetActive(false);
             _replaceAnimObj.SetActive(false);
+            if (_hurtLargeTweener != null) RewindHurtTween();
 
             //缓存buff特效
             foreach (var buff in _buffObjects)
