@@ -24,11 +24,11 @@ namespace Game.Tests {
 
         static long Now(int seconds) => DateTimeOffset.UtcNow.ToUnixTimeSeconds() + seconds;
 
-        // Owned cards 7-13 (see cfg_cardcfgs); the first group is a Sport deck of Squire, Martyr and Striker.
+        // Owned cards 7-13 (see cfg_cardcfgs); the first group is a Sport deck of Squire, Martyr, Striker and Hunter.
         static Stand BattleStand() {
             var stand = new Stand();
             stand.Servers.Reply(nameof(GetCardInfoP), "{\"Deck\": [7, 8, 9, 10, 11, 12, 13], \"GroupNum\": 1, \"Progress\": \"Advanced\"}");
-            stand.Servers.Reply(nameof(GetBrandGroupP), "{\"CardIds\": [7, 13, 9]}");
+            stand.Servers.Reply(nameof(GetBrandGroupP), "{\"CardIds\": [7, 13, 9, 10]}");
             return stand;
         }
 
@@ -134,9 +134,8 @@ namespace Game.Tests {
             Assert.Matches("ComeOnAnim\\s+EnemyName \"Rival\"\\s+EnemyPortrait\\s+PlayerName \"fighters\"", trees[0]);
             Assert.Contains("OffensiveText \"You go first\"", trees[1]);
             Assert.Contains("Name \"Rival\"", Side(trees[1], "Enemy"));
-            // The pick phase offers the whole drawn deck; done sends the picks, the server's pick-end replaces the hand.
-            Assert.Equal("Martyr,Squire,Striker", string.Join(",", Regex.Matches(trees[2].Substring(trees[2].IndexOf("SelectCardPanel")), "_nameText \"([^\"]*)\"")
-                .Select(m => m.Groups[1].Value).OrderBy(n => n)));
+            // The pick phase offers three cards of the deck; done sends the picks, the server's pick-end replaces the hand.
+            Assert.Equal(3, Picks(trees[2]).Intersect(new[] {"Hunter", "Martyr", "Squire", "Striker"}).Count());
             Assert.Contains("DoneText \"Waiting\"", trees[3]);
             Assert.True(stand.Logged("<- PickUpQ"));
             var player = Side(trees[4], "Player");
@@ -176,11 +175,9 @@ namespace Game.Tests {
 
         [Fact]
         public void TheOpeningHandSwapsUpToTheLimitAndATurnThatRunsOutWaitsForTheServersAutoFight() {
-            // A Sport deck of six (2 vanguards, 4 guards), so three cards are left to swap with.
+            // The shipped Sport deck of four (2 vanguards, 2 guards) of cards 1-6, so one card is left to swap with.
             using var stand = BattleStand();
-            stand.WriteAsset("cfg/cfg_duelcfg", File.ReadAllText(Path.Combine(Start.Repo, "assets", "cfg", "cfg_duelcfg"))
-                .Replace("\"GuardNum\": 1, \"ApCost\": 5", "\"GuardNum\": 4, \"ApCost\": 6"));
-            stand.Servers.Reply(nameof(GetBrandGroupP), "{\"CardIds\": [7, 13, 9, 10, 11, 12]}");
+            stand.Servers.Reply(nameof(GetBrandGroupP), "{\"CardIds\": [1, 5, 2, 6]}");
             var output = Battle(stand, "mulligans", id => {
                 Enter(stand, id);
                 stand.WaitFor("<- ClientOpEndQ");
@@ -201,12 +198,12 @@ namespace Game.Tests {
             Assert.Equal(3, offered.Length);
             Assert.DoesNotContain(swapped[0], offered);
             Assert.Equal(offered.Skip(1), swapped.Skip(1));
-            // Done sends the picks with the deck of three left, and the picks make the hand.
+            // Done sends the picks with the deck of one left, and the picks make the hand.
             Assert.Contains("DoneText \"Waiting\"", trees[2]);
             Assert.Equal(1, stand.Count("<- PickUpQ"));
             var player = Side(trees[2], "Player");
             Assert.Equal(swapped.OrderBy(n => n), Hand(player).Split(',').OrderBy(n => n));
-            Assert.Contains("DeckNum \"3\"", player);
+            Assert.Contains("DeckNum \"1\"", player);
             // The turn's time ran out: the client sends no end turn and the hand stays playable until the server's auto fight.
             player = Side(trees[3], "Player");
             Assert.Equal("Martyr,Striker,Hunter", Hand(player));
@@ -225,7 +222,7 @@ namespace Game.Tests {
             var output = Battle(stand, "players", id => {
                 Enter(stand, id);
                 stand.WaitFor("<- ClientOpEndQ");
-                Push<ActionPickUpEndP>(stand, "{\"Hand\": [7, 13, 9, 10, 11, 12], \"Deck\": [8]}");
+                Push<ActionPickUpEndP>(stand, "{\"Hand\": [7, 13, 1, 10, 11, 12], \"Deck\": [8]}");
                 Push<ActionPickUpEP>(stand, "{\"Number\": 3}");
                 Push<ActionPutOnP>(stand, "{\"IsOffensive\": false, \"Position\": 0, \"CardId\": 13}");
                 Push<ActionPutOnP>(stand, "{\"IsOffensive\": false, \"Position\": 1, \"CardId\": 9}");
@@ -237,7 +234,7 @@ namespace Game.Tests {
                 stand.WaitFor("<- PutOnQ", 2);
                 Thread.Sleep(300);
                 stand.Servers.Reply(nameof(PutOnP), "{}");
-                var puts = new[] {(3, 9), (4, 10), (5, 11), (1, 12)};
+                var puts = new[] {(3, 1), (4, 10), (5, 11), (1, 12)};
                 for (var i = 0; i < puts.Length; i++) {
                     stand.WaitFor("<- PutOnQ", 3 + i);
                     Push<ActionPutOnP>(stand, $"{{\"IsOffensive\": true, \"Position\": {puts[i].Item1}, \"CardId\": {puts[i].Item2}}}");
@@ -254,11 +251,11 @@ namespace Game.Tests {
             // A vanguard's box and the enemy board take no drop; a refused put brings the card back with the hint.
             var player = Side(trees[0], "Player");
             Assert.Equal("0", Boxes(player, "BoardCard(Clone)"));
-            Assert.Equal("Martyr,Striker,Hunter,Sweeper,Storm", Hand(player));
+            Assert.Equal("Martyr,Knight,Hunter,Sweeper,Storm", Hand(player));
             Assert.Contains("HintText \"Not enough AP\"", trees[0]);
             Assert.Equal("0,1", Boxes(Side(trees[0], "Enemy"), "BoardCard(Clone)"));
             // A manual skill on entering: the cast panel, then the enemy cards to pick from.
-            Assert.Matches("PlayCardPanelPlayer\\s+Panel\\s+Card(\\s+\\S+)*\\s+_nameText \"Striker\"(\\s+\\S+)*\\s+CancelBtn\\s+ConfirmBtn", trees[1]);
+            Assert.Matches("PlayCardPanelPlayer\\s+Panel\\s+Card(\\s+\\S+)*\\s+_nameText \"Knight\"(\\s+\\S+)*\\s+CancelBtn\\s+ConfirmBtn", trees[1]);
             Assert.Equal("0,1", Boxes(Side(trees[2], "Enemy"), "Aimed"));
             Assert.Contains("CastingCancelBtn", trees[2]);
             // Args [0, 0, -1]: the enemy card of the highest attack only.

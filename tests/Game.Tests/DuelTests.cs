@@ -58,7 +58,7 @@ namespace Game.Tests {
         }
 
         // Owned cards 1-6 (see cfg_cardcfgs), two groups, the first holding the Knight (vanguard, 1 AP);
-        // a Sport deck takes 2 vanguards and 1 guard within 5 AP (cfg_duelcfg).
+        // a Sport deck takes 2 vanguards and 2 guards within 5 AP (cfg_duelcfg).
         static Stand DeckStand() {
             var stand = new Stand();
             stand.Servers.Reply(nameof(GetCardInfoP), "{\"Deck\": [1, 2, 3, 4, 5, 6], \"GroupNum\": 2, \"Progress\": \"Advanced\"}");
@@ -101,8 +101,8 @@ namespace Game.Tests {
         [Fact]
         public void FightSavesTheDeckAndMatchesUntilTheFirstActionMessageEntersTheBattle() {
             using var stand = DeckStand();
-            stand.Servers.Reply(nameof(GetBrandGroupP), "{\"CardIds\": [1, 3]}");
-            var run = Task.Run(() => Duel(stand, "matchers", "click SportBtn", "wait 0.5", "drag Cards/Card1 DeckItems",
+            stand.Servers.Reply(nameof(GetBrandGroupP), "{\"CardIds\": [1, 5, 6]}");
+            var run = Task.Run(() => Duel(stand, "matchers", "click SportBtn", "wait 0.5", "drag Cards/Card0 DeckItems",
                 "click FightBtn", "tree", "wait 2.5", "tree", "click CancelBtn", "wait 1.5", "tree", "click FightBtn", "wait 1.5", "wait 2", "tree"));
             stand.WaitFor("<- CancelMatchSignQ");
             // An action message after the match was cancelled starts no battle.
