@@ -71,23 +71,14 @@ namespace Game.Tests {
         public readonly Server.Servers Servers;
         readonly ConcurrentQueue<string> log = new ConcurrentQueue<string>();
 
-        // It hands out a copy of assets/, which a test may change (WriteAsset).
+        // It hands out assets/.
         public Stand(int gamePort = 0) {
-            var assets = Start.NewData();
-            foreach (var file in Directory.GetFiles(Path.Combine(Start.Repo, "assets"), "*", SearchOption.AllDirectories)) {
-                var copy = Path.Combine(assets, Path.GetRelativePath(Path.Combine(Start.Repo, "assets"), file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            Servers = new Server.Servers(new Server.Settings {Assets = assets, HttpPort = 0, GamePort = gamePort, Uploads = Start.NewData()})
+            Servers = new Server.Servers(new Server.Settings {Assets = Path.Combine(Start.Repo, "assets"), HttpPort = 0, GamePort = gamePort, Uploads = Start.NewData()})
                 {Log = log.Enqueue};
             Servers.Start();
         }
 
         public string Url => $"http://127.0.0.1:{Servers.HttpPort}";
-
-        // Its copy of one assets file (e.g. "cfg/cfg_duelcfg") replaced, for a test of other data.
-        public void WriteAsset(string file, string text) => File.WriteAllText(Path.Combine(Servers.Settings.Assets, file), text);
 
         // An account made through the sign-in service, as the register panel makes it.
         public void CreateAccount(string account, string password) =>
