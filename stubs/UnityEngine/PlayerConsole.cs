@@ -117,14 +117,13 @@ namespace UnityEngine {
                 var option = drop.options.FindIndex(o => o.text == text);
                 if (option < 0) throw new ArgumentException(target.name + " has no option " + text);
                 Handle(drop, d => d.value = option);
-                PlayerLoop.RunFrame();
-                return "";
+            } else {
+                var input = target.GetComponent<InputField>() ?? throw new ArgumentException(target.name + " has no InputField");
+                Handle(input, i => {
+                    i.text = text;
+                    i.onEndEdit.Invoke(text);
+                });
             }
-            var input = target.GetComponent<InputField>() ?? throw new ArgumentException(target.name + " has no InputField");
-            Handle(input, i => {
-                i.text = text;
-                i.onEndEdit.Invoke(text);
-            });
             PlayerLoop.RunFrame();
             return "";
         }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -52,6 +51,16 @@ namespace Game.Tests {
 
         static void Push<T>(Stand stand, string json) => stand.Servers.Push(typeof(T).Name, json);
 
+        // Enters, picks the opening hand of Martyr, Striker and Hunter over that deck, and begins the player's turn.
+        static void Pick(Stand stand, ulong id, string deck) {
+            Enter(stand, id);
+            stand.WaitFor("<- ClientOpEndQ");
+            Push<ActionBeginPickP>(stand, $"{{\"TimeStamp\": {Now(30)}}}");
+            stand.WaitFor("<- PickUpQ");
+            Push<ActionPickUpEndP>(stand, $"{{\"Hand\": [13, 9, 10], \"Deck\": [{deck}]}}");
+            Push<ActionTurnBeginP>(stand, "{\"IsOffensive\": true}");
+        }
+
         // One fighter's part of a battle tree.
         static string Side(string tree, string side) {
             var start = tree.IndexOf($"\n  {side}\n", StringComparison.Ordinal);
@@ -88,12 +97,7 @@ namespace Game.Tests {
         public void AMatchEntersPicksThePlayersHandAndPlaysTurnsOfAutoFightUntilTheResult() {
             using var stand = BattleStand();
             var output = Battle(stand, "fighters", id => {
-                Enter(stand, id);
-                stand.WaitFor("<- ClientOpEndQ");
-                Push<ActionBeginPickP>(stand, $"{{\"TimeStamp\": {Now(30)}}}");
-                stand.WaitFor("<- PickUpQ");
-                Push<ActionPickUpEndP>(stand, "{\"Hand\": [13, 9, 10], \"Deck\": [7, 8, 11, 12]}");
-                Push<ActionTurnBeginP>(stand, "{\"IsOffensive\": true}");
+                Pick(stand, id, "7, 8, 11, 12");
                 Push<ActionPickUpSP>(stand, "{\"Picks\": [8]}");
                 Push<ActionPutOnP>(stand, "{\"IsOffensive\": true, \"Position\": 0, \"CardId\": 7}");
                 Push<ActionPutOnP>(stand, "{\"IsOffensive\": true, \"Position\": 4, \"CardId\": 8}");
@@ -179,12 +183,7 @@ namespace Game.Tests {
             using var stand = BattleStand();
             stand.Servers.Reply(nameof(GetBrandGroupP), "{\"CardIds\": [1, 5, 2, 6]}");
             var output = Battle(stand, "mulligans", id => {
-                Enter(stand, id);
-                stand.WaitFor("<- ClientOpEndQ");
-                Push<ActionBeginPickP>(stand, $"{{\"TimeStamp\": {Now(30)}}}");
-                stand.WaitFor("<- PickUpQ");
-                Push<ActionPickUpEndP>(stand, "{\"Hand\": [13, 9, 10], \"Deck\": [7, 11, 12]}");
-                Push<ActionTurnBeginP>(stand, "{\"IsOffensive\": true}");
+                Pick(stand, id, "7, 11, 12");
                 Push<ActionEnterTurnP>(stand, $"{{\"TimeStamp\": {Now(3)}}}");
                 // The server ends the turn once its time is out.
                 Thread.Sleep(6500);
