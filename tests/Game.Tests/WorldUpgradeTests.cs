@@ -97,7 +97,7 @@ namespace Game.Tests {
             stand.Servers.Reply(nameof(GetTasksP), "{\"Tasks\": [{\"TaskId\": 7, \"CfgId\": 1}]}");
             var run = Task.Run(() => Run(stand, "climber", Upgrade, "wait 0.3", "tree", "wait 2", "tree", "click MaskButton", "tree",
                 "wait 1", "key Escape", Upgrade, "wait 2", "tree", "quit"));
-            stand.WaitFor("<- GetTasksQ");
+            stand.WaitFor("-> GetTasksP"); // pushed after the list, which would otherwise replace them
             stand.Servers.Push(nameof(CompleteTaskP), "{\"TaskId\": 7}");
             stand.Servers.Push(nameof(NewTaskP), "{\"TaskId\": 8, \"CfgId\": 2}");
             var output = run.Result;
