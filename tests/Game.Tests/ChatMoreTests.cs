@@ -14,14 +14,19 @@ namespace Game.Tests {
         [Fact]
         public void AnNpcGoesOfflineAfterAChoiceAndTaskMessagesShowTheReminder() {
             using var stand = new Stand();
-            stand.Servers.Reply("GetNpcChatInfoP", $"{{\"Infos\": [{{\"NpcId\": 103, \"Restring\": 0, \"Choses\": [{{\"Time\": {Now}, \"QuestionId\": 1, \"Chose\": \"Left\"}}, {{\"Time\": {Now}, \"QuestionId\": 2, \"Chose\": \"None\"}}]}}]}}");
+            stand.Servers.Reply("GetNpcChatInfoP", $"{{\"Infos\": [{{\"NpcId\": 103, \"Restring\": 0, \"Choses\": [{{\"Time\": {Now}, \"QuestionId\": 1, \"Chose\": \"Left\"}}, {{\"Time\": {Now}, \"QuestionId\": 2, \"Chose\": \"None\"}}]}}, " +
+                $"{{\"NpcId\": 101, \"Restring\": 0, \"Choses\": [{{\"Time\": {Now}, \"QuestionId\": 3, \"Chose\": \"None\"}}]}}]}}");
             stand.Servers.Reply("MakeChoseP", "{\"Result\": \"Success\", \"Next\": 3}");
             var run = Task.Run(() => Start.Home(stand, Start.NewData(), "npcoff",
                 "click " + ChatIcon, "wait 2.5", "click Grid/RecentContactItem[1]", "wait 1.5",
-                "click ChooseL", "wait 0.9", "tree", "wait 1.5", "tree", "wait 1", "tree"));
+                "click ChooseL", "wait 0.9", "tree", "wait 1.5", "tree", "wait 1", "tree",
+                "click ChooseL", "wait 1", "click MessageBox/Background", "wait 0.5", "key Escape", "wait 1.5",
+                "click Grid/RecentContactItem[2]", "wait 2", "click ChooseL", "click ChooseL", "wait 1", "tree"));
             W(stand, "<- ReqSyncRoomLastChatQ");
             stand.Servers.Push("NoticeSyncNpcLastChatP", $"{{\"NpcId\": 103, \"QuestionId\": 2, \"Chose\": \"None\", \"Time\": {Now}}}");
+            stand.Servers.Push("NoticeSyncNpcLastChatP", $"{{\"NpcId\": 101, \"QuestionId\": 3, \"Chose\": \"None\", \"Time\": {Now - 60}}}");
             W(stand, "<- MakeChoseQ");
+            stand.Servers.Reply("MakeChoseP", "{\"Result\": \"End\"}");
             Thread.Sleep(300);
             stand.Servers.Push("CompleteTaskP", "{\"TaskId\": 7, \"CfgId\": 2}");
             var trees = Trees(run.Result);
@@ -33,6 +38,10 @@ namespace Game.Tests {
             Assert.Matches("Text \"Zoe is offline now\"\\s+TextTipItem\\(Clone\\)\\s+Text \"Zoe is online\"", trees[1]);
             // Then her last question (3) with its choices.
             Assert.Matches("Text \"Zoe is online\"(\\s+\\S+)+\\s+Content \"See you\"(\\s+\\S+)+\\s+ChooseL\\s+Text \"Bye Zoe\"", trees[2]);
+            // Her story ends on "Bye Zoe"; Mia's chat then takes the pooled player bubbles, and one of
+            // two taps on her choice is sent.
+            Assert.Matches("TitleArea\\s+Name \"Mia\"(\\s+\\S+)+\\s+Content \"Good night\"", trees[3]);
+            Assert.Equal(3, stand.Count("<- MakeChoseQ"));
         }
 
         const string Contacts = "{\"Contacts\": [{\"Name\": \"Alice\", \"PlayerId\": 42, \"HeadIndex\": 1, \"IsOnline\": true}, {\"Name\": \"Bob\", \"PlayerId\": 43, \"HeadIndex\": 2, \"IsOnline\": true}]}";

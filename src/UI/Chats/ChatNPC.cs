@@ -232,6 +232,9 @@ namespace UI.Chats
 
             var content = _contentCfg[id];
             var item = GetPlayerDialogItem();
+            // The choice buttons are re-enabled with each question's bubble, pooled or new.
+            ChooseBtL.SetEnable(true);
+            ChooseBtR.SetEnable(true);
             // The bar is reset to the origin before the slide-in, so an earlier slide-out does not
             // leave it off screen.
             ChooseBarRT.gameObject.SetActive(true);
@@ -352,12 +355,10 @@ namespace UI.Chats
         }
 
         /// <summary>
-        /// Pool factory for player bubbles. The choice buttons are re-enabled here.
+        /// Pool factory for player bubbles.
         /// </summary>
         NpcChatHeadDialogItem CreatePlayerDialogItem()
         {
-            ChooseBtL.SetEnable(true);
-            ChooseBtR.SetEnable(true);
             var mgr = ChatManager.Instance;
             var player = Player.Instance;
             var item = Object.Instantiate(mgr.UIAsset.LoadAsset<GameObject>("NpcChatHeadDialogItemR"))
