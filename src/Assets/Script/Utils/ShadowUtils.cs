@@ -79,7 +79,7 @@ namespace Assets.Script.Utils
                 {
                     zMax = v.z;
                 }
-                else if (v.z < zMin)
+                if (v.z < zMin)
                 {
                     zMin = v.z;
                 }
@@ -102,14 +102,14 @@ namespace Assets.Script.Utils
         {
             lightCamera.transform.position = b.center;
             Matrix4x4 trans2 = lightCamera.transform.worldToLocalMatrix;
-            Vector4 A = trans2 * new Vector3(b.max.x, b.max.y, b.max.z);
-            Vector4 B = trans2 * new Vector3(b.max.x, b.min.y, b.max.z);
-            Vector4 C = trans2 * new Vector3(b.max.x, b.max.y, b.min.z);
-            Vector4 D = trans2 * new Vector3(b.min.x, b.max.y, b.max.z);
-            Vector4 E = trans2 * new Vector3(b.min.x, b.min.y, b.min.z);
-            Vector4 F = trans2 * new Vector3(b.min.x, b.max.y, b.min.z);
-            Vector4 G = trans2 * new Vector3(b.min.x, b.min.y, b.max.z);
-            Vector4 H = trans2 * new Vector3(b.max.x, b.min.y, b.min.z);
+            Vector4 A = trans2.MultiplyPoint3x4(new Vector3(b.max.x, b.max.y, b.max.z));
+            Vector4 B = trans2.MultiplyPoint3x4(new Vector3(b.max.x, b.min.y, b.max.z));
+            Vector4 C = trans2.MultiplyPoint3x4(new Vector3(b.max.x, b.max.y, b.min.z));
+            Vector4 D = trans2.MultiplyPoint3x4(new Vector3(b.min.x, b.max.y, b.max.z));
+            Vector4 E = trans2.MultiplyPoint3x4(new Vector3(b.min.x, b.min.y, b.min.z));
+            Vector4 F = trans2.MultiplyPoint3x4(new Vector3(b.min.x, b.max.y, b.min.z));
+            Vector4 G = trans2.MultiplyPoint3x4(new Vector3(b.min.x, b.min.y, b.max.z));
+            Vector4 H = trans2.MultiplyPoint3x4(new Vector3(b.max.x, b.min.y, b.min.z));
 
             _vList.Clear();
             _vList.Add(A);
@@ -141,7 +141,7 @@ namespace Assets.Script.Utils
                 {
                     zMax = v.z;
                 }
-                else if (v.z < zMin)
+                if (v.z < zMin)
                 {
                     zMin = v.z;
                 }
