@@ -41,9 +41,14 @@ namespace Auxiliary.Algorithm {
                         type = ContextType.Text;
                         break;
                     case '/':
-                        // Looks at the character after '/'. A '/' as the very last character makes
-                        // this index run past the end of the string.
+                        // Looks at the character after '/'. A '/' as the very last character keeps
+                        // only the '/'.
                         ++i;
+                        if (i >= str.Length)
+                        {
+                            build.Append('/');
+                            break;
+                        }
                         c = str[i];
                         switch (c)
                         {
@@ -154,6 +159,7 @@ namespace Auxiliary.Algorithm {
 
         private static void ExtractContext(string str,ref int i,StringBuilder build) {
             var temp = new StringBuilder(str.Length- i);
+            ++i;
             for (char c; i < str.Length; ++i) {
                 c = str[i];
                 if (c == '/')
