@@ -14,6 +14,7 @@ namespace Logics.Auxiliary.Audios {
         private Coroutine _timer;
         private AudioManager _audioManager;
         private PlayStateType _state;
+        private bool _pausedByApp;
 
         public bool IsPlaying => _audioSource.isPlaying;
         
@@ -74,6 +75,8 @@ namespace Logics.Auxiliary.Audios {
             }
             Stop();
             _audioAsset?.Dispose();
+            _audioAsset = null;
+            _audioName = string.Empty;
             _audioSource.loop = isLoop;
             _audioSource.clip = clip;
             return Play();
@@ -148,20 +151,22 @@ namespace Logics.Auxiliary.Audios {
             if (_timer != null) {
                 StopCoroutine(_timer);
                 _timer = null;
-                InvokeAwaiter();
             }
+            InvokeAwaiter();
         }
 
         private void OnApplicationPause(bool pause) {
             // Reads as (state is Pause) == pause, so it returns when the app is already in the
-            // matching state.
-            if (_state == PlayStateType.Pause == pause) {
+            // matching state. A pause the application did not make is left as it is on resume.
+            if (_state == PlayStateType.Pause == pause || !pause && !_pausedByApp) {
                 return;
             }
             if (pause) {
                 PauseTimer();
                 _state = PlayStateType.Pause;
+                _pausedByApp = true;
             } else {
+                _pausedByApp = false;
                 ReStartTimer();
                 _state = PlayStateType.Playing;
             }
