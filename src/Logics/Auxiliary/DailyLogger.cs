@@ -121,11 +121,11 @@ namespace Logics.Auxiliary {
         }
 
         public void LogFormat(LogType logType, Object context, string format, params object[] args) {
-            HandleLog(string.Format(format, args), context.ToString(), logType);
+            HandleLog(string.Format(format, args), context != null ? context.ToString() : "", logType);
         }
 
         public void LogException(Exception exception, Object context) {
-            HandleLog(exception.ToString(), context.ToString(), LogType.Exception);
+            HandleLog(exception.ToString(), context != null ? context.ToString() : "", LogType.Exception);
         }
 
         /// <summary>
