@@ -60,13 +60,12 @@ namespace Logics.Auxiliary.TimeUtils {
         private void ExtractMin() {
             var min = _timers.Min();
             _timers.Remove(min);
-            min.Action();
-            if (min.Interval <= 0) {
-                return;
+            if (min.Interval > 0) {
+                min.TimePoint = Time.time + min.Interval;
+                _timers.Add(min);
             }
 
-            min.TimePoint = Time.time + min.Interval;
-            _timers.Add(min);
+            min.Action();
         }
 
         public void Clear() {
