@@ -10,6 +10,13 @@ namespace Game.Tests {
     public class GateTests {
         [Fact]
         public void ARequestGoesOutFramedAndItsReplyResumesTheSenderPastAnUnknownId() {
+            // A refused connect is announced and leaves the gate waiting for the next one.
+            var closed = new Peer();
+            var port = closed.Port;
+            closed.Dispose();
+            Gate.Connect(new ServerInfo {Id = 1, Ip = "127.0.0.1", Port = port});
+            GameFixture.RunUntil(() => Gate.State == GateState.WaitConnect);
+
             using var peer = new Peer();
             Gate.Connect(new ServerInfo {Id = 1, Ip = "127.0.0.1", Port = peer.Port});
             peer.Accept();

@@ -238,10 +238,8 @@ namespace Logics.Gates
             catch (SocketException e)
             {
                 Logic.Instance.Logger.LogException(e);
+                State = GateState.WaitConnect;
                 Notifier.Dispatch(Notice.ConnectFailed);
-                // Rethrows on the socket callback thread after the failure has been logged and
-                // announced.
-                throw;
             }
         }
         
