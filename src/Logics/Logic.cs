@@ -30,7 +30,7 @@ namespace Logics
         /// Runs once when the runtime loads, before any scene, so Instance exists before any scene
         /// object can use it.
         /// </summary>
-        [RuntimeInitializeOnLoadMethod]
+        [RuntimeInitializeOnLoadMethod(RuntimeInitializeLoadType.BeforeSceneLoad)]
         static void Initialize()
         {
             Application.targetFrameRate = 30;
