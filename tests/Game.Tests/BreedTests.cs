@@ -59,13 +59,14 @@ namespace Game.Tests {
                 "click UpgradeBt", "wait 1.2", "tree");
             var trees = Trees(output);
             Assert.Matches("MessageBox\\s+Bg\\s+Title \"Tip\"\\s+Normal \"当前经验值不足以升级！\"", trees[0]);
-            // Level 3: HpMax 100 + 30 * 3/3 = 130, HP 50/100 of it = 65, attack 10 + 30/4 * 3/3 = 17;
+            // Level 3: HpMax 100 + 30 * 3/3 + the worn Iron Scale's 20 = 150, HP 50/100 of it = 75,
+            // attack 10 + 30/4 * 3/3 = 17;
             // 250 - 200 exp left of the 300 level 3 needs.
             Assert.Contains("Level \"3\"", trees[1]);
-            Assert.Matches("Hp(\\s+\\S+)\\s+Value \"65/130\"", trees[1]);
+            Assert.Matches("Hp(\\s+\\S+)\\s+Value \"75/150\"", trees[1]);
             Assert.Matches("Exp(\\s+\\S+)\\s+Value \"50/300\"", trees[1]);
             Assert.Matches("Power(\\s+\\S+)\\s+Value \"17/999\"", trees[1]);
-            Assert.Matches("PropertyValueItem\\(Clone\\)(\\s+\\S+){2}\\s+Value \"\\+15\"(\\s+\\S+)+\\s+Value \"\\+2\"", trees[1]);
+            Assert.Matches("PropertyValueItem\\(Clone\\)(\\s+\\S+){2}\\s+Value \"\\+25\"(\\s+\\S+)+\\s+Value \"\\+2\"", trees[1]);
             Assert.Equal(1, stand.Count("<- DragonUpgradeQ"));
         }
 

@@ -65,18 +65,19 @@ namespace Logics.Players
             var oldHpMax = HpMax;
             // Level is raised before use. For example, with HpBase 100, GrowthExp 30 and the level
             // going from 2 to 3, the new HpMax is 100 + 30*1 = 130.
-            HpMax = Mathf.FloorToInt(HpBase + GrowthExp * (++Level / 3f));
+            HpMax = Mathf.FloorToInt(HpBase + GrowthExp * (++Level / 3f)) + (Equip.EquipId != 0 ? (int) Equip.Health : 0);
             // Keeps the health ratio. For example, 50/100 becomes 65 of 130. This divides by the
             // old HpMax, so that value must not be 0.
             NowHp = Mathf.FloorToInt(NowHp / (float)oldHpMax * HpMax);// 取整会有误差
             // Uses the new level. For example, with AttackBase 10, GrowthExp 30 and level 3,
             // Attack is 10 + 7.5*3/3 = 17.
-            Attack = Mathf.FloorToInt(AttackBase + GrowthExp / 4f * Level / 3f);
+            Attack = Mathf.FloorToInt(AttackBase + GrowthExp / 4f * Level / 3f) + (Equip.EquipId != 0 ? (int) Equip.Attack : 0);
             NowExp -= needExp;
             Gate.Send(new DragonUpgradeQ {DragonId = (uint) Id});
         }
         public void ResolveEquipReq()
         {
+            TakeOffEquip();
             Equip = new EquipInfo();
             Gate.Send(new DragonEquipResolveQ {DragonId = (uint) Id});
         }
@@ -149,8 +150,7 @@ namespace Logics.Players
             FriendExp = Mathf.Clamp(val + FriendExp, 0, MaxPropertyValue);
         }
         /// <summary>
-        /// Only the gear's own stats rise; the dragon's totals stay the same until the gear is
-        /// taken off and put back on.
+        /// The gear's own stats rise; if the gear is worn, the dragon's totals rise with them.
         /// </summary>
         public void EquipUpgrade(UpgradeIncInfo incInfo)
         {
@@ -160,6 +160,16 @@ namespace Logics.Players
             Equip.FireDef += incInfo.FireDef;
             Equip.StormDef += incInfo.StormDef;
             Equip.PoisonDef += incInfo.PoisonDef;
+            if (Equip.EquipId != 0)
+            {
+                NowHp += (int) incInfo.Health;
+                HpMax += (int) incInfo.Health;
+                Attack += (int) incInfo.Attack;
+                IceDef += (int) incInfo.IceDef;
+                FireDef += (int) incInfo.FireDef;
+                StormDef += (int) incInfo.StormDef;
+                PoisonDef += (int) incInfo.PoisonDef;
+            }
             Equip.Level++;
         }
     }
