@@ -78,6 +78,10 @@ namespace Logics.Players
         public void SmashEggReq(uint eggId)
         {
             Gate.Send(new SmashEggQ { EggId = eggId });
+
+            if (_eggs != null)
+                _eggs.Remove(eggId);
+            _hatchEggs.Remove(eggId);
         }
 
         public async Task<Dictionary<uint, EggInfo>> GetEggsAsync()
