@@ -80,15 +80,15 @@ namespace Logics.Players
             get { return this._stamina; }
             private set
             {
-                // The value is stored and the notice raised before clamping. Listeners see the
-                // unclamped value, which is then capped to StaminaMax.
+                // The value is stored, capped to StaminaMax, and then the notice is raised.
                 this._stamina = value;
-                Notifier.Dispatch(Notice.UpdateStamina);
                 using (LazyScriptCfg<PlayerCfg> lazy = new LazyScriptCfg<PlayerCfg>())
                 {
-                    // For example, with StaminaMax of 100, adding 30 to 90 stores 120, raises the
-                    // notice, and then clamps to 100.
+                    // For example, with StaminaMax of 100, adding 30 to 90 stores 120, clamps to
+                    // 100, and then raises the notice.
                     int staminaMax = lazy.Cont.StaminaMax;
+                    if (this._stamina > staminaMax) this._stamina = staminaMax;
+                    Notifier.Dispatch(Notice.UpdateStamina);
                     if (this._stamina >= staminaMax)
                     {
                         this._stamina = staminaMax;
