@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -149,7 +150,7 @@ namespace NetWorkMsg
         /// </summary>
         public static void Write(MemoryStream stream, double value)
         {
-            string s = value.ToString("0.0#####");
+            string s = value.ToString("0.0#####", CultureInfo.InvariantCulture);
             Write(stream, s);
         }
 
@@ -366,7 +367,7 @@ namespace NetWorkMsg
 
             Read(stream, out string v);
 
-            value = double.Parse(v);
+            value = double.Parse(v, CultureInfo.InvariantCulture);
         }
 
         public static void Read(MemoryStream stream, out string value)
