@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using StringMsg;
 
@@ -36,7 +37,7 @@ namespace StringMsg
 
         public void Write(double value)
         {
-            string str = value.ToString("0.0#####");
+            string str = value.ToString("0.0#####", CultureInfo.InvariantCulture);
             _builder.Append(str);
             _builder.Append(' ');
         }
@@ -137,7 +138,7 @@ namespace StringMsg
         public void Read(out double value)
         {
             ReadOneWord();
-            value = double.Parse(_builder.ToString());
+            value = double.Parse(_builder.ToString(), CultureInfo.InvariantCulture);
         }
 
         public void Read(out List<int> value)
