@@ -175,6 +175,11 @@ namespace UnityEngine.UI {
         public virtual void OnEndDrag(PointerEventData eventData) { }
     }
 
+    // No layout engine runs here: sizes stay as they were set.
+    public static class LayoutRebuilder {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+    }
+
     public class LayoutElement : UIBehaviour {
         public float preferredHeight { get; set; } = -1;
     }

@@ -24,6 +24,8 @@ namespace UI.AppStore
         private const float _commentFixHeight = 22f;
 
         private const float _commentFixLe = 300f;
+
+        private float _defaultHeight;
         #endregion
 
         /// <summary>
@@ -36,8 +38,8 @@ namespace UI.AppStore
         {
             _layoutElement = GetComponent<LayoutElement>();
             LickToggle.onValueChanged.AddListener(OnToggleValueChanged);
-            // Runs once in Awake, so the height comes from the text size at creation, not from the
-            // comment text set later by Refresh.
+            _defaultHeight = _layoutElement.preferredHeight;
+            // Runs in Awake for the text size at creation, and again in Refresh for the new comment text.
             AddImageHeigh();
         }
 
@@ -48,6 +50,8 @@ namespace UI.AppStore
             Score.text = string.Format("{0}分", score);
             Date.text = date.ToString();
             HeadImage.sprite = headIcon;
+            LayoutRebuilder.ForceRebuildLayoutImmediate(CommentInfo.rectTransform);
+            AddImageHeigh();
         }
 
         /// <summary>
@@ -61,6 +65,10 @@ namespace UI.AppStore
                 // Grows the row by the text height beyond 22. For example, text 60 high gives 300
                 // + 60 - 22 = 338.
                 _layoutElement.preferredHeight = _commentFixLe + textHeigh - _commentFixHeight;
+            }
+            else
+            {
+                _layoutElement.preferredHeight = _defaultHeight;
             }
         }
 
