@@ -91,13 +91,9 @@ namespace UI.Breed
             RefreshMainAttr(EquipInfo, equipCfg, strCfg);
             RefreshEquipAttr(EquipInfo);
             EquipLvText.text = string.Format(strCfg.EquipLv, EquipInfo.Level);
-            // Only the equipped state is set here; an unequipped row does not reset the sign or
-            // the wear button, so a reused row must be cleared elsewhere.
-            if (IsEquiped)
-            {
-                EquipSignObj.SetActive(true);
-                _buttonPanel.Show(ButtonPanel.ButtonType.Equip, false);
-            }
+            // The sign and the wear button are set for both states, so a reused row is reset here.
+            EquipSignObj.SetActive(IsEquiped);
+            _buttonPanel.Show(ButtonPanel.ButtonType.Equip, !IsEquiped);
             RefreshEquipState(EquipInfo);
         }
 
