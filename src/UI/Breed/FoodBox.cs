@@ -16,7 +16,7 @@ namespace UI.Breed
         /// </summary>
         public void Display(FoodInfo foodInfo, FoodBoxList foodBoxList, FoodPanel breedFood)
         {
-            if (_foodItem == null)  //左右两格子有食物时 不会为空 没有食物时 显示当前阴影图片 并实例化食物模型
+            if (_foodItem == null || _foodItem.transform.parent != transform)  //左右两格子有食物时 不会为空 没有食物时 显示当前阴影图片 并实例化食物模型
             {
                 _shadowObj = transform.GetChild(0).gameObject;
                 // The first child is used as the shadow image and is turned on when the item is
