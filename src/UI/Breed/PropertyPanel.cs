@@ -284,9 +284,9 @@ namespace UI.Breed
                     TimerWheel.AddUiTimer(_lvlupEffectTime, () => { _lvlupEffect.SetActive(false); }, false);
                     break;
                 case UpgradeButtonType.Evolution:
-                    // The warning appears when the level is at EvoLv and exp is enough; in any
-                    // other case the button goes back to Upgrade.
-                    if (_dragon.Level == _dragonCfg.EvoLv && _dragon.NowExp >= NeedExp)
+                    // The warning appears unless the level is at EvoLv and exp is enough; in that
+                    // case the button goes back to Upgrade.
+                    if (!(_dragon.Level == _dragonCfg.EvoLv && _dragon.NowExp >= NeedExp))
                     {
                         breedMgr.MessageBox.Show(breedMgr.StringCfgs.Cont.NeedMoreLv);
                         return;
