@@ -117,8 +117,9 @@ namespace UI.CardBattle
 
         public void ModifyNowAp(int num)
         {
-            // Pips are not refreshed here; they only change on the next usable-value update.
-            ApNowNum += num;
+            // Current points stay within 0 and the upper limit, and usable points never exceed them.
+            ApNowNum = Mathf.Clamp(_apNowNum + num, 0, _powerUpperLimit);
+            ApCanUseNum = Mathf.Min(_apCanUseNum, _apNowNum);
         }
     }
 }
