@@ -190,8 +190,7 @@ namespace UI.CardBattle
                 if (buffObj)
                 {
                     // Reuses a cached effect by prefab name and instantiates only on a cache miss.
-                    // Re-applying the same skill replaces the stored object without recycling the
-                    // old one.
+                    // Re-applying the same skill recycles the old stored object and replaces it.
                     var cacheBuff           = _manager.GetCacheEffect(buffObj.name) ?? Instantiate(buffObj);
                     if (!_buffObjects.ContainsKey(skillId))
                     {
@@ -199,6 +198,7 @@ namespace UI.CardBattle
                     }
                     else
                     {
+                        _manager.RecycleEffect(_buffObjects[skillId]);
                         _buffObjects[skillId]   = cacheBuff;
                     }
 
