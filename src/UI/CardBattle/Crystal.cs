@@ -72,7 +72,7 @@ namespace UI.CardBattle
                 {
                     _triImages[i].gameObject.SetActive(i < value);
                 }
-                if (value == 0)
+                if (value <= 0)
                 {
                     _circleImage.gameObject.SetActive(false);
                 }
