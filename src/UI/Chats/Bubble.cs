@@ -93,6 +93,8 @@ namespace UI.Chats
             switch (_type)
             {
                 case BubbleInfoType.Null:
+                    GetComponent<BoxCollider2D>().enabled = true;
+                    DesText.text = content;
                     ChangeColor(new Color(0, 0, 0, 0.2f));
                     // SetAutoKill(false) keeps this tween alive so ChooseScale can later play it
                     // backwards after a hit.
