@@ -37,6 +37,7 @@ namespace UI.Chats
         private bool _isBkgClickable;
 
         private MessageType _messageType;
+        private bool _isLayoutSet;
         private Action _action;
 
         protected override void Awake()
@@ -104,12 +105,14 @@ namespace UI.Chats
             _action = action;
             // When the type matches the current one, only the number is updated and the layout is
             // left as it is.
-            if (type == _messageType)
+            if (_isLayoutSet && type == _messageType)
             {
                 ChangeValue(value);
                 return;
             }
 
+            _messageType = type;
+            _isLayoutSet = true;
             var strCfg = ChatManager.Instance.StrCfgs.Cont;
 
             switch (type)
