@@ -338,7 +338,7 @@ namespace UI.Chats
         void OnGiftClick()
         {
             GoList[2].SetActive(true);
-            _cgList[0].DOFade(1, 0.3f);
+            _cgList[1].DOFade(1, 0.3f);
         }
 
         //创建礼物按钮
