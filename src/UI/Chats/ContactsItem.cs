@@ -126,7 +126,7 @@ namespace UI.Chats
         private void ShowButton(bool show)
         {
             _sendButton.gameObject.SetActive(show);
-            _deleteButton.gameObject.SetActive(show);
+            _deleteButton.gameObject.SetActive(show && _chatType != ContactsItemType.Npc);
         }
 
         public override void OnPointerDown(UnityEngine.EventSystems.PointerEventData eventData)
