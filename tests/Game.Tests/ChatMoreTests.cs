@@ -53,31 +53,36 @@ namespace Game.Tests {
             stand.Servers.Reply("DeleteContactP", "{\"Result\": \"Success\"}");
             stand.Servers.Reply("SearchByIdP", "{\"Has\": true, \"Head\": 1, \"Name\": \"Carl\"}");
             stand.Servers.Reply("AddContactP", "{\"Result\": \"Success\"}");
+            stand.Servers.Reply("GetNpcChatInfoP", "{\"Infos\": [{\"NpcId\": 103, \"Restring\": 0, \"Choses\": []}, {\"NpcId\": 101, \"Restring\": 0, \"Choses\": []}]}");
             var output = Start.Home(stand, Start.NewData(), "contacts",
-                "click " + ChatIcon, "wait 1", "click ContactsTab", "wait 1", "tree",
+                "click " + ChatIcon, "wait 1", "click ContactsTab", "wait 1", "tree", "click Content/ContactsItem[2]", "tree",
                 "click Content/ContactsItem[0]", "click ContactsItem[0]/SendBt", "wait 1", "tree", "key Escape", "wait 0.5",
                 "click Content/ContactsItem[1]", "click ContactsItem[1]/DeleteBt", "wait 0.5", "tree", "click Buttons/Ok", "wait 1", "tree",
                 "click FindFriendBt", "wait 0.5", "tree", "type FindIdInput 77", "click FriendGo", "wait 1", "tree", "click AddBt", "wait 1",
                 "type FindIdInput " + ChatRoomTests.PlayerIdOf("contacts"), "click FriendGo", "wait 1", "click AddBt", "wait 0.5", "tree");
             var trees = Trees(output);
-            // The friends and "n/max" (2 of LevelContactsNum at the app's level).
-            Assert.Matches("ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Alice\"\\s+ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Bob\"", trees[0]);
+            // The friends and "n/max" (2 of LevelContactsNum at the app's level), then the chat NPCs
+            // (Zoe; Mia is a phone NPC), whose buttons leave out Delete.
+            Assert.Matches("ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Alice\"\\s+ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Bob\"\\s+ContactsItem\\(Clone\\)\\s+Head\\s+Name \"Zoe\"\\s+MenuBar", trees[0]);
+            Assert.DoesNotContain("Mia", trees[0]);
+            Assert.Matches("Name \"Zoe\"\\s+SendBt\\s+Label \"Chat\"\\s+MenuBar", trees[1]);
+            Assert.DoesNotContain("DeleteBt", trees[1]);
             Assert.Matches("Number", trees[0]);
             // A friend's chat button opens the friend chat.
-            Assert.Matches("FriendChatPanel", trees[1]);
-            Assert.Contains("Name \"Alice\"", trees[1]);
+            Assert.Matches("FriendChatPanel", trees[2]);
+            Assert.Contains("Name \"Alice\"", trees[2]);
             // Delete asks first; on Ok the item goes and DeleteContactQ is sent.
-            Assert.Contains("MessageBox(Clone)", trees[2]);
+            Assert.Contains("MessageBox(Clone)", trees[3]);
             stand.WaitFor("<- DeleteContactQ");
-            Assert.DoesNotContain("Name \"Bob\"", trees[3]);
-            Assert.Contains("Name \"Alice\"", trees[3]);
+            Assert.DoesNotContain("Name \"Bob\"", trees[4]);
+            Assert.Contains("Name \"Alice\"", trees[4]);
             // Find by id shows the found player (no Add before a search); Add sends AddContactQ.
-            Assert.DoesNotContain("AddFriendButton", trees[4]);
+            Assert.DoesNotContain("AddFriendButton", trees[5]);
             stand.WaitFor("<- SearchByIdQ");
-            Assert.Matches("AddFriendButton\\s+Head\\s+Name \"Carl\"", trees[5]);
+            Assert.Matches("AddFriendButton\\s+Head\\s+Name \"Carl\"", trees[6]);
             stand.WaitFor("<- AddContactQ");
             // One's own id is refused without a request.
-            Assert.Contains("Text \"You cannot add yourself\"", trees[6]);
+            Assert.Contains("Text \"You cannot add yourself\"", trees[7]);
             Assert.Equal(1, stand.Count("<- AddContactQ"));
         }
 

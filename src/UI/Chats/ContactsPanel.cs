@@ -80,6 +80,7 @@ namespace UI.Chats
         private async Task Refresh()
         {
             await RefreshContacts();
+            await RefreshNpc();
             // Waits a frame so the layout can rebuild before scrolling to the top; setting the
             // position earlier would use the old content size.
             await ATools.WaitFrame();
