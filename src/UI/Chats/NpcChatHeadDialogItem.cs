@@ -89,7 +89,7 @@ namespace UI.Chats
             await Logic.Instance.AudioManager.Play(AudioChannelType.Mutex, _voiceName, false);
             // Runs after the awaited clip ends or is stopped, so the animation is reset either
             // way.
-            StopVoice();
+            VoiceAnim.StopAnimation();
         }
 
         private void StopVoice()
