@@ -19,6 +19,8 @@ namespace UI.Common
 
         public void Init(string str)
         {
+            if (_infoText == null)
+                _infoText = transform.GetComponent<Text>();
             _infoText.text = str;
         }
 
