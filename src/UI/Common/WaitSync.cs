@@ -65,6 +65,7 @@ namespace UI.Common
             if (!Socket.Connected && (Time.time - _timeStamp) >= GateCfg.Cont.WaitTime)
             {
                 Notifier.Dispatch(Notice.Lost);
+                _timeStamp = float.PositiveInfinity;
             }
         }
     }
