@@ -29,7 +29,7 @@ namespace UI.Duel
             // Zero-duration tweens snap the dragon hidden at its start point before the first
             // click.
             DragonRT.DOScale(0, 0);
-            DragonRT.DOAnchorPos(StartPos.position, 0f);
+            DragonRT.DOMove(StartPos.position, 0f);
             _mashBt.onClick.AddListener(OnMashClick);
         }
 
@@ -64,7 +64,7 @@ namespace UI.Duel
             FrontBgGo.SetActive(false);
 
             // The box stays active when closing; only mask and front background are hidden.
-            DragonRT.DOAnchorPos(StartPos.position, 1f);
+            DragonRT.DOMove(StartPos.position, 1f);
             DragonRT.DOScale(0, 1);
             DragonRT.DORotate(new Vector3(0, 0, -180), 1f);
         }
