@@ -221,6 +221,7 @@ namespace UI.Egg
             // Guard against stacking a second loop when Type is set again while the fade is
             // running.
             if (_dnaRollTween != null && _dnaRollTween.IsPlaying()) return;
+            _dnaRollTween?.Kill();
             // Fades down to 0.1 alpha over DNARollTime, then back up in half that time, looping
             // forever; SetAutoKill(false) keeps the tween alive so it can be paused.
             _dnaRollTween = _dnaRollEffect.DOFade(0.1f, DNARollTime).SetEase(Ease.Linear).SetAutoKill(false).OnComplete(HideDnaRoll);
@@ -228,6 +229,7 @@ namespace UI.Egg
 
         private void HideDnaRoll()
         {
+            _dnaRollTween?.Kill();
             _dnaRollTween = _dnaRollEffect.DOFade(1f, DNARollTime / 2).SetEase(Ease.Linear).SetAutoKill(false).OnComplete(ShowDnaRoll);
         }
 
@@ -252,6 +254,7 @@ namespace UI.Egg
                     _identifyCost.text = eggCfg.IdentifyGold.ToString();
                     break;
                 case EggStateType.Analysis:
+                    DNARollEffectFrame.gameObject.SetActive(false);
                     IdentifyBt.gameObject.SetActive(true);
                     HatchBt.gameObject.SetActive(true);
                     _expendIcon.sprite = eggMgr.MoneyCfg.Cont.Diamond;
@@ -262,6 +265,7 @@ namespace UI.Egg
 
                     break;
                 case EggStateType.None:
+                    DNARollEffectFrame.gameObject.SetActive(false);
                     IdentifyBt.gameObject.SetActive(false);
                     HatchBt.gameObject.SetActive(true);
 
