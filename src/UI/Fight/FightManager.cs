@@ -555,6 +555,7 @@ namespace UI.Fight
         /// </summary>
         public void OnExitScene()
         {
+            StopAllCoroutines();
             _panel.SetActive(false);
             _monsterActor.Clear();
             PlayerFightActor.Clear();
