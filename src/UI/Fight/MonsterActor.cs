@@ -151,7 +151,8 @@ namespace UI.Fight
             base.BeHit(projectileActor);
             // Taking a hit ends the current attack: the monster resumes flying and gets a new
             // cooldown.
-            TuHuoEnd();
+            if (_coolDown <= 0)
+                TuHuoEnd();
         }
 
         public override void ChangeActorState(ActorState state)
