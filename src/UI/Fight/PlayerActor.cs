@@ -40,6 +40,8 @@ namespace UI.Fight
 
         private Dragon _dragon;
 
+        private Button.ButtonClickedEvent _attackEvent;
+
         public void Initialize(Dragon dragon, DragonCfg cfg, Image hp, Text hpTxt, Image attrImage, Text nameText, Text levelText, 
             Button.ButtonClickedEvent attackEvent, Transform grid, MonsterActor monster, RectTransform indicatorRange, FightSnipe snipe)
         {
@@ -81,6 +83,7 @@ namespace UI.Fight
 
             ModelFightInfo model = fightMgr.FightCfg.Cont.InitPlayerActor(gameObject, cfg.Model);
             base.Initialize(model, dragon);
+            _attackEvent = attackEvent;
             attackEvent.AddListener(PlayAttackAnimation);
         }
 
@@ -148,6 +151,7 @@ namespace UI.Fight
             // readable.
             _dragon.UpdateHpReq(HpPercent);
             _freeUsedList.Dispose();
+            _attackEvent.RemoveListener(PlayAttackAnimation);
             // Refills the shared grid's cells so the next fight starts with a full display.
             _spItems.ForEach(e => { e.gameObject.SetActive(true); });
             Destroy(gameObject);
