@@ -29,6 +29,8 @@ namespace UI.Hatch
 
         private EggInfo _oblationEgg;
 
+        private int _loadVersion;
+
         /// <summary>
         /// 其他组件被激活前初始化
         /// </summary>
@@ -53,7 +55,12 @@ namespace UI.Hatch
         protected override async void OnEnable()
         {
             base.OnEnable();
+            var version = _loadVersion;
             var data = await Player.Instance.Hatch.GetEggsAsync();
+            if (version != _loadVersion)
+            {
+                return;
+            }
             foreach (var eggInfo in data)
             {
                 var item = _freeList.Alloc();
@@ -64,6 +71,7 @@ namespace UI.Hatch
 
         protected override void OnDisable()
         {
+            _loadVersion++;
             _freeList.Recycle();
         }
 
