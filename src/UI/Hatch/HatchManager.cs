@@ -179,7 +179,7 @@ namespace UI.Hatch
             ArrowsAnim.gameObject.SetActive(false);
             // The loop goes by EggInfo.Slot.Count. Only those slots can have a flash running, and
             // the count must not exceed SlotItems.Length.
-            for (int i = 0; i < EggInfo.Slot.Count; i++)
+            for (int i = 0; EggInfo != null && i < EggInfo.Slot.Count; i++)
             {
                 SlotItems[i].StopSlotFlash();
             }
