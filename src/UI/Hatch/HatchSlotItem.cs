@@ -116,7 +116,8 @@ namespace UI.Hatch
         private void StartSlotFlash()
         {
             _flashImage.gameObject.SetActive(true);
-            // Loops forever. StopSlotFlash is the only place that kills it.
+            // Loops forever. A previous flash is killed here before a new one starts.
+            _flashTweener?.Kill(false);
             _flashTweener = _flashImage.DOFade(0.8f, _flashTime).SetLoops(-1, LoopType.Yoyo);
         }
 
