@@ -104,6 +104,7 @@ namespace UnityEngine.Networking {
         readonly string url;
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
         public bool isNetworkError { get; private set; }
+        public bool isHttpError { get; private set; }
 
         UnityWebRequest(string url) { this.url = url; }
 
@@ -113,7 +114,9 @@ namespace UnityEngine.Networking {
             var op = new UnityWebRequestAsyncOperation();
             Task.Run(async () => {
                 try {
-                    downloadHandler.data = await client.GetByteArrayAsync(url);
+                    var answer = await client.GetAsync(url);
+                    isHttpError = !answer.IsSuccessStatusCode;
+                    downloadHandler.data = await answer.Content.ReadAsByteArrayAsync();
                 }
                 catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException) {
                     isNetworkError = true;

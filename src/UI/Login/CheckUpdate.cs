@@ -118,7 +118,7 @@ namespace UI.Login
             {
                 yield return www.SendWebRequest();
 
-                if (www.isNetworkError)
+                if (www.isNetworkError || www.isHttpError)
                 {
                     ShowMessage("更新失败");
                     Logic.Instance.Logger.LogError("更新失败", this);

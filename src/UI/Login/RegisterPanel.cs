@@ -67,7 +67,7 @@ namespace UI.Login
             {
                 yield return www.SendWebRequest();
 
-                if (www.isNetworkError)
+                if (www.isNetworkError || www.isHttpError)
                 {
                     Logic.Instance.Logger.LogError(login.LoginCfg.Cont.RegisterFailed, this);
                     ShowMessage(login.LoginCfg.Cont.RegisterFailed);
