@@ -68,7 +68,7 @@ namespace UI.Login
         protected override void Awake()
         {
             base.Awake();
-            _frameAnim = NameBG.GetComponentInChildren<FrameAnimation>();
+            _frameAnim = NameBG.GetComponentInChildren<FrameAnimation>(true);
             _nameConfigs = new LazyScriptCfg<NameCfgs>();
 
             SureBt.AddListener(OnNameSureClick);
