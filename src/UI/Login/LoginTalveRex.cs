@@ -104,7 +104,7 @@ namespace UI.Login
             {
                 yield return www.SendWebRequest();
 
-                if (www.isNetworkError)
+                if (www.isNetworkError || www.isHttpError)
                 {
                     Logics.Logic.Instance.Logger.LogError(login.LoginCfg.Cont.LoginFailed, this);
                     ShowMessage(login.LoginCfg.Cont.LoginFailed);
