@@ -104,7 +104,8 @@ namespace Game.Tests {
             stand.Servers.Reply(nameof(MakeChoseP), "{\"Result\": \"Success\", \"Next\": 2}");
             var run = Task.Run(() => Home(stand, "npccall", OpenPhone, "wait 0.5",
                 Dial("102"), "wait 0.3", "tree", "wait 2.2", "tree",
-                Dial("101"), "wait 2.3", "tree", "wait 1", "tree", "click LeftChose", "wait 3", "tree", "click RightChose", "wait 0.5", "tree"));
+                Dial("101"), "wait 2.3", "tree", "wait 1", "tree", "click LeftChose", "wait 3", "tree", "click RightChose", "wait 0.5", "tree",
+                "click MessageBox", "wait 1.5", "tree"));
             stand.WaitFor("-> MakeChoseP");
             stand.Servers.Reply(nameof(MakeChoseP), "{\"Result\": \"End\"}");
             var trees = Trees(run.Result);
@@ -117,6 +118,8 @@ namespace Game.Tests {
             Assert.Matches("DialogVoiceItem\\(Clone\\)(\\s+\\S+)+\\s+RightTextDialogItem\\(Clone\\)\\s+Text \"Who is this\\?\"\\s+DialogVoiceItem", trees[4]);
             Assert.Matches("LeftChose\\s+Text \"See you soon\"\\s+RightChose\\s+Text \"Bye\"", trees[4]);
             Assert.Contains("Text \"" + Strings.NpcEnd + "\"", trees[5]);
+            // Once the message is closed the call ends and its panel goes.
+            Assert.DoesNotContain("CallingWithNpcPanel", trees[6]);
             Assert.Equal(2, stand.Count("<- MakeChoseQ"));
         }
 

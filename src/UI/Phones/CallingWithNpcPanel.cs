@@ -174,12 +174,15 @@ namespace UI.Phones
                     break;
                 case NpcChatChoseResult.NotOnline:
                     await MessageBox.ShowCommon(_strCfg.CPROffline);
+                    EndConversation();
                     break;
                 case NpcChatChoseResult.NotFriend:
                     await MessageBox.ShowCommon(_strCfg.NotFriend);
+                    EndConversation();
                     break;
                 case NpcChatChoseResult.End:
                     await MessageBox.ShowCommon(_strCfg.NpcEnd);
+                    EndConversation();
                     break;
 
             }
