@@ -127,6 +127,8 @@ namespace UI.Phones
             // animation stops.
             await Logic.Instance.AudioManager.Play(AudioChannelType.Mutex, Clip, false);
             VoiceAnimation.StopAnimation();
+            if (_state == StateType.Playing)
+                _state = StateType.PlayEnd;
         }
 
         private void StopVoice()
