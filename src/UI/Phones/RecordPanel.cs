@@ -19,6 +19,7 @@ namespace UI.Phones
         private Text _noRecordText;
         //对象池
         private FreeUsedList<CallRecordItem> _free;
+        private int _refreshVersion;
 
         private void Awake()
         {
@@ -36,6 +37,7 @@ namespace UI.Phones
 
             // All items go back to the pool here, which keeps the next OnEnable from adding
             // duplicates.
+            _refreshVersion++;
             _free.Recycle();
         }
 
@@ -55,7 +57,9 @@ namespace UI.Phones
 
         private async Task Refresh()
         {
+            var version = ++_refreshVersion;
             var traffic = await Player.Instance.Phone.GetRecordInfosAsync();
+            if (version != _refreshVersion) return;
 
             _noRecordText.gameObject.SetActive(traffic.Count == 0);
 
