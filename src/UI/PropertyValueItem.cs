@@ -114,8 +114,8 @@ namespace UI
 
             // The object is already inactive, but rewinding still restores position and alpha for
             // the next use.
-            _moveTween.PlayBackwards();
-            _fabeTween.PlayBackwards();
+            _moveTween.Rewind();
+            _fabeTween.Rewind();
 
             // The item goes back to the pool only after the rewind, so a reused item always starts
             // from the rest pose.
