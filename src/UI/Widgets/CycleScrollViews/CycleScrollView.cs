@@ -347,9 +347,10 @@ namespace UI.Widgets.CycleScrollViews
 
             public void Invoke()
             {
-                // The continuation is kept after it runs, so every later tween that finishes calls
-                // it again.
-                _continuation?.Invoke();
+                // The continuation is cleared before it runs, so each await resumes only once.
+                Action continuation = _continuation;
+                _continuation = null;
+                continuation?.Invoke();
             }
         }
     }
