@@ -66,8 +66,12 @@ namespace UI.Widgets.Radio.Tab
 
         public void Clear()
         {
-            // The panel itself stays visible; only listeners are told of the deselection.
-            if (LastSelected != null) OnUnSelected?.Invoke(LastSelected);
+            // The panel is hidden and listeners are told of the deselection.
+            if (LastSelected != null)
+            {
+                LastSelected.Widget.Hide();
+                OnUnSelected?.Invoke(LastSelected);
+            }
             LastSelected = null;
         }
     }
