@@ -24,6 +24,7 @@ namespace UI.Chats
         public Transform Parent;
 
         private FreeUsedList<NotificationItem> _freeUsedList;
+        private int _refreshVersion;
 
         private Vector2 _messageBackground = new Vector2(700, 360);
 
@@ -135,6 +136,7 @@ namespace UI.Chats
         #region 组队邀请
         private async Task RefreshRoomInviteInfo()
         {
+            var version = _refreshVersion;
             List<RoomInviteInfo> infos = await Player.Instance.Chat.GetRoomInviteInfoAsync();
             if (infos.Count == 0)
             {
@@ -142,6 +144,7 @@ namespace UI.Chats
             }
 
             Dictionary<long, ContactInfos> contactInfos = await Player.Instance.Phone.GetContactInfosAsync(true);
+            if (version != _refreshVersion) return;
             Str str = ChatManager.Instance.ChatCfg.Cont.Str;
             for (int i = 0; i < infos.Count; i++)
             {
@@ -176,7 +179,9 @@ namespace UI.Chats
         private async Task RefreshAddFriendReq()
         {
             Phone phone = Player.Instance.Phone;
+            var version = _refreshVersion;
             List<AddContactReqInfo> infos = await phone.GetReqListAsync();
+            if (version != _refreshVersion) return;
 
             if (infos.Count == 0)
             {
@@ -332,6 +337,7 @@ namespace UI.Chats
         protected override void OnDisable()
         {
             base.OnDisable();
+            _refreshVersion++;
             // Returns every allocated item to the pool when the panel hides, so the next OnEnable
             // rebuilds the whole list from fresh data instead of stacking duplicates on top of the
             // old notices.

@@ -18,6 +18,7 @@ namespace UI.Chats
     public class ContactsPanel : RadioGroup
     {
         private FreeUsedList<ContactsItem> _free;
+        private int _refreshVersion;
 
         private LazyScriptCfg<NpcCfgs> _npcCfg;
 
@@ -66,6 +67,7 @@ namespace UI.Chats
             base.OnDisable();
             // Clears the shared count text so it does not linger on other panels.
             ChatManager.Instance.DisplayNumberText(string.Empty, false);
+            _refreshVersion++;
             _free.Recycle();
         }
 
@@ -102,7 +104,9 @@ namespace UI.Chats
         /// </summary>
         private async Task RefreshNpc()
         {
+            var version = _refreshVersion;
             var npcMsg = await Player.Instance.Chat.GetNpcChatInfoAsync();
+            if (version != _refreshVersion) return;
             foreach (var values in npcMsg.Values)
             {
                 var npcConfig = _npcCfg.Cont[(int)values.NpcId];
@@ -125,7 +129,9 @@ namespace UI.Chats
             var chatcfg = ChatManager.Instance.ChatCfg;
             var chatlevel = ChatManager.Instance.AppLevel;
 
+            var version = _refreshVersion;
             var contactsInfo = await Player.Instance.Phone.GetContactInfosAsync(true);
+            if (version != _refreshVersion) return;
             // Shows "current / max", for example 12 contacts at a level whose LevelContactsNum
             // entry is 30 gives 12 and 30; the level must index into that array.
             var contannum = string.Format(strcfgs.Cont.ContactNum, contactsInfo.Count, chatcfg.Cont.LevelContactsNum[chatlevel]);

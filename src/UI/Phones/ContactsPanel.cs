@@ -23,6 +23,7 @@ namespace UI.Phones
         [SerializeField] Text _noContactText;
         FreeUsedList<ContactsPanelItem> _free;
         Dictionary<long, ContactsPanelItem> _contactsItems;
+        int _refreshVersion;
 
         protected override void Awake()
         {
@@ -41,6 +42,7 @@ namespace UI.Phones
         {
             base.OnDisable();
 
+            _refreshVersion++;
             _free.Recycle();
             // The map must be cleared together with the pool recycle, or Add in Refresh would
             // throw on a duplicate key.
@@ -62,7 +64,9 @@ namespace UI.Phones
             var sprite = PhoneManager.Instance.GetHeadSprite(player.Head);
             HeadImg.sprite = sprite;
 
+            var version = _refreshVersion;
             var contacts = await player.Phone.GetContactInfosAsync(true);
+            if (version != _refreshVersion) return;
             _noContactText.gameObject.SetActive(contacts.Count == 0);
             foreach (var item in contacts.Values)
             {
