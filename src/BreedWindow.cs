@@ -24,6 +24,6 @@ public class BreedWindow : Window
         // Params[0] must be the dragon id; the cast throws if the value is missing or has another
         // type.
         BreedManager.DragonId = (uint)app.Params[0];
-        LoadScene.Load("breed");
+        LoadScene.Load(LoadScene.Breed);
     }
 }

@@ -218,7 +218,7 @@ public class FightWin : MonoBehaviour
     {
         WinGo.SetActive(false);
         // The literal matches LoadScene.MainScene.
-        LoadScene.Load("mainscene");
+        LoadScene.Load(LoadScene.MainScene);
     }
 
 }

@@ -32,7 +32,7 @@ public class MapWindow : Window
     {
         base.OnRefresh(app);
         // Runs after the sync, so the fight scene loads with current map and dragon data.
-        LoadScene.Load("fight");
+        LoadScene.Load(LoadScene.Fight);
 
     }
 }

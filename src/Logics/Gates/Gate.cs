@@ -183,14 +183,14 @@ namespace Logics.Gates
             State = GateState.Lost;
             Close();
             await MessageBox.ShowCommon(GateCfg.Cont.ConnectLost, 0f);
-            LoadScene.Load("login", false);
+            LoadScene.Load(LoadScene.Login, false);
         }
         
         internal static async void OnKickByRelogin()
         {
             Close();
             await MessageBox.ShowCommon(GateCfg.Cont.KickByRelogin, 0f);
-            LoadScene.Load("login", false);
+            LoadScene.Load(LoadScene.Login, false);
         }
 
         public static void Close()

@@ -42,7 +42,7 @@ namespace Logics.Gates
             _recvInfo = new RecvInfo(0, 0);
             // Fixed 64 KiB buffer; the stream below wraps the same array, so it sees whatever the
             // socket writes into it.
-            _buffer = new RecverStream(65536);
+            _buffer = new RecverStream(MessageConst.StreamBufferSize);
             _stream = new MemoryStream(_buffer.Buffer);
         }
 
@@ -54,7 +54,7 @@ namespace Logics.Gates
         /// Length defaults to the 2-byte head size; the retry counter and fill count restart for
         /// each read.
         /// </summary>
-        public void BeginRecv(int length = 2)
+        public void BeginRecv(int length = MessageConst.MessageHeadSize)
         {
             _length = length;
             _buffer.Clear();
@@ -113,7 +113,7 @@ namespace Logics.Gates
                     break;
                 case State.ReadMessage:
                     Decode(_stream);
-                    _length = 2;
+                    _length = MessageConst.MessageHeadSize;
                     _state = State.ReadHead;
                     // Each callback starts the next read, so receiving continues until an error or
                     // a zero-byte read.

@@ -29,7 +29,7 @@ namespace Logics.Gates
 
         public Sender()
         {
-            _buffer = new MemoryStream(65536);
+            _buffer = new MemoryStream(MessageConst.StreamBufferSize);
             _state = State.Idle;
             _sended = 0;
             _sendInfo = new SendInfo(0, 0);
@@ -44,13 +44,13 @@ namespace Logics.Gates
         public void Send(IPackable msg)
         {
             // 跳过头部
-            _buffer.Position = 2;
+            _buffer.Position = MessageConst.MessageHeadSize;
             // Packing starts after the 2 reserved head bytes, and the head is written afterwards
             // once the body size is known.
             msg.Pack(_buffer);
             // 回退指针
             int size = (int)_buffer.Length;
-            int len = size - 2;
+            int len = size - MessageConst.MessageHeadSize;
             _buffer.Position = 0;
             // Big-endian length; for example a 300-byte body gives 0x01 then 0x2C.
             _buffer.WriteByte((byte)(len >> 8));

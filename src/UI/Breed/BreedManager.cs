@@ -255,7 +255,7 @@ namespace UI.Breed
             {
                 Destroy(_dragonAnimator.gameObject);
             }
-			LoadScene.Load("mainscene");
+			LoadScene.Load(LoadScene.MainScene);
 		}
 
 		void Refresh()

@@ -42,7 +42,7 @@ namespace UI.Breed
             UninstallFinishBnt.gameObject.SetActive(true);
             await UninstallFinishBnt;
             FrameStack.BlocBackrack = false;
-            LoadScene.Load("mainscene");
+            LoadScene.Load(LoadScene.MainScene);
 		}
 	}
 }

@@ -108,7 +108,7 @@ namespace UI.CardBattle
             Hide();
             // The surrender hint is turned off before leaving for the main scene.
             _manager.ShowSurrenderHint(FighterType.Player, false);
-            LoadScene.Load("mainscene");
+            LoadScene.Load(LoadScene.MainScene);
         }
 
         CardExpItem CreateCardExpItem()

@@ -94,7 +94,7 @@ namespace UI.Duel
         {
             CardBattle.CardBattle.EnterBattleMsg = msg;
             Hide();
-            LoadScene.Load("cardbattle", false);
+            LoadScene.Load(LoadScene.CardBattle, false);
         }
 
         #region IMessageListener

@@ -77,7 +77,7 @@ namespace UI.Duel
         {
             // Battle quest ids are one-based, so index 0 becomes id 1.
             CardBattle.CardBattle.TutorialQuestId = index + 1;
-            LoadScene.Load("cardbattle", false);
+            LoadScene.Load(LoadScene.CardBattle, false);
         }
 
         private void RefreshQuest()

@@ -334,7 +334,7 @@ namespace UI.Egg
         /// </summary>
         public void RefreshButtonState()
         {
-            if (EggInfo.CfgId == 1)
+            if (EggInfo.CfgId == EggCfgs.UndefinedCfgId)
             {
                 Type = EggStateType.Identify;
             }

@@ -577,7 +577,7 @@ namespace UI.Fight
         public void ReturnToHomePage()
         {
             OnExitScene();
-            LoadScene.Load("mainscene", false);
+            LoadScene.Load(LoadScene.MainScene, false);
         }
     }
 }

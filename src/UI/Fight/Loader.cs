@@ -80,7 +80,7 @@ namespace UI.Fight {
             plugin.Register((int)ActionType.SetGps, map.UpdateLocationReq);
             plugin.Register((int)ActionType.SetFightDragon, map.SelectFighterReq);
             plugin.Register((int)ActionType.BackToMainScene, stream => {
-                LoadScene.Load("mainscene");
+                LoadScene.Load(LoadScene.MainScene);
             });
 
             // Sends the current map state as soon as the handlers exist, so replies from the map

@@ -76,7 +76,7 @@ namespace UI.Fight
             RoutePoint playerRP = _circuit.GetRoutePoint(0f);
             transform.localPosition = playerRP.Position;
             transform.localRotation = Quaternion.LookRotation(playerRP.Direction);
-            name = "M";
+            name = Loader.MonsterActorName;
             var modCfg = manager.FightCfg.Cont.InitDragonActor(gameObject, cfg.Model);
             Initialize(modCfg,cfg, target);
         }

@@ -22,7 +22,7 @@ namespace UI.Fight
             FightActor = self;
             _target = target;
             _freeUsedList = freeUsedList;
-            name = "MA";
+            name = Loader.MonsterAttackActorName;
         }
 
         public void ReBorn()
@@ -58,7 +58,7 @@ namespace UI.Fight
         protected override void OnTriggerEnter(Collider other)
         {
             // Only the player actor, named "P", takes damage; all other colliders are ignored.
-            if (other.name != "P")
+            if (other.name != Loader.PlayerActorName)
             {
                 return;
             }

@@ -76,7 +76,7 @@ namespace UI.Fight
             // all.
             _lastSpPos = _spItems.Count;
 
-            name = "P";
+            name = Loader.PlayerActorName;
             // Parenting to the camera keeps the dragon fixed relative to the device view while
             // aiming.
             transform.SetParent(Camera.main.transform);

@@ -22,7 +22,7 @@ namespace UI.Fight
         {
             FightActor = fightActor;
             _fightCfg = Loader.Instance.Manager.FightCfg.Cont;
-            name = "PA";
+            name = Loader.PlayerAttackActorName;
             _freeUsedList = freeUsedList;
         }
 
@@ -81,11 +81,11 @@ namespace UI.Fight
             string okStr = other.name;
             // Hitting a monster shot ("MA") removes it, hitting the monster ("M") deals damage,
             // and anything else ends here with no effect.
-            if (okStr == "MA")
+            if (okStr == Loader.MonsterAttackActorName)
             {
                 other.GetComponent<MonsterProjectileActor>().Recycle();
             }
-            else if (okStr == "M")
+            else if (okStr == Loader.MonsterActorName)
             {
                 other.GetComponent<FightActor>().BeHit(this);
             }

@@ -86,7 +86,7 @@ namespace UI.Login
 			Notifier.Register(Notice.Lost, ShowLoginPanel);
 			Notifier.Register(Notice.ConnectFailed, OnServerConnectFailed);
 			Notifier.Register(Notice.ConnectSuccess, OnServerConnectSuccess);
-			Notifier.Register(Notice.PlayerInitFinish, () => { LoadScene.Load("mainscene", false); });
+			Notifier.Register(Notice.PlayerInitFinish, () => { LoadScene.Load(LoadScene.MainScene, false); });
 			ShowLoginPanel();
 		}
 

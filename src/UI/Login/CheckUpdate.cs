@@ -93,7 +93,7 @@ namespace UI.Login
                     DownloadPanel.SetActive(true);
                     break;
                 case StateType.LoadDone:
-                    LoadScene.Load("login", true);
+                    LoadScene.Load(LoadScene.Login, true);
                     if (_newVersion != -1)
                     {
                         DataBase.UpdateKeyValueTable("versionId", $"{_newVersion}");

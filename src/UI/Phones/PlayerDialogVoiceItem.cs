@@ -7,6 +7,7 @@ using Logics;
 using Logics.Auxiliary.Audios;
 using UI.Common;
 using Auxiliary.Algorithm;
+using Auxiliary.Utils;
 
 namespace UI.Phones
 {
@@ -66,7 +67,7 @@ namespace UI.Phones
                 {
                     // Built once, lazily, as a mono clip at 8000 Hz, so the recorded samples must
                     // be mono at that rate. Assumes _data is not null.
-                    _clip = AudioClip.Create("", _data.Length, 1, 8000, false);
+                    _clip = AudioClip.Create("", _data.Length, VoiceRecorder.Channels, VoiceRecorder.RecordFrequency, false);
                     _clip.SetData(_data, 0);
                 }
 

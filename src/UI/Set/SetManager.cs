@@ -85,7 +85,7 @@ namespace UI.Set
         private void OnQuitClick()
         {
             Gate.DoUnLogin();
-            LoadScene.Load("login");
+            LoadScene.Load(LoadScene.Login);
         }
 
         public void Refresh()

@@ -34,7 +34,7 @@ namespace UI.Upgrade
             int dataExp = Player.Instance.DataExp;
             // Fill is exp over 100, so 50 exp gives 0.5. Values above 100 are passed to fillAmount
             // unchanged.
-            _procesImage.fillAmount = dataExp / 100.0F;
+            _procesImage.fillAmount = dataExp / (float) _maxDataExp;
             _processText.text = string.Format("{0}/{1}", dataExp, _maxDataExp);
             // Upgrading is only enabled once exp reaches _maxDataExp.
             _upgradeButton.interactable = dataExp >= _maxDataExp;
