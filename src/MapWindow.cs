@@ -25,7 +25,7 @@ public class MapWindow : Window
     {
         Player player = Player.Instance;
         await player.Map.CheckSynchronized();
-        await player.Dragons.CheckDragonSynchronized(player.Map.Info.Fighters[1]);
+        await player.Dragons.CheckDragonSynchronized(player.Map.Info.Fighters[(int) NetMsg.FighterPos.Centre]);
     }
 
     protected override void OnRefresh(App app)

@@ -106,8 +106,8 @@ namespace Logics.Fight
                     break;
                 case SkillApplyType.ExpGainBaseCurr:            // 根据当前坐骑经验加成
                     var player                = Players.Player.Instance;
-                    // Takes the experience base from the fighter in slot 1 of the map lineup.
-                    uint id                    = player.Map.Info.Fighters[1];
+                    // Takes the experience base from the centre fighter of the map lineup.
+                    uint id                    = player.Map.Info.Fighters[(int) NetMsg.FighterPos.Centre];
                     var dragon               = player.Dragons.GetDragon(id);
                     context.Reward.Exp += dragon.NowExp * _cfg.Parameters[0] / 100;
                     break;

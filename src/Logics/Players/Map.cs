@@ -150,7 +150,7 @@ namespace Logics.Players
 
             p.ModifyGold(reward.Gold);
             // Experience always goes to the dragon in fighter slot 1.
-            p.Dragons.AddExperience(Info.Fighters[1], reward.Exp);
+            p.Dragons.AddExperience(Info.Fighters[(int) FighterPos.Centre], reward.Exp);
             // Roamed fights grant only gold and experience; extra rewards are skipped.
             if(IsRoamed)
                 return;

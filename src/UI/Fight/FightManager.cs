@@ -305,7 +305,7 @@ namespace UI.Fight
         {
             Player player = Player.Instance;
             // The dragon in fighter slot 1 is the one that fights.
-            uint dragonId = player.Map.Info.Fighters[1];
+            uint dragonId = player.Map.Info.Fighters[(int) FighterPos.Centre];
             Dragon dragon = player.Dragons.GetDragon(dragonId);
             DragonCfg cfg = DragonCfgs.Cont[dragon.CfgId];
             _playerModelAsset = new LazyAssetBundle("mod", cfg.Model);
