@@ -257,7 +257,7 @@ namespace UI.Breed
                     break;
                 case FoodEffect.LevelExp:
                     //小龙经验百分比增加
-                    dragonInfo.ModifyExp((int)Mathf.Floor((float)(dragonInfo.NowExp * cfg.Parameters[0] / 100f)));
+                    dragonInfo.ModifyExp((int)Mathf.Floor(dragonInfo.NowExp * cfg.Parameters[0] / 100f));
                     ShowPropertyValueItem(PropertyType.Lv, string.Format("+{0}%", cfg.Parameters[0]), 1);
                     break;
                 default:

@@ -79,8 +79,7 @@ namespace UI.Chats
             var msgBox = MessageBox.Instance;
             if (msgBox.Tag != "RoomUpgradeButton")
             {
-                var cfg = ChatManager.Instance;
-                var asset = cfg.UIAsset;
+                var asset = ChatManager.Instance.UIAsset;
                 msgBox.SetStyle(MessageBoxStyle.Text | MessageBoxStyle.Ok | MessageBoxStyle.Cancel);
                 var messageBackSprite = asset.LoadAsset<Sprite>("c_button_30");
                 var messageButtonSprite = asset.LoadAsset<Sprite>("c_button_10_02");

@@ -57,8 +57,7 @@ namespace UI.Chats
             var msgBox = MessageBox.Instance;
             if (msgBox.Tag != "InviteFriend")
             {
-                var cfg = ChatManager.Instance;
-                var asset = cfg.UIAsset;
+                var asset = ChatManager.Instance.UIAsset;
                 msgBox.SetStyle(MessageBoxStyle.Picture | MessageBoxStyle.Text);
                 var messageBackSprite = asset.LoadAsset<Sprite>("c_button_30");
                 msgBox.SetBackground(messageBackSprite, _messageBackground);

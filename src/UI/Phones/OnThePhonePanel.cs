@@ -71,16 +71,16 @@ namespace UI.Phones
             HangupBt.interactable = false;
 
             long number = long.Parse(phoneNumber);
-            var dict = await player.Chat.GetNpcChatInfoAsync();
-            if (dict.TryGetValue((int)number, out ChatNpcInfo npcInfo))
+            var npcChats = await player.Chat.GetNpcChatInfoAsync();
+            if (npcChats.TryGetValue((int)number, out ChatNpcInfo npcInfo))
                 await CallNpc(npcInfo);
             else
             {
                 string playerName = string.Empty;
                 // An unknown player number falls back to head 0 and an empty name.
                 int headId = 0;
-                var dict2 = await player.Phone.GetContactInfosAsync(true);
-                if (dict2.TryGetValue(number, out ContactInfos cinfo))
+                var contacts = await player.Phone.GetContactInfosAsync(true);
+                if (contacts.TryGetValue(number, out ContactInfos cinfo))
                 {
                     playerName = cinfo.Name;
                     headId = (int)cinfo.HeadIndex;
@@ -156,8 +156,7 @@ namespace UI.Phones
             CallPlayerP p = await player.Phone.CallPlayerAsync(playerId);
 
             HangupBt.interactable = true;
-            var reault = p.Result;
-            if (reault != CallPlayerR.Success)
+            if (p.Result != CallPlayerR.Success)
             {
                 await audioManager.Play(AudioChannelType.Mutex, _phoneCfg.Cont.Off, false);
                 FrameStack.Backrack();
@@ -206,7 +205,7 @@ namespace UI.Phones
         public void Dispatch(MsgSetEnum a, uint messageTag, NetWorkMsg.IUnPackable iUnPackable)
         {
             // Only the reply-to-call message matters here; other Phone tags are ignored.
-            PhoneEnum tag = (PhoneEnum)(int)messageTag;
+            PhoneEnum tag = (PhoneEnum)messageTag;
 
             switch (tag)
             {

@@ -184,7 +184,7 @@ namespace UI.Phones
         /// </summary>
         public void Dispatch(MsgSetEnum a, uint messageTag, NetWorkMsg.IUnPackable iUnPackable)
         {
-            PhoneEnum tag = (PhoneEnum)(int)messageTag;
+            PhoneEnum tag = (PhoneEnum)messageTag;
             switch (tag)
             {
                 // 对方挂断电话
