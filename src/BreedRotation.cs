@@ -10,10 +10,10 @@ public class BreedRotation : MonoBehaviour
     void Awake()
     {
         // RotationScrollRect must be assigned before Awake, or this throws.
-        RotationScrollRect.onValueChanged.AddListener(OnSRClick);
+        RotationScrollRect.onValueChanged.AddListener(OnScrollValueChanged);
     }
     
-    void OnSRClick(Vector2 pos)
+    void OnScrollValueChanged(Vector2 pos)
     {
         float value=Mathf.Abs(pos.x) - Mathf.Floor(pos.x);
         // The sign of the scroll velocity's x sets the spin direction around Pos.

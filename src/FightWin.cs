@@ -68,9 +68,9 @@ public class FightWin : MonoBehaviour
     /// </summary>
     void OhStart()
     {
-        OhFontOneSHow();
-        OhFontTwoSHow();
-        OhFontTreeSHow();
+        OhFontOneShow();
+        OhFontTwoShow();
+        OhFontThreeShow();
 
         OhRT[0].DOScaleY(1, OhFontStartSpeed);
         // Each background fade lasts 0.4s longer than its bar's scale, matching the 0.4s delay the
@@ -82,16 +82,16 @@ public class FightWin : MonoBehaviour
         BgImage[2].DOFade(1, OhFontStartSpeed - 0.1f + 0.4f);
     }
 
-    void OhFontOneSHow()
+    void OhFontOneShow()
     {
         // OhRT[3..5] are the text strips; each one's arrival triggers its own hide step.
         OhRT[3].DOLocalMoveX(274, OhFontStartSpeed).OnComplete(OhFontOneHide).SetEase(Ease.Linear);
     }
-    void OhFontTwoSHow()
+    void OhFontTwoShow()
     {
         OhRT[4].DOLocalMoveX(274, OhFontStartSpeed - 0.05f).OnComplete(OhFontTwoHide).SetEase(Ease.Linear);
     }
-    void OhFontTreeSHow()
+    void OhFontThreeShow()
     {
         OhRT[5].DOLocalMoveX(274, OhFontStartSpeed-0.1f).OnComplete(OhFontThreeHide).SetEase(Ease.Linear);
     }

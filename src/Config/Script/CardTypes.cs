@@ -23,7 +23,7 @@ namespace Config.Script {
     /// Per-deck limits on card counts and AP cost.
     /// </summary>
     [System.Serializable]
-    public struct DeckCardLimt{
+    public struct DeckCardLimit{
         [FieldLabel("前锋")] 
         public int VanguardNum;
         [FieldLabel("后援")] 

@@ -34,7 +34,7 @@ namespace Config.Script
         [ListElement("卡组背景图")]
         public Sprite[] DeckEditBkgs;
 
-        [ListElement("卡组卡牌数量")] public DeckCardLimt[] DecksCardLimt;
+        [ListElement("卡组卡牌数量")] public DeckCardLimit[] DecksCardLimt;
 
         [Header("教程配置")] [ListElement("解锁图片"), FieldAssociate(typeof(Sprite))]
         public string[] LockImgs;

@@ -19,8 +19,8 @@ namespace Logics.Auxiliary {
             return awaiter;
         }
 
-        public static void Register(IMessageListener manger) {
-            _managers.Add(manger);
+        public static void Register(IMessageListener manager) {
+            _managers.Add(manager);
         }
 
         public static void UnRegister(IMessageListener messageListener) {

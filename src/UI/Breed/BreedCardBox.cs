@@ -33,7 +33,7 @@ namespace UI.Breed
 
         private void OnCardClick()
         {
-            BreedLookCard.Instace.Display(CardShowType.Dragon,_cardId);
+            BreedLookCard.Instance.Display(CardShowType.Dragon,_cardId);
             
         }
     }

@@ -6,24 +6,24 @@ using UnityEngine.UI;
 namespace UI.Breed
 {
     /// <summary>
-    /// Single preview instance reached through Instace.
+    /// Single preview instance reached through Instance.
     /// </summary>
     public class BreedLookCard: MonoBehaviour
     {
 
         private DragonCardItem _card;
 
-        public static BreedLookCard Instace;
+        public static BreedLookCard Instance;
         private void Awake()
         {
-            Instace = this;
+            Instance = this;
             _card = GetComponentInChildren<DragonCardItem>();
         }
 
         private void OnDestroy()
         {
             // Cleared on destroy so callers do not keep a destroyed preview.
-            Instace = null;
+            Instance = null;
         }
 
         public void Display(CardShowType type,int cardId)

@@ -226,16 +226,16 @@ namespace UI.Breed
         public void OnResolveClick()
         {
             if (_lastSelected == null) return;
-            BreedManager manger = BreedManager.Instance;
-            EquipCostCfg costCfg = manger.EquipCostCfgs.Cont[(int)_lastSelected.EquipInfo.Level];
+            BreedManager manager = BreedManager.Instance;
+            EquipCostCfg costCfg = manager.EquipCostCfgs.Cont[(int)_lastSelected.EquipInfo.Level];
             // Dismantling happens only after the player confirms the box, which shows the material
             // gain for the current level.
-            manger.MessageBox.Show(BreedMessageType.Equip, costCfg.ResolveCount, () =>
+            manager.MessageBox.Show(BreedMessageType.Equip, costCfg.ResolveCount, () =>
             {
                 Player player = Player.Instance;
                 if (_lastSelected.IsEquiped)
                 {
-                    manger.DragonInfo.ResolveEquipReq();
+                    manager.DragonInfo.ResolveEquipReq();
                 }
                 else
                 {

@@ -876,7 +876,7 @@ namespace UI.CardBattle
                 _stepActions.Add(SecondQuestStepThirteen);
                 _stepActions.Add(SecondQuestStepThirteenOne);
                 _stepActions.Add(SecondQuestStepFourteen);
-                _stepActions.Add(SeconQuestStepFifteen);
+                _stepActions.Add(SecondQuestStepFifteen);
                 _stepActions.Add(SecondQuestStepSixteen);
                 _stepActions.Add(SecondQuestStepSeventeen);
                 _stepActions.Add(SecondQuestStepEighteen);
@@ -1264,7 +1264,7 @@ namespace UI.CardBattle
             SecondQuestStepEleven();
         }
 
-        private void SeconQuestStepFifteen() //驭灵者75技能对目标投放
+        private void SecondQuestStepFifteen() //驭灵者75技能对目标投放
         {
             SecondQuestStepTwelve();
         }

@@ -23,7 +23,7 @@ namespace UI.CardBattle
         [SerializeField] [FieldName("对战者水晶")] protected Crystal _crystal;
         [SerializeField] [FieldName("对战者棋盘")] protected Board _board;
         
-        protected CardBattle _manger;
+        protected CardBattle _manager;
         
         public FighterType Type;
 
@@ -56,13 +56,13 @@ namespace UI.CardBattle
         public bool Offensive
         {
             get => _offensive;
-            // Needs _manger to be set, so it must not be assigned before Initialize has run.
+            // Needs _manager to be set, so it must not be assigned before Initialize has run.
             private set
             {
                 _offensive = value;
-                var cfg = _manger.CardBatCfg.Cont;
+                var cfg = _manager.CardBatCfg.Cont;
                 var image = value ? cfg.TurnOnImg : cfg.TurnOffImg;
-                _roundStatusImage.sprite = _manger.GetBattleAsset<Sprite>(image);
+                _roundStatusImage.sprite = _manager.GetBattleAsset<Sprite>(image);
             }
         }
 
@@ -82,7 +82,7 @@ namespace UI.CardBattle
         {
             // Must come first because the Head and Offensive setters and the config reads below
             // use the manager.
-            _manger = CardBattle.Instance;
+            _manager = CardBattle.Instance;
             
             PlayerId = id;
             Name = fightername;
@@ -91,7 +91,7 @@ namespace UI.CardBattle
             // use.
             Type = PlayerId == Player.Instance.PlayerId ? FighterType.Player : FighterType.Enemy;
             Round = 0;
-            var cfg = _manger.CardBatCfg.Cont;
+            var cfg = _manager.CardBatCfg.Cont;
             PowerUpperLimit = cfg.PowerUpperLimit;
             PowerInitNum = cfg.PowerInitNum;
             PowerFixedValue = cfg.PowerFixedValue;
@@ -111,7 +111,7 @@ namespace UI.CardBattle
             }
             Round++;
             //解除冰封
-            if (Round == 2 && Type == _manger.GetFighter(true).Type)
+            if (Round == 2 && Type == _manager.GetFighter(true).Type)
             {
                 _board.Boxs.ForEach(x => x.Card?.ShowSleeping(false));
             }

@@ -39,7 +39,7 @@ namespace UI.CardBattle
                 _handsCount = value;
                 // Card back images beyond the count are hidden, so a count above the image array
                 // length shows at most all of the images.
-                _cardNumText.text = string.Format(_manger.StrCfg.Cont.EnemyCardNum, value);
+                _cardNumText.text = string.Format(_manager.StrCfg.Cont.EnemyCardNum, value);
                 for (int i = 0; i < _cardImages.Length; i++)
                 {
                     _cardImages[i].gameObject.SetActive(i < value);
@@ -79,7 +79,7 @@ namespace UI.CardBattle
         public override async Task PutOnCard(int cardid, int pos)
         {
             //缩小横置卡牌特效
-            _manger.PlayCardPanelEnemy.DisPlay(cardid);
+            _manager.PlayCardPanelEnemy.DisPlay(cardid);
             //移除手牌
             HandsCount -= 1;
             //按配表出牌

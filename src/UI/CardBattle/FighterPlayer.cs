@@ -103,7 +103,7 @@ namespace UI.CardBattle
         {
             // Results not listed below show an empty hint.
             var hint = string.Empty;
-            var cfg = _manger.StrCfg.Cont;
+            var cfg = _manager.StrCfg.Cont;
             switch (failResult)
             {
                         case PutOnResult.NotInTurn:
@@ -126,7 +126,7 @@ namespace UI.CardBattle
                             break;
                     }
 
-            _manger.ShowHint(hint);
+            _manager.ShowHint(hint);
         }
 
         public async override void Initialize(ActionEnterBattlefieldP msg)
@@ -204,8 +204,8 @@ namespace UI.CardBattle
         
         public override async Task PutOnCard(int cardid, int pos)
         {
-            var cfg = _manger.CardCfgs.Cont[cardid];
-            var skillCfg = _manger.CardSkillCfgs.Cont[cfg.SkillId];
+            var cfg = _manager.CardCfgs.Cont[cardid];
+            var skillCfg = _manager.CardSkillCfgs.Cont[cfg.SkillId];
             bool isManual = skillCfg.UseType == SkillUseType.Manual;
             bool isTimeCondition = skillCfg.UseTime == SkillUseTime.Immediate ||
                                    skillCfg.UseTime == SkillUseTime.SelfRound;
@@ -213,13 +213,13 @@ namespace UI.CardBattle
             // lands.
             if (isManual && isTimeCondition)
             {
-                _manger.PlayCardPanelPlayer.Display(pos);
+                _manager.PlayCardPanelPlayer.Display(pos);
             }
 
             await Board.AddCard(cardid, pos);
-            if (_manger.PlayCardPanelPlayer.IsVisible)
+            if (_manager.PlayCardPanelPlayer.IsVisible)
             {
-                _manger.PlayCardPanelPlayer.ShowItems(true);
+                _manager.PlayCardPanelPlayer.ShowItems(true);
             }
             _board.RefreshGuardReplace(_hands.CardCountByType(CardType.Guard));
         }
@@ -308,9 +308,9 @@ namespace UI.CardBattle
         public void OnPickUpEndMsg(ActionPickUpEndP msg)
         {
             Debug.LogWarning($"{msg.Deck.Count} {msg.Hand.Count}");
-            if (_manger.SelectCardPanel.IsVisible)
+            if (_manager.SelectCardPanel.IsVisible)
             {
-                _manger.SelectCardPanel.Hide();
+                _manager.SelectCardPanel.Hide();
                 
             }
             // An empty hand in the message leaves both the current hand and the deck unchanged.

@@ -36,7 +36,7 @@ namespace UI.Chats
         private RectTransform _rt;
         private Image _image;
         private Image _bgImg;
-        private Image _donghuaImg;
+        private Image _animationImg;
         private Tweener _scaleTween;
         private Tweener _bubbleMoveTween;
         private Text _inputText;
@@ -54,7 +54,7 @@ namespace UI.Chats
             // 2, or ChangeColor tints the wrong objects.
             _image = transform.GetChild(0).GetComponent<Image>();
             _bgImg = transform.GetChild(1).GetComponent<Image>();
-            _donghuaImg = transform.GetChild(2).GetComponent<Image>();
+            _animationImg = transform.GetChild(2).GetComponent<Image>();
             _rt = GetComponent<RectTransform>();
 
             // Moving to first sibling draws an idle bubble behind the others; OnHit moves it to
@@ -256,7 +256,7 @@ namespace UI.Chats
         {
             _image.color = color;
             _bgImg.color = color;
-            _donghuaImg.color = color;
+            _animationImg.color = color;
         }
 
         public void Dispose()

@@ -207,7 +207,7 @@ namespace UI.Chats
                 // The last notice is also sent to the scrolling ticker.
                 if (i == messages.Count - 1)
                 {
-                    NoticeTextScroll.Instace.Refresh(messages[i].Notice);
+                    NoticeTextScroll.Instance.Refresh(messages[i].Notice);
                 }
             }
         }

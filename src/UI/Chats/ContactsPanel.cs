@@ -50,8 +50,8 @@ namespace UI.Chats
         {
             base.Show();
 
-            var chatManger = ChatManager.Instance;
-            chatManger.SetPanelTitle(chatManger.StrCfgs.Cont.MailList);
+            var chatManager = ChatManager.Instance;
+            chatManager.SetPanelTitle(chatManager.StrCfgs.Cont.MailList);
         }
 
         protected override async void OnEnable()

@@ -328,12 +328,12 @@ namespace UI.Chats {
         private async void BuyTimeAsync()
         {
             Player player = Player.Instance;
-            ChatManager manger = ChatManager.Instance;
+            ChatManager manager = ChatManager.Instance;
             // When CheckDeductGold finds too little money, the insufficient-diamond box is shown
             // and no purchase request is sent.
-            if (!player.CheckDeductGold(manger.ChatCfg.Cont.BuyTimePrice))
+            if (!player.CheckDeductGold(manager.ChatCfg.Cont.BuyTimePrice))
             {
-                await MessageBox.ShowCommon(manger.StrCfgs.Cont.DiamondInsufficient);
+                await MessageBox.ShowCommon(manager.StrCfgs.Cont.DiamondInsufficient);
                 return;
             }
             Chat chat = Player.Instance.Chat;
@@ -342,16 +342,16 @@ namespace UI.Chats {
                 case BuyTimeResult.Success:
                     // On success the room time is raised locally by the configured amount, and the
                     // timer text shows it at its next tick.
-                    chat.ChangRoomNumOption(RoomNumOption.Time, _roomId, (uint)manger.ChatCfg.Cont.BuyTimeValue);
+                    chat.ChangRoomNumOption(RoomNumOption.Time, _roomId, (uint)manager.ChatCfg.Cont.BuyTimeValue);
                     break;
                 case BuyTimeResult.NoPower:
-                    await MessageBox.ShowCommon(manger.ChatCfg.Cont.Str.NoPower);
+                    await MessageBox.ShowCommon(manager.ChatCfg.Cont.Str.NoPower);
                     break;
                 case BuyTimeResult.MoneyLess:
-                    await MessageBox.ShowCommon(manger.StrCfgs.Cont.DiamondInsufficient);
+                    await MessageBox.ShowCommon(manager.StrCfgs.Cont.DiamondInsufficient);
                     break;
                 case BuyTimeResult.NotInByTime:
-                    await MessageBox.ShowCommon(manger.ChatCfg.Cont.Str.NotInBuyTime);
+                    await MessageBox.ShowCommon(manager.ChatCfg.Cont.Str.NotInBuyTime);
                     break;
                 default:
                     break;

@@ -14,10 +14,10 @@ namespace UI.Common
         private float _distance;
         RectTransform _rTransform;
         Text _textUI;
-        public static NoticeTextScroll Instace;
+        public static NoticeTextScroll Instance;
         private async void Awake()
         {
-            Instace = this;
+            Instance = this;
 
             _textUI = GetComponent<Text>();
 
@@ -43,7 +43,7 @@ namespace UI.Common
         }
         private void OnDestroy()
         {
-            Instace = null;
+            Instance = null;
         }
         /// <summary>
         /// Sets the text rect to the summed glyph advances so the whole line scrolls without

@@ -284,7 +284,7 @@ namespace UI.Duel
             // exactly VanguardNum + GuardNum items.
             _freelList.Recycle();
 
-            DeckCardLimt limt = _manager.DuelCfg.Cont.DecksCardLimt[(int)type];
+            DeckCardLimit limt = _manager.DuelCfg.Cont.DecksCardLimt[(int)type];
             for (int i = 0, max = limt.VanguardNum + limt.GuardNum; i < max; ++i)
             {
                 DeckEditItem item = _freelList.Alloc();
@@ -346,7 +346,7 @@ namespace UI.Duel
         private void RefreshDeck()
         {
             CardCfgs cards = _manager.CardCfgs.Cont;
-            DeckCardLimt limt = _manager.DuelCfg.Cont.DecksCardLimt[(int)_lastShowType];
+            DeckCardLimit limt = _manager.DuelCfg.Cont.DecksCardLimt[(int)_lastShowType];
             // Ordered by AP then id so slot placement is stable between refreshes.
             _cardInDeck.Sort(PowerComparison);
 
@@ -422,7 +422,7 @@ namespace UI.Duel
         {
             CardCfg card = _manager.CardCfgs.Cont[cardId];
             StringCfg strcfg = _manager.StrCfg.Cont;
-            DeckCardLimt decklimt = _manager.DuelCfg.Cont.DecksCardLimt[(int)_lastShowType];
+            DeckCardLimit decklimt = _manager.DuelCfg.Cont.DecksCardLimt[(int)_lastShowType];
 
             switch (card.Type)
             {
@@ -528,7 +528,7 @@ namespace UI.Duel
         /// <summary>开战事件</summary>
         private void OnFightClick()
         {
-            DeckCardLimt limt = _manager.DuelCfg.Cont.DecksCardLimt[(int)_lastShowType];
+            DeckCardLimit limt = _manager.DuelCfg.Cont.DecksCardLimt[(int)_lastShowType];
             // Matching needs every slot filled; a partly built deck only shows a hint.
             if (_cardInDeck.Count != limt.VanguardNum + limt.GuardNum)
             {

@@ -110,11 +110,11 @@ namespace UI.Egg
             var hatch = Player.Instance.Hatch;
             // Asks the server first; the local gold deduction and state change happen only on
             // Succ.
-            var idf = await hatch.IdentifyEggAsync(item.EggInfo.EggId);
-            switch (idf.Result)
+            var identifyResult = await hatch.IdentifyEggAsync(item.EggInfo.EggId);
+            switch (identifyResult.Result)
             {
                     case IdentifyResult.Succ:
-                    hatch.IdentifyEgg(item.EggInfo.EggId,idf, needGold);
+                    hatch.IdentifyEgg(item.EggInfo.EggId,identifyResult, needGold);
                     item.PlayIdentifyFrameAnimation();
                     break;
                     case IdentifyResult.NeedMoreGold:
@@ -139,8 +139,8 @@ namespace UI.Egg
             var hatch = Player.Instance.Hatch;
             // The animation starts before the local Analyzed update; the item reads its DNA state
             // when the animation finishes.
-            var anz = await hatch.AnalyzeEggAsync(item.EggInfo.EggId);
-            switch (anz.Result)
+            var analyzeResult = await hatch.AnalyzeEggAsync(item.EggInfo.EggId);
+            switch (analyzeResult.Result)
             {
                 case AnalyzeResult.Succ:
                     AnalysisAnimation.DisPlay(item);
@@ -251,8 +251,8 @@ namespace UI.Egg
             // Hatching and breeding apps both count toward the limit at the current level, e.g. 3
             // hatch plus 2 breed against a limit of 5 blocks the hatch.
             var dragonCount = player.AppSets.GetAppNumByType(AppType.Hatch);
-            var breadCount = player.AppSets.GetAppNumByType(AppType.Breed);
-            if (dragonCount + breadCount >= _eggCfg.Cont.DragonNumLimit[_appLevel])
+            var breedCount = player.AppSets.GetAppNumByType(AppType.Breed);
+            if (dragonCount + breedCount >= _eggCfg.Cont.DragonNumLimit[_appLevel])
             {
                 ShowIdentifyMessage(item.HatchBt.transform,StrCfgs.Cont.InstallCeiling);
                 return;

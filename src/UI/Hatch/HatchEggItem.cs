@@ -55,7 +55,7 @@ namespace UI.Hatch
         {
             _eggInfo = eggInfo;
 
-            var hatchManager = HatchManager.Instace;
+            var hatchManager = HatchManager.Instance;
             var eggCfg = hatchManager.GetEggCfg(_eggInfo.CfgId);
             EggIconImg.sprite = hatchManager.GetEggSprite(eggCfg.Icon);
             PropertyIconImg.sprite = hatchManager.GetPropertySprite(eggCfg.EggType);

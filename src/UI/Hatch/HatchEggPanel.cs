@@ -89,7 +89,7 @@ namespace UI.Hatch
 
         private HatchEggItem CreatHatchEgg()
         {
-            var hatchEggItem = Instantiate(HatchManager.Instace.GetHatchAsset<GameObject>("HatchEggItem")).transform.GetComponent<HatchEggItem>();
+            var hatchEggItem = Instantiate(HatchManager.Instance.GetHatchAsset<GameObject>("HatchEggItem")).transform.GetComponent<HatchEggItem>();
             hatchEggItem.Initialize(this);
             return hatchEggItem;
         }
@@ -97,7 +97,7 @@ namespace UI.Hatch
         public void SelectMessageBox(EggInfo oblation)
         {
             _oblationEgg = oblation;
-            var manager = HatchManager.Instace;
+            var manager = HatchManager.Instance;
             var eggCfg = manager.GetEggCfg(oblation.CfgId);
             // The question text is taken from config, with the egg name filled into its
             // placeholder.
@@ -114,7 +114,7 @@ namespace UI.Hatch
             FrameStack.Backrack();
 
             // 发送祭祀蛋请求
-            var manager = HatchManager.Instace;
+            var manager = HatchManager.Instance;
             var player = Player.Instance;
             var eggCfg = manager.GetEggCfg(_oblationEgg.CfgId);
             var slotEggType = manager.EggInfo.Slot[_slotIndex];

@@ -31,7 +31,7 @@ namespace UI.Hatch
         /// Set in Initialize and cleared in OnDestroy, so it is null before the window is created
         /// and after it is destroyed. Slot items reach the manager through it.
         /// </summary>
-        public static HatchManager Instace { get; private set; }
+        public static HatchManager Instance { get; private set; }
 
         public NetMsg.HatchEggInfo EggInfo { get; private set; }
 
@@ -126,7 +126,7 @@ namespace UI.Hatch
         /// </summary>
         private void Initialize(LazyAssetBundle asset)
         {
-            Instace = this;
+            Instance = this;
             _hatchAsset = asset;
             _freeList = new Auxiliary.Algorithm.FreeUsedList<PropertyValueItem>(CreatPropertyValueItem);
             _dragonShareCfg = new LazyScriptCfg<DragonShareCfg>();
@@ -201,7 +201,7 @@ namespace UI.Hatch
             HatchCfg.Dispose();
             _dragonCfg.Dispose();
 
-            Instace = null;
+            Instance = null;
         }
 
         private void Refresh()

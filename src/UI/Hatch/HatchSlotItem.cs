@@ -46,7 +46,7 @@ namespace UI.Hatch
             void button()
             {
                 // Opens the offering panel for this slot. _index is set later in Refresh.
-                HatchManager.Instace.EggPanel.Display(_index);
+                HatchManager.Instance.EggPanel.Display(_index);
             }
         }
 
@@ -73,7 +73,7 @@ namespace UI.Hatch
         /// </summary>
         public void RefreshSlot(int index, NetMsg.HatchEggInfo egg)
         {
-            var hatchManager = HatchManager.Instace;
+            var hatchManager = HatchManager.Instance;
             var id = egg.Sacrifices[index];
             if (id == 0)
             {

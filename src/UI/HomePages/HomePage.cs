@@ -565,7 +565,7 @@ namespace UI.HomePages
         {
             await 0;
 
-            Scroll.horizontalNormalizedPosition = CaclPagePos(page);
+            Scroll.horizontalNormalizedPosition = CalcPagePos(page);
             // DOFade with a duration of 0 sets the alpha at once. Full alpha marks the current
             // page and 0.5 marks the others.
             FlipMarks.transform.GetChild(page).GetComponent<Image>().DOFade(1, 0);
@@ -578,7 +578,7 @@ namespace UI.HomePages
         /// <param name="page"></param>
         private void SwitchPage(int page)
         {
-            Scroll.DOHorizontalNormalizedPos(CaclPagePos(page), 0.5f);
+            Scroll.DOHorizontalNormalizedPos(CalcPagePos(page), 0.5f);
             if (page == _currPage)
                 return;
             FlipMarks.transform.GetChild(_currPage).GetComponent<Image>().DOFade(0.5f, 0);
@@ -598,7 +598,7 @@ namespace UI.HomePages
         /// example, with 4 logical pages, index 1 gives 0.5. A single UI page would divide by zero,
         /// so that case returns 0.
         /// </summary>
-        private float CaclPagePos(int index)
+        private float CalcPagePos(int index)
         {
             if (_pages.Count == 2)
                 return 0;
@@ -658,11 +658,10 @@ namespace UI.HomePages
             return true;
         }
 
-        public void LockSlide(bool canSlied)
+        public void LockSlide(bool locked)
         {
-            // A true argument disables the ScrollRect, which locks sliding despite the parameter
-            // name.
-            Scroll.enabled = !canSlied;
+            // A true argument disables the ScrollRect, which locks sliding.
+            Scroll.enabled = !locked;
         }
 
 

@@ -104,7 +104,7 @@ namespace UI.ParallelWorld
 
         private void RefreshSharedButtonState()
         {
-            var strs = ParallelWorldMessageListener.Instace.StrCfgs.Cont;
+            var strs = ParallelWorldMessageListener.Instance.StrCfgs.Cont;
             switch (SharedButtonState)
             {
                 case SharedButtonStateType.Look:
@@ -136,19 +136,19 @@ namespace UI.ParallelWorld
                 SendDriftBottle();
                 break;
               case SharedButtonStateType.Switch:
-                 ParallelWorldMessageListener.Instace.OnGetDriftBottleAsync();
+                 ParallelWorldMessageListener.Instance.OnGetDriftBottleAsync();
                 break;
             }
         }
 
         private async void SendDriftBottle()
         {
-            ParallelWorldMessageListener manger = ParallelWorldMessageListener.Instace;
+            ParallelWorldMessageListener manager = ParallelWorldMessageListener.Instance;
             // Text shorter than MinContentSize is refused and the panel stays open, so the player
             // can keep editing.
             if (InputInfo.text.Length < MinContentSize)
             {
-               await MessageBox.ShowCommon(string.Format(manger.StrCfgs.Cont.DriftBottleMinCount,MinContentSize));
+               await MessageBox.ShowCommon(string.Format(manager.StrCfgs.Cont.DriftBottleMinCount,MinContentSize));
             }
             else
             {
@@ -156,7 +156,7 @@ namespace UI.ParallelWorld
                 // click cannot send again.
                 SharedButtonState = SharedButtonStateType.Look;
                 FrameStack.Backrack();
-                await manger.SendDriftBottle(_themeIndex, InputInfo.text);
+                await manager.SendDriftBottle(_themeIndex, InputInfo.text);
             }
         }
 
@@ -166,7 +166,7 @@ namespace UI.ParallelWorld
             // Reads the remaining count right after the request; it reflects the change only if
             // ChangeThemeReq updates ChangeThemeTimes locally.
             RefreshLeftTimes(GetCanChangeTimes(),SwitchThemeButton);
-            var cfg = ParallelWorldMessageListener.Instace.ParallelWorldCfg.Cont;
+            var cfg = ParallelWorldMessageListener.Instance.ParallelWorldCfg.Cont;
             _themeIndex = cfg.Themes.GetRandomIndex();
             TitleText.text = cfg.Themes[_themeIndex];
         }
@@ -176,7 +176,7 @@ namespace UI.ParallelWorld
         /// </summary>
         private void RefreshLeftTimes(int times,Button button)
         {
-            SwitchCountText.text = string.Format(ParallelWorldMessageListener.Instace.StrCfgs.Cont.SwitchThemeCount,
+            SwitchCountText.text = string.Format(ParallelWorldMessageListener.Instance.StrCfgs.Cont.SwitchThemeCount,
             times);
             button.enabled = times >0;
         }
@@ -188,7 +188,7 @@ namespace UI.ParallelWorld
         private int GetCanChangeTimes()
         {
             var curTimes = Player.Instance.ParallelWorld.ChangeThemeTimes;
-            var totalTimes = ParallelWorldMessageListener.Instace.GetChangeThemeTime();
+            var totalTimes = ParallelWorldMessageListener.Instance.GetChangeThemeTime();
             return Mathf.Max(0,totalTimes - curTimes);
         }
     }

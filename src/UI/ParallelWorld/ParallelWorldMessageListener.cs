@@ -53,7 +53,7 @@ namespace UI.ParallelWorld
         /// Set on creation and cleared on destroy; DriftBottlePanel reaches configs and requests
         /// through it, so it is only valid while this window exists.
         /// </summary>
-        public static ParallelWorldMessageListener Instace;
+        public static ParallelWorldMessageListener Instance;
         private SignStateType _signState;
         /// <summary>
         /// Setting the state always updates the cube sprite, star effect and timer visibility.
@@ -82,7 +82,7 @@ namespace UI.ParallelWorld
         
         private void Initialize(LazyAssetBundle asset)
         {
-            Instace = this;
+            Instance = this;
             _uiAsset = asset;
             _waitOneSecond = new WaitForSeconds(1);
             ParallelWorldCfg = new LazyScriptCfg<ParallelWorldCfg>();
@@ -116,7 +116,7 @@ namespace UI.ParallelWorld
             _uiAsset.Dispose();
             ParallelWorldCfg.Dispose();
             StrCfgs.Dispose();
-            Instace = null;
+            Instance = null;
         }
 
         public override void OnPause()

@@ -30,7 +30,7 @@ namespace UI.Set
         public void Display(int headId)
         {
             _headId = headId;
-            _headIcon.sprite = SetManager.Instace.GetHeadSprite(headId);
+            _headIcon.sprite = SetManager.Instance.GetHeadSprite(headId);
         }
 
         public void Dispose()

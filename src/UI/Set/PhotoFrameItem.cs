@@ -67,7 +67,7 @@ namespace UI.Set
 
         private void OnPhotoFrameClick()
         {
-            MessageBox.ShowCommon(SetManager.Instace.StrCfgs.Cont.PhotoFrame);
+            MessageBox.ShowCommon(SetManager.Instance.StrCfgs.Cont.PhotoFrame);
             
         }
     }

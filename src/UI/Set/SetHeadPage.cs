@@ -103,12 +103,12 @@ namespace UI.Set
         public void RefreshHeadSprite(int headId)
         {
             _headId = headId;
-            HeadIcon.sprite = SetManager.Instace.GetPortraitSprite(headId);
+            HeadIcon.sprite = SetManager.Instance.GetPortraitSprite(headId);
         }
 
         private HeadItem CreatHeadItem()
         {
-            var headItem = Instantiate(SetManager.Instace.UiAsset.LoadAsset<GameObject>("HeadItem").transform).GetComponent<HeadItem>();
+            var headItem = Instantiate(SetManager.Instance.UiAsset.LoadAsset<GameObject>("HeadItem").transform).GetComponent<HeadItem>();
             headItem.Init(this);
             return headItem;
         }
@@ -127,7 +127,7 @@ namespace UI.Set
 
         private void OnBuyHeadClick()
         {
-            MessageBox.ShowCommon(SetManager.Instace.StrCfgs.Cont.BuyHead);
+            MessageBox.ShowCommon(SetManager.Instance.StrCfgs.Cont.BuyHead);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ using LoadScene = UI.LoadScene;
 namespace UI.Set
 {
     /// <summary>
-    /// Settings window showing name, ID and avatar; it is reached through the static Instace.
+    /// Settings window showing name, ID and avatar; it is reached through the static Instance.
     /// </summary>
     public class SetManager : Window
     {
@@ -23,7 +23,7 @@ namespace UI.Set
         public Text IDText;
         public Image SetHead;
 
-        public static SetManager Instace;
+        public static SetManager Instance;
 
         public LazyAssetBundle UiAsset { get; private set; }
 
@@ -52,7 +52,7 @@ namespace UI.Set
         protected override void Awake()
         {
             base.Awake();
-            Instace = this;
+            Instance = this;
             SetHead.GetComponent<Button>().AddListener(HeadPage.Display);
             RetureBt.onClick.AddListener(FrameStack.Backrack);
             QuitBt.onClick.AddListener(OnQuitClick);
@@ -76,7 +76,7 @@ namespace UI.Set
             _headConfig.Dispose();
             StrCfgs.Dispose();
 
-            Instace = null;
+            Instance = null;
         }
 
         /// <summary>

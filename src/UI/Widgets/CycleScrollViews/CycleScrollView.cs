@@ -46,7 +46,7 @@ namespace UI.Widgets.CycleScrollViews
         /// <summary>
         /// 是否可以滚动
         /// </summary>
-        private bool CanSlide { get { return _leapTween == null; } }
+        private bool CanSlide { get { return _leapCoroutine == null; } }
         public int CenterIndex { get; private set; }
 
         private float _curHorizontalValue;
@@ -58,7 +58,7 @@ namespace UI.Widgets.CycleScrollViews
         /// <summary>
         /// 当前执行的动画
         /// </summary>
-        private Coroutine _leapTween;
+        private Coroutine _leapCoroutine;
         /// <summary>
         /// 获取子物体中的CycleScrollViewItem
         /// </summary>
@@ -110,7 +110,7 @@ namespace UI.Widgets.CycleScrollViews
             base.OnDisable();
             // Stopping the object ends its coroutines, so the handle is cleared here; otherwise
             // CanSlide would stay false after the view is enabled again.
-            _leapTween = null;
+            _leapCoroutine = null;
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace UI.Widgets.CycleScrollViews
                 _currentDuration = 0;
                 // A tween that is already running keeps going and picks up the new end points,
                 // because the fields it reads were just overwritten.
-                if (_leapTween == null) _leapTween = StartCoroutine(TweenViewToTarget());
+                if (_leapCoroutine == null) _leapCoroutine = StartCoroutine(TweenViewToTarget());
             }
             else
             {
@@ -178,7 +178,7 @@ namespace UI.Widgets.CycleScrollViews
             OnTweenOver();
             // Cleared last, so new slide requests are refused until sorting and callbacks are
             // done.
-            _leapTween = null;
+            _leapCoroutine = null;
         }
 
         /// <summary>
@@ -212,8 +212,8 @@ namespace UI.Widgets.CycleScrollViews
         /// <param name="b">基准数</param>
         private static int SortPosition(CycleScrollViewItem a, CycleScrollViewItem b)
         {
-            Vector2 aSizeDelta = a.GetRectTransform().anchoredPosition;
-            return aSizeDelta.x.CompareTo(b.GetRectTransform().anchoredPosition.x);
+            Vector2 aAnchoredPos = a.GetRectTransform().anchoredPosition;
+            return aAnchoredPos.x.CompareTo(b.GetRectTransform().anchoredPosition.x);
         }
 
         /// <summary>
