@@ -129,7 +129,7 @@ namespace Logics
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
             }
         }
 

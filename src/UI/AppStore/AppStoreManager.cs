@@ -100,7 +100,7 @@ namespace UI.AppStore
 
             _appIconAsset = new LazyAssetBundle("ui", "appicon");
 
-            RetureButton.onClick.AddListener(FrameStack.Backrack);
+            RetureButton.onClick.AddListener(FrameStack.Backtrack);
             _appEvaluates = new Dictionary<int, (float Refreshtime, AppStoreInfo)>();
             // One shared empty placeholder for every uncached id; it is returned only while a
             // fetch is still pending.
@@ -170,7 +170,7 @@ namespace UI.AppStore
             var app = GetAppCfg(appStore.AppCfgId);
             var sprite = GetAppSprite(app.Icon);
             // The store is popped off the frame stack before the install panel shows.
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
 
             InstallPanel.Instance.ShowAsync(sprite, app.Name, (uint)appStore.AppCfgId, new ulong[] { });
         }

@@ -170,7 +170,7 @@ namespace UI.Breed
             _backgroundMusicAsset = new LazyAssetBundle("voice", BreedCfg.Cont.BackgroundMusic);
 
 			HudongBt.AddListener(OnDragonClick);
-			RetureBt.AddListener(FrameStack.Backrack);
+			RetureBt.AddListener(FrameStack.Backtrack);
 			SwitchToLeftBnt.AddListener(() => OnDragonSwitchClick(-1));
 			SwitchToRightBnt.AddListener(() => OnDragonSwitchClick(1));
 			UninstallBt.AddListener(OnUninstallClick);
@@ -249,7 +249,7 @@ namespace UI.Breed
 		/// <summary>
 		/// Destroys the model explicitly before loading the main scene.
 		/// </summary>
-		public override void OnBackrack()
+		public override void OnBacktrack()
 		{
             if (_dragonAnimator)
             {

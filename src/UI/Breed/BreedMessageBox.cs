@@ -119,12 +119,12 @@ namespace UI.Breed
 		/// </summary>
 		protected override void OnEnable()
 		{
-			FrameStack.BlocBackrack = true;
+			FrameStack.BlockBacktrack = true;
 		}
 
 		protected override void OnDisable()
 		{
-			FrameStack.BlocBackrack = false;
+			FrameStack.BlockBacktrack = false;
 			_action = null;
 			_bgTrans.sizeDelta = _originBgSize;
 		}

@@ -22,7 +22,7 @@ namespace UI.Breed
 		{
 			base.OnEnable();
 			// Back navigation stays blocked until the finish button is pressed.
-			FrameStack.BlocBackrack = true;
+			FrameStack.BlockBacktrack = true;
 			LoadUninstallGo.SetActive(true);
 			UninstallFinishBnt.gameObject.SetActive(false);
 			// Fills from the image's current amount to 1 over 3 seconds at a linear rate.
@@ -41,7 +41,7 @@ namespace UI.Breed
             LoadUninstallGo.SetActive(false);
             UninstallFinishBnt.gameObject.SetActive(true);
             await UninstallFinishBnt;
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
             LoadScene.Load(LoadScene.MainScene);
 		}
 	}

@@ -58,7 +58,7 @@ namespace UI.Breed
         public void OnPointerClick(PointerEventData eventData)
         {
             // Any pointer click pops this frame from the stack, no matter which button was used.
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
         }
 
         private void RefreshCard()

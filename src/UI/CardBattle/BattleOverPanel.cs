@@ -41,13 +41,13 @@ namespace UI.CardBattle
         {
             base.Show();
             // Back navigation stays blocked while the panel is open and is released again in Hide.
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
         }
 
         public override void Hide()
         {
             base.Hide();
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
 
         protected override void OnDestroy()

@@ -153,13 +153,13 @@ namespace UI.CardBattle
                 .Pause()
                 .SetAutoKill(false)
                 .SetEase(Ease.Flash, 2).SetLoops(-1);
-            _returnButton.AddListener(FrameStack.Backrack);
+            _returnButton.AddListener(FrameStack.Backtrack);
             _endTurnButton.AddListener(OnEndBtnClick);
             _castingCancelBtn.AddListener(OnCastingCancel);
 
             // The back action stays blocked until the coin animation after entering battle ends,
             // where it is unblocked again.
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
         }
         protected override void Start()
         {
@@ -185,7 +185,7 @@ namespace UI.CardBattle
             }
         }
 
-        public override void OnBackrack()
+        public override void OnBacktrack()
         {
             if (TutorialQuestId==0)
             {
@@ -309,7 +309,7 @@ namespace UI.CardBattle
                 _coinAnim.Display(_isOffensive,()=> 
                 {
                     _returnButton.interactable = true;
-                    FrameStack.BlocBackrack = false;
+                    FrameStack.BlockBacktrack = false;
                     Player.Instance.Card.ClientOpEnd();
                 });
             });

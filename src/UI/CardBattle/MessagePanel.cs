@@ -64,14 +64,14 @@ namespace UI.CardBattle
         public override void Show()
         {
             base.Show();
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
             _action = null;
         }
 
         public override void Hide()
         {
             base.Hide();
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
             if(_demoItem != null)
                 Destroy(_demoItem);
             // The callback runs on every hide, including the hide done by the confirm button.

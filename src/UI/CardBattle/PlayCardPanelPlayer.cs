@@ -59,14 +59,14 @@ namespace UI.CardBattle
         public override void Show()
         {
             base.Show();
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
         }
 
         public override void Hide()
         {
             base.Hide();
             ShowItems(false);
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
 
         /// <summary>

@@ -58,13 +58,13 @@ namespace UI.CardBattle
         {
             base.Show();
             // Blocks back navigation while the banner is on screen.
-            FrameStack.BlocBackrack     = true;
+            FrameStack.BlockBacktrack     = true;
         }
 
         public override void Hide()
         {
             base.Hide();
-            FrameStack.BlocBackrack     = false;
+            FrameStack.BlockBacktrack     = false;
         }
 
         public RoundSwitchAnim Play()

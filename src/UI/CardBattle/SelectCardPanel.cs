@@ -63,12 +63,12 @@ namespace UI.CardBattle
 
         public override void Show() {
             base.Show();
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
         }
 
         public override void Hide() {
             base.Hide();
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
         
         public ActionAwaiter DisPlay(List<int> cards) {

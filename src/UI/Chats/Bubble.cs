@@ -162,7 +162,7 @@ namespace UI.Chats
 
             Player.Instance.Chat.LaunchBarrageReq(new BarrageInfo { ShapeId = (uint)BubbleType, Barrage = _inputText.text });
             // Pairs with OnHit, which blocks the back action while the input is open.
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
 
         /// <summary>
@@ -234,7 +234,7 @@ namespace UI.Chats
         /// </summary>
         public void OnHit()
         {
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
             _chatSocial.DragonRect.GetComponent<Button>().enabled = false;
             transform.SetAsLastSibling();
             _bubbleMoveTween.Pause();

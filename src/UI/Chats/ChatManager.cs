@@ -93,7 +93,7 @@ namespace UI.Chats
             {
                 item.GetComponent<Image>().DOFade(0.5f, 0);
             };
-            RetureMainBt.onClick.AddListener(FrameStack.Backrack);
+            RetureMainBt.onClick.AddListener(FrameStack.Backtrack);
 
             // Menu tabs 1 to 3 each need their red-dot icon as child 1; child 0 of the menu bar is
             // skipped.

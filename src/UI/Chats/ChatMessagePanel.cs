@@ -64,7 +64,7 @@ namespace UI.Chats
         protected override void OnEnable()
         {
             base.OnEnable();
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
         }
 
         protected override void OnDisable()
@@ -73,7 +73,7 @@ namespace UI.Chats
             _action = null;
             // OnEnable and OnDisable mirror each other, so the back action is unblocked whichever
             // way the panel closes.
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
 
         public override void Show()

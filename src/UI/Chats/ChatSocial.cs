@@ -60,7 +60,7 @@ namespace UI.Chats
                 AllocBubble(bubbleType, i);
             }
 
-            BackButton.onClick.AddListener(FrameStack.Backrack);
+            BackButton.onClick.AddListener(FrameStack.Backtrack);
             _dragonButton.onClick.AddListener(DragonClick);
             _helpButton.onClick.AddListener(OnHelpClick);
             _helpconfirmButton.onClick.AddListener(OnHelpConfirmClick);
@@ -86,7 +86,7 @@ namespace UI.Chats
             ChatManager.Instance.ShowTitleArea(true);
         }
 
-        public override void OnBackrack()
+        public override void OnBacktrack()
         {
             ChatManager.Instance.ShowMenuBar(true, true);
         }

@@ -96,8 +96,8 @@ namespace UI.Chats
             {
                 //发送消息退出聊天室
                 Logics.Players.Player.Instance.Chat.ExitRoomReq(_roomId);
-                FrameStack.Backrack();
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
+                FrameStack.Backtrack();
             }
         }
 

@@ -60,7 +60,7 @@ namespace UI.Chats
         {
             base.OnEnable();
             // Back navigation stays blocked while the round is shown, and OnDisable unblocks it.
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
             _turnCount = 0;
         }
 
@@ -71,7 +71,7 @@ namespace UI.Chats
             // answer after the widget is hidden.
             ResetLeftTimer();
             ResetRightTimer();
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
 
         protected override void OnDestroy()

@@ -264,12 +264,12 @@ namespace UI.Common
         /// </summary>
         private void OnEnable()
         {
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
         }
 
         private void OnDisable()
         {
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
             // Uses the static instance; the colour is restored on the next Show when the tag
             // matches.
             _instance._text.color = Color.white;

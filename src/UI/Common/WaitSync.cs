@@ -40,7 +40,7 @@ namespace UI.Common
 
         public static void Show()
         {
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
             Instance.transform.SetAsLastSibling();
             Instance.gameObject.SetActive(true);
             // Start of the wait that Update measures against the configured wait time.
@@ -50,7 +50,7 @@ namespace UI.Common
         public static void Hide()
         {
             Instance.gameObject.SetActive(false);
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
 
         protected void OnDestroy()

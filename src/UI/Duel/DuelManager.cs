@@ -90,7 +90,7 @@ namespace UI.Duel
             StrCfg = new LazyScriptCfg<StringCfg>();
             CardCfgs = new LazyScriptCfg<CardCfgs>();
 
-            _backBtn.onClick.AddListener(FrameStack.Backrack);
+            _backBtn.onClick.AddListener(FrameStack.Backtrack);
             // Every selection first restores the selected tab to full opacity. Selecting the scan
             // tab then dims that tab to half and keeps the match tab at full.
             _duelTabBar.OnSelected = item =>

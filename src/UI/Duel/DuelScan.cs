@@ -73,7 +73,7 @@ namespace UI.Duel
         {
             base.Awake();
             InitScanner();
-            BackButton.onClick.AddListener(FrameStack.Backrack);
+            BackButton.onClick.AddListener(FrameStack.Backtrack);
 
             // The tween is built once and then paused. OnEnable and OnDisable resume and pause it
             // instead of creating a new one.
@@ -184,7 +184,7 @@ namespace UI.Duel
             // scanning continues.
             if (qrMessage == "雷神龙001")
             {
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
                 _duelManager.PanelShow();
             }
         }

@@ -45,7 +45,7 @@ namespace UI.Duel
             base.Show();
             // Back navigation stays blocked until Hide, so the player can leave only through
             // cancel or by entering battle.
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
             // Cancel appears only after CancelNeedTime has elapsed.
             _cancelBtn.gameObject.SetActive(false);
 
@@ -81,7 +81,7 @@ namespace UI.Duel
         public override void Hide()
         {
             base.Hide();
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
 
         private void OnCancelClick()

@@ -41,7 +41,7 @@ namespace UI.Duel
                 _isRewardMode = value;
                 // Blocking back navigation here keeps the player from leaving reward mode without
                 // choosing a card.
-                FrameStack.BlocBackrack = value;
+                FrameStack.BlockBacktrack = value;
                 for (int i = 0; i < _cardToggles.Length; i++)
                 {
                     _cardToggles[i].interactable = value;
@@ -102,10 +102,10 @@ namespace UI.Duel
                 //新手引导完成了 只有在这个界面才可以设置完成的标记
                 card.CompletedTutorial = 0;
                 card.UpgradeCardTutoAsync(cardId);
-                FrameStack.BlocBackrack = false;
+                FrameStack.BlockBacktrack = false;
             }
             
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
         }
     }
 }

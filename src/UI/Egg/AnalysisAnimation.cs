@@ -27,7 +27,7 @@ namespace UI.Egg {
         }
         protected override async void OnEnable() {
             // Blocks the back navigation while the animation is showing; OnDisable releases it.
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
             // Resets the alpha left at 0.1 by the previous ScanAnimStop.
             _scanImg.DOFade(1, 0);
             SureButton.gameObject.SetActive(false);
@@ -38,7 +38,7 @@ namespace UI.Egg {
         }
         protected override void OnDisable() {
             base.OnDisable();
-            FrameStack.BlocBackrack = false;
+            FrameStack.BlockBacktrack = false;
         }
         public async void DisPlay(EggItem item) {
             _slotCfgIds = item.EggInfo.Slot;

@@ -189,7 +189,7 @@ namespace UI.Egg
             _noItemText = _noItemDisplay.GetChild(0).GetComponent<Text>();
             // Reading StrCfgs.Cont here loads the string config during Awake.
             _noItemText.text = StrCfgs.Cont.NoEggTips;
-            RetureButton.onClick.AddListener(FrameStack.Backrack);
+            RetureButton.onClick.AddListener(FrameStack.Backtrack);
         }
 
         protected override async void OnRefresh(App app)
@@ -259,7 +259,7 @@ namespace UI.Egg
             }
             // Leaves the window before the install panel is shown; the request is sent without
             // being awaited, and the card is freed right away.
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
             var egg = item.EggInfo;
             var eggCfg = GetEggConfig((int)egg.CfgId);
             InstallPanel.Instance.ShowAsync(_appIconAsset.LoadAsset<Sprite>(eggCfg.AppIcon), StrCfgs.Cont.Installing, 14, new ulong[]{egg.EggId, egg.CfgId });

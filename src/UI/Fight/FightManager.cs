@@ -239,7 +239,7 @@ namespace UI.Fight
             // ar switch
             CheckArSupport();
 
-            _returnButton.onClick.AddListener(FrameStack.Backrack);
+            _returnButton.onClick.AddListener(FrameStack.Backtrack);
             _arToogle.onValueChanged.AddListener(OnArSwitchChange);
         }
 
@@ -336,7 +336,7 @@ namespace UI.Fight
         /// Once the fight has ended, back returns to the map at once; in any other state it asks
         /// for confirmation.
         /// </summary>
-        public override void OnBackrack()
+        public override void OnBacktrack()
         {
             switch (_state)
             {

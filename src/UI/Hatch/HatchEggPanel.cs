@@ -45,7 +45,7 @@ namespace UI.Hatch
             {
                 MessageObj.SetActive(false);
             });
-            RetureButton.AddListener(FrameStack.Backrack);
+            RetureButton.AddListener(FrameStack.Backtrack);
         }
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace UI.Hatch
             MessageObj.SetActive(false);
             // The box and the panel close before the request is sent, so a second confirm cannot
             // act on the same choice.
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
 
             // 发送祭祀蛋请求
             var manager = HatchManager.Instance;

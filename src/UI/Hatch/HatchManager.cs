@@ -148,7 +148,7 @@ namespace UI.Hatch
             EggButton.onClick.AddListener(OnSmashEgg);
 
             SpeedBt.onClick.AddListener(OnSpeedClick);
-            RetureBt.onClick.AddListener(FrameStack.Backrack);
+            RetureBt.onClick.AddListener(FrameStack.Backtrack);
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace UI.Hatch
             var icon = _appIconAsset.LoadAsset<Sprite>(dragonCfg.AppIcon);
 
             WindowManager.HomePage.RemoveApp(_appId);
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
             InstallPanel.Instance.ShowAsync(icon, dragonCfg.Name, (uint)AppType.Breed, msg.Info.DragonId, msg.Info.CfgId);
         }
 

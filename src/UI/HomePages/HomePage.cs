@@ -325,7 +325,7 @@ namespace UI.HomePages
 
         #region 外部接口
 
-        public override void OnBackrack()
+        public override void OnBacktrack()
         {
         }
 

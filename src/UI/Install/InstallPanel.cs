@@ -56,7 +56,7 @@ namespace UI.Install
         protected override void OnEnable()
         {
             base.OnEnable();
-            FrameStack.BlocBackrack = true;
+            FrameStack.BlockBacktrack = true;
 
             DesGo.SetActive(true);
             InstallOverGo.SetActive(false);
@@ -115,8 +115,8 @@ namespace UI.Install
 
         private void InstallEnd()
         {
-            FrameStack.BlocBackrack = false;
-            FrameStack.Backrack();
+            FrameStack.BlockBacktrack = false;
+            FrameStack.Backtrack();
         }
     }
 }

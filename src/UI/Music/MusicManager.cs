@@ -116,7 +116,7 @@ namespace UI.Music
 			_foodCfgs = new LazyScriptCfg<FoodCfgs>();
 			_foodIconAsset = new LazyAssetBundle("ui", "foodicon");
 			_giftButton.onClick.AddListener(GetGift);
-			RetureBt.onClick.AddListener(FrameStack.Backrack);
+			RetureBt.onClick.AddListener(FrameStack.Backtrack);
 			VolumeSlider.onValueChanged.AddListener(WindowManager.HomePage.SetMusicVolume);
 			LeftButton.onClick.AddListener(OnLeftClick);
 			RightButton.onClick.AddListener(OnRightClick);

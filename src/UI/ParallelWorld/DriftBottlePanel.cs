@@ -53,7 +53,7 @@ namespace UI.ParallelWorld
             SharedButton.onClick.AddListener(OnSharedButtonClick);
             SwitchThemeButton.onClick.AddListener(OnSwitchThemeClick);
             PlayerIdButton.onClick.AddListener(OnPlayerIdClick);
-            CloseButton.onClick.AddListener(FrameStack.Backrack);
+            CloseButton.onClick.AddListener(FrameStack.Backtrack);
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace UI.ParallelWorld
         {
             // Closes this panel before the phone window opens, so the phone number view ends up on
             // top.
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
             (WindowManager.Show(AppType.Phone) as UI.Phones.PhoneManager).ShowPhoneNumber(PlayerIdButton.GetComponent<Text>().text);
         }
 
@@ -155,7 +155,7 @@ namespace UI.ParallelWorld
                 // Hides the button before closing the panel and awaiting the send, so a second
                 // click cannot send again.
                 SharedButtonState = SharedButtonStateType.Look;
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
                 await manager.SendDriftBottle(_themeIndex, InputInfo.text);
             }
         }

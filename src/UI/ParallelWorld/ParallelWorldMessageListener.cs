@@ -92,7 +92,7 @@ namespace UI.ParallelWorld
             _signTimerText = SignTimerObj.GetChildComponent<Text>(0);
             MatchingButton.onClick.AddListener(OnGetDriftBottleAsync);
             CubeButton.onClick.AddListener(OnSignClick);
-            RetureButton.onClick.AddListener(FrameStack.Backrack);
+            RetureButton.onClick.AddListener(FrameStack.Backtrack);
         }
 
         /// <summary>

@@ -219,7 +219,7 @@ namespace UI.Phones
         private static IEnumerator Wait()
         {
             yield return new WaitForSeconds(1f);
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
         }
 
         private DialogVoiceItem CreateVoiceItem()

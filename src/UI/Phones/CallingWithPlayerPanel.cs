@@ -265,7 +265,7 @@ namespace UI.Phones
             _lightningRound.Hide();
 
             // Navigates back after 1 second so the stop text stays visible briefly.
-            Logics.Auxiliary.TimeUtils.TimerWheel.AddUiTimer(1f, FrameStack.Backrack, false);
+            Logics.Auxiliary.TimeUtils.TimerWheel.AddUiTimer(1f, FrameStack.Backtrack, false);
         }
         void OnVoiceInfoMsg(NetMsg.NoticeVoiceInfoP msg)
         {

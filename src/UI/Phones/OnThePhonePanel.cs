@@ -47,7 +47,7 @@ namespace UI.Phones
         {
             // When this frame comes back to the top of the stack, it closes at once rather than
             // showing a finished call again.
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
         }
 
         protected override void OnDisable()
@@ -114,7 +114,7 @@ namespace UI.Phones
             else
             {
                 await Logic.Instance.AudioManager.Play(AudioChannelType.Mutex, _phoneCfg.Cont.Off, false);
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
             }
         }
 
@@ -136,7 +136,7 @@ namespace UI.Phones
             if (player.PlayerId == playerId)
             {
                 await audioManager.Play(AudioChannelType.Mutex, _phoneCfg.Cont.Off, false);
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
                 return;
             }
             // The call is logged as sent before the online check, so calls to offline contacts
@@ -149,7 +149,7 @@ namespace UI.Phones
             if (dict.TryGetValue(playerId, out ContactInfos info) && info.IsOnline == false)
             {
                 await audioManager.Play(AudioChannelType.Mutex, _phoneCfg.Cont.Off, false);
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
                 return;
             }
 
@@ -159,7 +159,7 @@ namespace UI.Phones
             if (p.Result != CallPlayerR.Success)
             {
                 await audioManager.Play(AudioChannelType.Mutex, _phoneCfg.Cont.Off, false);
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
             }
         }
 
@@ -170,7 +170,7 @@ namespace UI.Phones
             var player = Player.Instance;
             player.Phone.HangUpPhoneReq();
 
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
         }
 
         async void OnNoticeReplyCallMsg(NoticeReplyCallP msg)
@@ -188,7 +188,7 @@ namespace UI.Phones
             {
                 await Logic.Instance.AudioManager.Play(AudioChannelType.Mutex, _phoneCfg.Cont.Off, false);
 
-                FrameStack.Backrack();
+                FrameStack.Backtrack();
             }
         }
 

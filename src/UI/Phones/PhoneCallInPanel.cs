@@ -67,7 +67,7 @@ namespace UI.Phones
             _headCfg = new LazyScriptCfg<HeadCfgs>();
 
             PickUpButton.onClick.AddListener(OnPickUpClick);
-            HangUpButton.onClick.AddListener(FrameStack.Backrack);
+            HangUpButton.onClick.AddListener(FrameStack.Backtrack);
         }
 
         public override void OnResume()
@@ -76,14 +76,14 @@ namespace UI.Phones
 
             // As with the outgoing panel, resuming closes the popup. The cache timer only starts
             // once it is leaving.
-            FrameStack.Backrack();
+            FrameStack.Backtrack();
             StartTimer();
 
         }
 
-        public override void OnBackrack()
+        public override void OnBacktrack()
         {
-            base.OnBackrack();
+            base.OnBacktrack();
 
             // Closing without picking up, whether from the hang-up button, the caller hanging up
             // or losing the stack, sends a reject reply to the server.
@@ -138,7 +138,7 @@ namespace UI.Phones
         {
             Logic.Instance.AudioManager.Stop(AudioChannelType.Mutex);
 
-            // Set before the reply goes out so the later OnBackrack does not also send a reject.
+            // Set before the reply goes out so the later OnBacktrack does not also send a reject.
             _hasChoose = true;
             Player.Instance.Phone.ReplyCallReq(true);
 
@@ -191,7 +191,7 @@ namespace UI.Phones
                 case (PhoneEnum.NoticeHangUpP):
                     // Only while it rings: after a pick-up, the live call panel ends the call.
                     if (IsVisible)
-                        FrameStack.Backrack();
+                        FrameStack.Backtrack();
                     break;
             }
         }

@@ -57,7 +57,7 @@ namespace UI.Phones
             PlayerName.text = player.Name;
             Phone.text = player.PlayerId.ToString();
 
-            RetureBt.onClick.AddListener(FrameStack.Backrack);
+            RetureBt.onClick.AddListener(FrameStack.Backtrack);
 
             PhoneTabBar.OnSelected = (item) =>
             {

@@ -54,7 +54,7 @@ namespace UI.Set
             base.Awake();
             Instance = this;
             SetHead.GetComponent<Button>().AddListener(HeadPage.Display);
-            RetureBt.onClick.AddListener(FrameStack.Backrack);
+            RetureBt.onClick.AddListener(FrameStack.Backtrack);
             QuitBt.onClick.AddListener(OnQuitClick);
             StrCfgs = new LazyScriptCfg<StringCfg>();
             _headConfig = new LazyScriptCfg<HeadCfgs>();

@@ -36,7 +36,7 @@ namespace UI.Upgrade
             base.Awake();
             Instance = this;
             StrCfg = new LazyScriptCfg<StringCfg>();
-            RetureButton.onClick.AddListener(FrameStack.Backrack);
+            RetureButton.onClick.AddListener(FrameStack.Backtrack);
             _taskCfgs = new LazyScriptCfg<TaskCfgs>();
             // Child 1 must hold the UpgradeAnimation. It is initialized here so _manager is set
             // before its OnEnable runs the chain.

@@ -104,7 +104,7 @@ namespace UI.Wallpaper
             _asset = asset;
             WallpaperCfg = new LazyScriptCfg<WallpaperCfgs>();
             StrCfgs = new LazyScriptCfg<StringCfg>();
-            RetureBt.onClick.AddListener(FrameStack.Backrack);
+            RetureBt.onClick.AddListener(FrameStack.Backtrack);
         }
 
         WallpaperItem CreatItem(int id, WallpaperState state)

@@ -20,7 +20,7 @@ namespace UI.Widgets
         /// <summary>
         /// The default for back, pause and resume is simply to hide or show.
         /// </summary>
-        public virtual void OnBackrack()
+        public virtual void OnBacktrack()
         {
             Hide();
         }

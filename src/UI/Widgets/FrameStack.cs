@@ -10,7 +10,7 @@ namespace UI.Widgets
         /// <summary>
         /// 禁止回退
         /// </summary>
-        public static bool BlocBackrack = false;
+        public static bool BlockBacktrack = false;
 
         private static readonly SingleLinkedList<Frame> _frames = new SingleLinkedList<Frame>();
 
@@ -39,17 +39,17 @@ namespace UI.Widgets
         /// <summary>
         /// 执行回退
         /// </summary>
-        public static void Backrack()
+        public static void Backtrack()
         {
-            if (BlocBackrack) return;
+            if (BlockBacktrack) return;
 
 
             var head = _frames.Head;
             if (head == null) return;
 
-            head.Value.OnBackrack();
+            head.Value.OnBacktrack();
 
-            // The bottom frame gets OnBackrack but is never popped, so the stack never becomes
+            // The bottom frame gets OnBacktrack but is never popped, so the stack never becomes
             // empty after the first push.
             if (_frames.Count == 1) return;
             
