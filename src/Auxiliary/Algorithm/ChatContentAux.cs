@@ -158,7 +158,6 @@ namespace Auxiliary.Algorithm {
         }
 
         private static void ExtractContext(string str,ref int i,StringBuilder build) {
-            var temp = new StringBuilder(str.Length- i);
             ++i;
             for (char c; i < str.Length; ++i) {
                 c = str[i];
@@ -166,7 +165,6 @@ namespace Auxiliary.Algorithm {
                     break;
                 build.Append(c);
             }
-            build.Append(temp);
         }
     }
 }
