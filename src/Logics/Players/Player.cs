@@ -91,9 +91,6 @@ namespace Logics.Players
                     Notifier.Dispatch(Notice.UpdateStamina);
                     if (this._stamina >= staminaMax)
                     {
-                        this._stamina = staminaMax;
-
-
                         // The recovery timer stops only once stamina reaches StaminRecoverMax. At
                         // the cap but below that threshold, the timer keeps its value.
                         if (this._stamina >= lazy.Cont.StaminRecoverMax) this.RecoveryStaminaStartTime = 0;

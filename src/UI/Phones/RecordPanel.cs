@@ -57,7 +57,7 @@ namespace UI.Phones
 
         private async Task Refresh()
         {
-            var version = ++_refreshVersion;
+            var version = _refreshVersion;
             var traffic = await Player.Instance.Phone.GetRecordInfosAsync();
             if (version != _refreshVersion) return;
 
