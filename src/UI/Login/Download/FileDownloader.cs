@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.IO;
+using System.Threading;
 using Config;
 using Config.Script;
 using Logics;
@@ -38,7 +39,9 @@ namespace UI.Login.Download
 
 		public void Run()
 		{
-			_webRequest.BeginGetResponse(OnGetResponseAsyncCallBack, this);
+			var result = _webRequest.BeginGetResponse(OnGetResponseAsyncCallBack, this);
+			// Timeout holds only for the synchronous calls, so the pending request is aborted here.
+			ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle, (state, timedOut) => { if (timedOut) _webRequest.Abort(); }, null, _webRequest.Timeout, true);
 		}
 
 		private static void OnGetResponseAsyncCallBack(IAsyncResult result)
@@ -48,20 +51,28 @@ namespace UI.Login.Download
 
 		private void OnGetResponseCallBack(IAsyncResult result)
 		{
-			_webResponse = _webRequest.EndGetResponse(result);
-			_contentLength = _webResponse.ContentLength;
-			if (_contentLength == -1 || _contentLength > _defaultDownloadBufferLength)
+			try
 			{
-				_downloadBufferLen = _defaultDownloadBufferLength;
+				_webResponse = _webRequest.EndGetResponse(result);
+				_contentLength = _webResponse.ContentLength;
+				if (_contentLength == -1 || _contentLength > _defaultDownloadBufferLength)
+				{
+					_downloadBufferLen = _defaultDownloadBufferLength;
+				}
+				else
+				{
+					_downloadBufferLen = (int)_contentLength;
+				}
+				_downloadBuff = new byte[_downloadBufferLen];
+				_inputStream = _webResponse.GetResponseStream();
+				_downloadBuffOffset = 0 ;
+				_inputStream.BeginRead(_downloadBuff, 0, _downloadBufferLen, OnReadAsyncCallBack, this);
 			}
-			else
+			catch (Exception e)
 			{
-				_downloadBufferLen = (int)_contentLength;
+				Close();
+				Logic.Instance.Logger.LogException(e);
 			}
-			_downloadBuff = new byte[_downloadBufferLen];
-			_inputStream = _webResponse.GetResponseStream();
-			_downloadBuffOffset = 0 ;
-			_inputStream.BeginRead(_downloadBuff, 0, _downloadBufferLen, OnReadAsyncCallBack, this);
 		}
 		private static void OnReadAsyncCallBack(IAsyncResult result)
 		{
@@ -70,35 +81,43 @@ namespace UI.Login.Download
 
 		private void OnReadCallBack(IAsyncResult result)
 		{
-			int readLen = _inputStream.EndRead(result);
-			
-			_checkUpdate.ModifyDownloadedSize(_updateItem.Index, readLen);
-			
-			if (readLen == 0)
+			try
 			{
-				if (_downloadBuffOffset != 0)
+				int readLen = _inputStream.EndRead(result);
+			
+				_checkUpdate.ModifyDownloadedSize(_updateItem.Index, readLen);
+			
+				if (readLen == 0)
 				{
-					_outStream.Write(_downloadBuff, 0, _downloadBuffOffset);
+					if (_downloadBuffOffset != 0)
+					{
+						_outStream.Write(_downloadBuff, 0, _downloadBuffOffset);
+					}
+					Close();
+					_checkUpdate.UpdateFileLastUpdateVersion(_updateItem.FileName);
+					return;
 				}
-				Close();
-				_checkUpdate.UpdateFileLastUpdateVersion(_updateItem.FileName);
-				return;
-			}
 
-			_downloadBuffOffset += readLen;
-			if (_downloadBuffOffset == _downloadBufferLen)
-			{
-				_outStream.Write(_downloadBuff, 0, _downloadBufferLen);
-				_downloadBuffOffset = 0;
+				_downloadBuffOffset += readLen;
+				if (_downloadBuffOffset == _downloadBufferLen)
+				{
+					_outStream.Write(_downloadBuff, 0, _downloadBufferLen);
+					_downloadBuffOffset = 0;
+				}
+				_inputStream.BeginRead(_downloadBuff, _downloadBuffOffset, (_downloadBufferLen - _downloadBuffOffset), OnReadAsyncCallBack, this);
 			}
-			_inputStream.BeginRead(_downloadBuff, _downloadBuffOffset, (_downloadBufferLen - _downloadBuffOffset), OnReadAsyncCallBack, this);
+			catch (Exception e)
+			{
+				Close();
+				Logic.Instance.Logger.LogException(e);
+			}
 		}
 
 		private void Close()
 		{
-			_inputStream.Close();
+			_inputStream?.Close();
 			_outStream.Close();
-			_webResponse.Close();
+			_webResponse?.Close();
 			_downloadBuff = null;
 		}
 	}
