@@ -217,6 +217,8 @@ namespace Logics.Fight {
             FightCfg cfg = Loader.Instance.Manager.FightCfg.Cont;
             switch (effectState) {
                 case ActorEffectState.Elapse:
+                    // A hit while the dissolve runs leaves it and its saved original value alone.
+                    if (HasState(ActorEffectState.Elapse)) break;
                     PlayDeathAnimation();
                     AnimatorStateInfo animatorInfo = Animator.GetCurrentAnimatorStateInfo(0);
                     var value = _material.GetFloat(cfg.ElapseProperty);
@@ -231,6 +233,9 @@ namespace Logics.Fight {
 
                 case ActorEffectState.Flash:
                     PlayBeHitAnimation();
+                    // A hit within the flash time keeps the running flash, which restores the
+                    // normal colour it saved.
+                    if (HasState(ActorEffectState.Flash)) break;
                     Color normalColor = _material.GetColor(cfg.FlashProperty);
                     _material.SetColor(cfg.FlashProperty, _flashColor);
                     StartCoroutine(FlashUpdate(cfg.FlashTime, normalColor));
