@@ -65,5 +65,12 @@ namespace UI.Fight
             other.GetComponent<FightActor>().BeHit(this);
             GenHitEffect(Loader.Instance.Manager.FightCfg.Cont.Explosion);
         }
+
+        // A shot already back in the pool (inactive) is not added twice, as when two player shots
+        // reach it in one step.
+        public override void Free()
+        {
+            if (gameObject.activeSelf) _freeUsedList.Free(this);
+        }
     }
 }

@@ -83,7 +83,7 @@ namespace UI.Fight
             // and anything else ends here with no effect.
             if (okStr == Loader.MonsterAttackActorName)
             {
-                other.GetComponent<MonsterProjectileActor>().Recycle();
+                other.GetComponent<MonsterProjectileActor>().Free();
             }
             else if (okStr == Loader.MonsterActorName)
             {
@@ -96,5 +96,7 @@ namespace UI.Fight
             // The explosion effect is picked by the firing actor's attribute index.
             GenHitEffect(_fightCfg.BattleExplosions[(int)FightActor.Attribute]);
         }
+
+        public override void Free() => _freeUsedList.Free(this);
     }
 }

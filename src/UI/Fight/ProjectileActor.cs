@@ -30,13 +30,18 @@ namespace UI.Fight
         protected void GenHitEffect(string effectName)
         {
             GameObject go = Loader.Instance.Manager.GetFightModelObject(transform.position, effectName);
-            // The shot is deactivated on hit, and the effect object removes itself after one
-            // second.
-            Recycle();
+            // The shot goes back to its pool on hit, which deactivates it, and the effect object
+            // removes itself after one second.
+            Free();
             Destroy(go, 1.0f);
         }
 
         protected abstract void OnTriggerEnter(Collider other);
+
+        /// <summary>
+        /// Returns the shot to the pool it came from; the pool's Remove calls Recycle.
+        /// </summary>
+        public abstract void Free();
 
         public void Dispose()
         {
