@@ -238,14 +238,16 @@ namespace Game.Tests {
                     stand.WaitFor("<- PutOnQ", 3 + i);
                     Push<ActionPutOnP>(stand, $"{{\"IsOffensive\": true, \"Position\": {puts[i].Item1}, \"CardId\": {puts[i].Item2}}}");
                 }
+                Push<ActionPutOnP>(stand, "{\"IsOffensive\": false, \"Position\": 4, \"CardId\": 13}");
             }, "wait 4.5", "drag Hands/HandCard[0] Player/Board/Box0", "wait 0.5",
                "drag Hands/HandCard[0] Player/Board/Box0", "drag Hands/HandCard[0] Enemy/Board/Box2", "wait 0.5",
                "drag Hands/HandCard[0] Player/Board/Box2", "wait 0.2", "tree", "wait 1",
                "drag Hands/HandCard[1] Player/Board/Box3", "wait 0.5", "tree", cast, "tree", "click Enemy/Board/Box1", "wait 0.3",
                "drag Hands/HandCard[1] Player/Board/Box4", "wait 0.5", cast, "tree", "click Enemy/Board/Box1", "wait 0.3",
                "drag Hands/HandCard[1] Player/Board/Box5", "wait 0.5", cast, "tree", "click CastingCancelBtn", "tree",
-               "click Player/Board/Box5/BoardCard", cast, "click SelectTargetPanel/Col0", "wait 0.3",
-               "drag Hands/HandCard[1] Player/Board/Box1", "wait 0.5", cast, "tree", "click SelectTargetPanel/Col0", "wait 0.3", "tree");
+               "drag Hands/HandCard[1] Player/Board/Box1", "wait 0.5", "click PlayCardPanelPlayer/Panel/CancelBtn",
+               "click Player/Board/Box5/BoardCard", cast, "tree", "click SelectTargetPanel/Col0", "wait 0.3",
+               "click Player/Board/Box1/BoardCard", cast, "tree", "click SelectTargetPanel/Col0", "wait 0.3", "tree");
             var trees = Trees(output);
             // A vanguard's box and the enemy board take no drop; a refused put brings the card back with the hint.
             var player = Side(trees[0], "Player");
@@ -263,9 +265,11 @@ namespace Game.Tests {
             Assert.Matches("SelectTargetPanel\\s+Col0\\n(?!\\s+Col)", trees[4]);
             Assert.DoesNotContain("SelectTargetPanel", trees[5]);
             Assert.Matches("Box5\\s+BoardCard\\(Clone\\)(\\s+\\S+)*\\s+SkillGlow", Side(trees[5], "Player"));
+            // The same column skill again, after an enemy card came to column 2: the columns are shown anew.
+            Assert.Matches("SelectTargetPanel\\s+Col0\\s+Col2", trees[6]);
             // Any column: a column of either board.
-            Assert.Matches("SelectTargetPanel\\s+Col0\\s+Col1\\s+Col2", trees[6]);
-            Assert.DoesNotContain("SelectTargetPanel", trees[7]);
+            Assert.Matches("SelectTargetPanel\\s+Col0\\s+Col1\\s+Col2", trees[7]);
+            Assert.DoesNotContain("SelectTargetPanel", trees[8]);
             Assert.Equal(6, stand.Count("<- PutOnQ"));
             Assert.Equal(4, stand.Count("<- UseSkillQ"));
             Assert.DoesNotContain("[Exception]", output);

@@ -57,13 +57,11 @@ namespace UI.CardBattle {
 
         public void Display(AoeType aoeType) {
             Show();
-            // Only the type is compared, so a repeated type keeps the previous button visibility
-            // even if the boards have changed since.
-            if (_lastShowType == aoeType) {
-                return;
-            }
-
             _lastShowType = aoeType;
+            // Visibility is worked out anew from the boards each time; a type shows only its own
+            // buttons, so every button starts hidden.
+            foreach (var btn in _rowSelectBtns) btn.gameObject.SetActive(false);
+            foreach (var btn in _colSelectBtns) btn.gameObject.SetActive(false);
 
             switch (aoeType) {
                 case AoeType.RowAll: {
