@@ -122,9 +122,9 @@ namespace UI.CardBattle {
 
         private void OnSelect(int index) {
             if (_lastShowType == AoeType.RowAll || _lastShowType == AoeType.RowSelf) {
-                // Self-side row buttons are turned back into board row indices. Only indices above
-                // 2 are reduced, so button 2 stays 2.
-                if (index > 2) {
+                // Self-side row buttons (2 onward) are turned back into board row indices, so
+                // button 2 is row 0 of the player's board.
+                if (index >= 2) {
                     index = index - 2;
                 }
             }
