@@ -5,6 +5,7 @@ using Extensions;
 using NatCamU.Core.Utilities;
 using UI.Widgets;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace UI.CardBattle
@@ -21,6 +22,7 @@ namespace UI.CardBattle
         private CardNormal          _cardItem;
         private Button              _cancelBtn;
         private Button              _confirmBtn;
+        private UnityAction         _confirm;
         private int                 _cardPos;
         private List<int>           _selectArgs;
         private Dictionary<int, Fighter>
@@ -46,11 +48,12 @@ namespace UI.CardBattle
                 if(Card.Skill.UseTime == Config.Script.SkillUseTime.SelfRound)
                     _fighterPlayer.Board.Boxs[_cardPos].Card.SetHasSkill(true);
             });
-            _confirmBtn.AddListener(() =>
+            _confirm = () =>
             {
                 Hide();
                 Select();
-            });
+            };
+            _confirmBtn.AddListener(_confirm);
             _selectArgs = new List<int>();
             _selectFighters = new Dictionary<int, Fighter>();
             _selectResult = new List<int>();
@@ -93,6 +96,9 @@ namespace UI.CardBattle
             {
                 _bkgImg.color = new Color(0, 0, 0, 0.5f);
                 _cardItem.Display(Card.CardId, true);
+                // Puts back the normal confirm in case TutoShowItems replaced it.
+                _confirmBtn.onClick.RemoveAllListeners();
+                _confirmBtn.AddListener(_confirm);
             }
             else
             {
@@ -110,8 +116,8 @@ namespace UI.CardBattle
             _bkgImg.color = new Color(0, 0, 0, 0.5f);
             _cardItem.Display(Card.CardId, true);
             _confirmBtn.gameObject.SetActive(true);
-            // Replaces the confirm listeners for the tutorial. The normal Hide-and-Select listener
-            // from Awake is gone after this.
+            // Replaces the confirm listeners for the tutorial, until ShowItems puts the normal
+            // Hide-and-Select listener back.
             _confirmBtn.onClick.RemoveAllListeners();
             _confirmBtn.onClick.AddListener(Hide);
             _confirmBtn.onClick.AddListener(() => action());
