@@ -153,7 +153,7 @@ namespace UI.CardBattle {
         /// A row is board slots index, index+2 and index+4; for row 1 that is slots 1, 3 and 5.
         /// </summary>
         private bool IsBoardRowEmpty(Board board, int index) {
-            return board.Boxs[index] == null && board.Boxs[index + 2] == null && board.Boxs[index + 4] == null;
+            return board.Boxs[index].Card == null && board.Boxs[index + 2].Card == null && board.Boxs[index + 4].Card == null;
         }
         
         /// <summary>
