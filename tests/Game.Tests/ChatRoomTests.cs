@@ -74,7 +74,7 @@ namespace Game.Tests {
                 "click " + ChatIcon, "wait 1.5", "click Grid/RecentContactItem[1]", "wait 1", "click RoomChatPanel/SendBt", "wait 0.3",
                 "type RoomChatPanel/Input hi all", "click RoomChatPanel/SendBt", "wait 1.5", "tree",
                 "click HeadDialogItemL[1]/Head", "wait 0.5", "tree", "click Buttons/Ok", "wait 0.5", "tree", "click MessageBox",
-                "key Escape", "wait 1", "click ContactsTab", "wait 0.5", "click ChatsTab", "wait 1.5", "tree",
+                "key Escape", "wait 1", "click ContactsTab", "wait 0.5", "click ChatsTab", "wait 1.5", "tree", "wait 2",
                 "click Grid/RecentContactItem[1]", "wait 1", "tree", "key Escape", "wait 1", "click ContactsTab", "wait 0.5", "click ChatsTab", "wait 1.5", "tree"));
             W(stand, "<- ReqSyncRoomLastChatQ");
             SyncRoomRow(stand, 7, "Fans", "old news", Now - 30);
@@ -89,6 +89,11 @@ namespace Game.Tests {
             stand.Servers.Push("NoticeExitP", "{\"RoomId\": 7, \"Name\": \"Dan\"}");
             stand.Servers.Push("NoticeExitP", "{\"RoomId\": 8, \"Name\": \"Yan\"}");
             stand.Servers.Push("NoticeRoomMsgP", RoomSays(7, me, "roomchat", "hi all"));
+            // Room 7 speaks again once its chat is closed, before room 8 is opened.
+            W(stand, "<- AddContactQ");
+            Thread.Sleep(4500);
+            stand.Servers.Push("NoticeRoomMsgP", RoomSays(7, 43, "Bob", "bye all", -100));
+            stand.Servers.Push("NoticeJoinRoomP", "{\"RoomId\": 7, \"Name\": \"Ann\"}");
             var output = run.Result;
             var trees = Trees(output);
             // The history (the owner's crown), its time, then the room's messages and tips; the
@@ -108,8 +113,11 @@ namespace Game.Tests {
             // On close the room's last line is its recent-chat row; room 8 keeps its own.
             Assert.Matches("Name \"Fans\"\\s+RoomTimer\\s+LastMsg \"hi all\"", trees[3]);
             Assert.Matches("Name \"Gamers\"\\s+RoomTimer\\s+LastMsg \"other room\"", trees[3]);
-            // Room 8 opened and closed without a message leaves its row as it was.
+            // Room 8 opened and closed without a message shows none of room 7's later ones and
+            // leaves its row as it was.
             Assert.Matches("TitleArea\\s+Name \"Gamers\"", trees[4]);
+            Assert.DoesNotContain("bye all", trees[4]);
+            Assert.DoesNotContain("Ann joined", trees[4]);
             Assert.Matches("Name \"Gamers\"\\s+RoomTimer\\s+LastMsg \"other room\"", trees[5]);
             Assert.DoesNotContain("[Exception]", output);
         }

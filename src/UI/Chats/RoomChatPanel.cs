@@ -217,8 +217,9 @@ namespace UI.Chats
             // Stores the message in the room's chat record before showing it, and keeps it as the
             // preview saved on close.
             Player.Instance.Chat.ChangRoomChatInfo(msg.RoomId, playerId, head, name, content);
-            // Only the open room's messages belong in this chat.
-            if (msg.RoomId != _roomId) return;
+            // Only the open room's messages belong in this chat; once it is closed, the room's
+            // record shows them when it opens again.
+            if (msg.RoomId != _roomId || !IsVisible) return;
             SelectDialogDialog(playerId, content, playerId == (long)_roomInfo.Owner, head, name);
             _lastChatInfo.Content = msg.Info.Content;
             _lastChatInfo.Time = msg.Info.Time;
@@ -226,14 +227,14 @@ namespace UI.Chats
 
         private void OnJoinRoomMsg(NoticeJoinRoomP msg)
         {
-            if (msg.RoomId != _roomId) return;
+            if (msg.RoomId != _roomId || !IsVisible) return;
             var cont = string.Format(ChatManager.Instance.ChatCfg.Cont.Str.JoinInMessage, msg.Name);
             ShowTextTip(cont);
         }
 
         private async void OnNoticeExitMsg(NoticeExitP msg)
         {
-            if (msg.RoomId != _roomId) return;
+            if (msg.RoomId != _roomId || !IsVisible) return;
             var cont = string.Format(ChatManager.Instance.ChatCfg.Cont.Str.ExitMessage, msg.Name);
             ShowTextTip(cont);
         }
