@@ -411,9 +411,7 @@ namespace Logics.Players
         /// <returns>New AddContactReqInfo</returns>
         private AddContactReqInfo CreatContactReqInfo(int headId, string name, long playerId, AddContactReqState state)
         {
-            // The value comes from GetComponent on a new GameObject, and the fields are set on
-            // that result.
-            AddContactReqInfo newReqData = new GameObject().transform.GetComponent<AddContactReqInfo>();
+            AddContactReqInfo newReqData = new AddContactReqInfo();
 
             newReqData.HeadIndex = (uint) headId;
             newReqData.Name = name;
@@ -445,8 +443,7 @@ namespace Logics.Players
         /// <returns>New ContactInfos</returns>
         private ContactInfos CreatContact(int headId, string name, long playerId)
         {
-            // Built the same way as CreatContactReqInfo, through GetComponent on a new GameObject.
-            ContactInfos newData = new GameObject().transform.GetComponent<ContactInfos>();
+            ContactInfos newData = new ContactInfos();
 
             newData.HeadIndex = headId;
             newData.Name = name;
