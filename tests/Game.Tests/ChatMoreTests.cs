@@ -124,6 +124,19 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AFriendRequestAcceptedBeforeTheContactsAreFetchedIsTakenWithoutAFault() {
+            using var stand = new Stand();
+            stand.Servers.Reply("HasUnReadContactP", "{\"Has\": true}");
+            stand.Servers.Reply("GetPhoneReqListP", "{\"ReqList\": [{\"Name\": \"Fay\", \"PlayerId\": 52, \"HeadIndex\": 2, \"State\": \"ReqSend\"}]}");
+            var run = Task.Run(() => Start.Home(stand, Start.NewData(), "accepted", "click " + ChatIcon, "wait 1.5", "click Grid/RecentContactItem", "wait 2"));
+            W(stand, "<- GetPhoneReqListQ");
+            Thread.Sleep(300);
+            stand.Servers.Push("NoticeRepAddP", "{\"Summary\": {\"PlayerId\": 52, \"Name\": \"Fay\", \"HeadIndex\": 2}, \"Accept\": true}");
+            Assert.DoesNotContain("[Exception]", run.Result);
+            Assert.Equal(0, stand.Count("<- GetPhoneQ"));
+        }
+
+        [Fact]
         public void TheFriendsCircleShowsTheNpcPostsAndShowsThemAgainWhenReopened() {
             using var stand = new Stand();
             stand.Servers.Reply("GetFriendCircleP", $"{{\"Version\": 1, \"Infos\": [{{\"NpcId\": 103, \"Content\": \"Lovely day at the beach\", \"Time\": {Now}}}, {{\"NpcId\": 102, \"Content\": \"New song out\", \"Time\": {Now}}}]}}");

@@ -648,11 +648,11 @@ namespace Logics.Players
                         data.State = state;
                     }
 
-                    // 通讯录中添加数据
-                    if (msg.Accept)
+                    // 通讯录中添加数据 (skipped while the contacts were never loaded: their fetch
+                    // brings the new contact)
+                    if (msg.Accept && this._contacts != null)
                     {
-                        // Dictionary.Add throws if the contact already exists or the contacts were
-                        // never loaded. Only _reqList is null-checked above.
+                        // Dictionary.Add throws if the contact already exists.
                         this._contacts.Add((long) msg.Summary.PlayerId, new ContactInfos(msg.Summary));
                     }
                 }
