@@ -24,7 +24,7 @@ namespace UI.Common
     {
         /// <summary>
         /// Single reusable awaiter: IsCompleted is always false, so every await registers a
-        /// continuation that SetResult invokes once and Clear then drops.
+        /// continuation that SetResult drops with Clear and then invokes once.
         /// </summary>
         public class MessageBoxAwaiter : INotifyCompletion
         {
@@ -46,9 +46,11 @@ namespace UI.Common
             public void SetResult(MessageBoxButton button)
             {
                 _result = button;
-                if (_continuation != null)
+                var continuation = _continuation;
+                Clear();
+                if (continuation != null)
                 {
-                    _continuation();
+                    continuation();
                 }
             }
             public MessageBoxButton GetResult()
@@ -56,8 +58,8 @@ namespace UI.Common
                 return _result;
             }
             /// <summary>
-            /// Called after SetResult so a later close does not resume a caller that already
-            /// finished.
+            /// Called by SetResult before it resumes the caller, so a later close does not resume a
+            /// caller that already finished, while an await made by the resumed code is kept.
             /// </summary>
             public void Clear()
             {
@@ -228,7 +230,6 @@ namespace UI.Common
         {
             gameObject.SetActive(false);
             _awaiter.SetResult(button);
-            _awaiter.Clear();
         }
 
         /// <summary>
