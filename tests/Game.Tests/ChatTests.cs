@@ -34,8 +34,8 @@ namespace Game.Tests {
             Thread.Sleep(800);
             stand.Servers.Push("NoticeChatInfoP", FriendSays(42, "hi there", Now - 60));
             W(stand, "<- ReqSyncRoomLastChatQ");
-            stand.Servers.Push("NoticeSyncRoomLastChatP", $"{{\"RoomId\": 7, \"Head\": 1, \"Name\": \"Fans\", \"Content\": \"room news\", \"Time\": {Now}}}");
             stand.Servers.Push("NoticeSyncNpcLastChatP", $"{{\"NpcId\": 102, \"QuestionId\": 1, \"Chose\": \"Left\", \"Time\": {Now - 120}}}");
+            stand.Servers.Push("NoticeSyncRoomLastChatP", $"{{\"RoomId\": 7, \"Head\": 1, \"Name\": \"Fans\", \"Content\": \"room news\", \"Time\": {Now}}}");
             W(stand, "<- SendChatInfoQ");
             Thread.Sleep(300);
             stand.Servers.Push("NoticeChatInfoP", FriendSays(42, "welcome back", Now));
@@ -43,7 +43,8 @@ namespace Game.Tests {
             var trees = run.Result.Split("Canvas\n").Skip(1).ToArray();
             // A message while the app is closed badges the chat icon (Notice.NewChatInfo).
             Assert.Matches("Name \"Chat\"\\s+Notice", trees[0]);
-            // The list comes from the DB, newest first; the tab's red dot follows the new notice.
+            // The list comes from the DB, newest first; the tab's red dot follows the new notice,
+            // also after the NPC's sync marked the list for a rebuild.
             Assert.Matches("Name \"Fans\"(\\s+\\S+)+\\s+Name \"Alice\"\\s+RoomTimer\\s+LastMsg \"hi there\"(\\s+\\S+)+\\s+Name \"Leo\"\\s+RoomTimer\\s+LastMsg \"Sure\"", trees[1]);
             Assert.Matches("ChatsTab\\s+Label \"ChatsTab\"\\s+RedIcon", trees[1]);
             Assert.Equal(1, stand.Count("<- ReqSyncRecentChatQ"));

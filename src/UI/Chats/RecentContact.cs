@@ -50,9 +50,8 @@ namespace UI.Chats
             Notifier.Register(Notice.NewChatInfo,
             () =>
             {
-                // Only the first notice after a refresh raises the menu-bar flag; later ones until
-                // the next rebuild are ignored.
-                if (_dirty) return;
+                // Every notice raises the menu-bar flag, as a sync may have marked the list dirty
+                // without raising it.
                 _dirty = true;
                 ChatManager.Instance.SetMenuBarNotice(Notice.NewChatInfo, true);
             });
