@@ -35,8 +35,13 @@ namespace Game.Tests {
         [Fact]
         public void TheSceneShowsTheChosenDragonTheArrowsSwitchAndBackLoadsTheMainScene() {
             using var stand = new Stand();
-            var output = Run(stand, "breeder", 1000, "tree", "click HudongBt", "click Right", "tree", "click RetureBt", "wait 1", "tree");
+            var output = Run(stand, "breeder", 1000, "tree", "click EquipBt", "wait 0.5", "tree", "key Escape", "click HudongBt", "click Right", "tree",
+                "click RetureBt", "wait 1", "tree");
             var trees = Trees(output);
+            // With an empty bag the worn Iron Scale still shows in the list, and no empty-bag tip.
+            Assert.Matches("List\\s+EquipItem\\(Clone\\)(\\s+\\S+)\\s+Name \"Iron Scale\"(\\s+\\S+)+\\s+Worn \"Worn\"", trees[1]);
+            Assert.DoesNotContain("No equipment yet", trees[1]);
+            trees = trees.Where((_, i) => i != 1).ToArray();
             Assert.Matches("DragonMod\\s+dragon_fire\\(Clone\\)\\s+Right\\s+HudongBt", trees[0]);
             Assert.Matches("PropertyPanel\\s+Name \"Fire Dragon\"\\s+Attr\\s+Level \"2\"\\s+Hp(\\s+\\S+)\\s+Value \"50/100\"", trees[0]);
             Assert.Matches("SkillName \"Flame Breath\"", trees[0]);

@@ -90,8 +90,8 @@ namespace UI.Breed
             int equipIdx = 1;
             EquipInfo equiped = BreedManager.Instance.DragonInfo.Equip;
             var dict = Player.Instance.Equip.EquipDict;
-            EquipTabBar.gameObject.SetActive(dict.Count != 0);
-            NoEquipmentObj.SetActive(dict.Count == 0);
+            EquipTabBar.gameObject.SetActive(dict.Count != 0 || equiped.EquipId != 0);
+            NoEquipmentObj.SetActive(dict.Count == 0 && equiped.EquipId == 0);
             if (equiped.EquipId != 0)
             {
                 EquipItem item = _freeList.Alloc();
