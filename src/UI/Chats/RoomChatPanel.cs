@@ -160,12 +160,13 @@ namespace UI.Chats
             var assetBundle = ChatManager.Instance.UIAsset;
             // The shared message box is restyled only when another prompt last used it; the tag
             // marks which style it currently holds (ChatPanel's warning has a style of its own).
+            // The picture is this member's head each time.
+            messageBox.SetPicture(head, head.rect.size);
             if (messageBox.Tag != "RoomAddFriend")
             {
                 messageBox.SetStyle(MessageBoxStyle.Picture | MessageBoxStyle.Text | MessageBoxStyle.Ok | MessageBoxStyle.Cancel);
                 var bg = assetBundle.LoadAsset<Sprite>("c_button_30");
                 var btn = assetBundle.LoadAsset<Sprite>("c_button_10_02");
-                messageBox.SetPicture(head, head.rect.size);
                 messageBox.SetText(StrCfg.AddFriend, MessageBackground.x);
                 messageBox.SetTextColor(Color.black);
                 messageBox.SetBackground(bg, MessageBackground);
