@@ -203,9 +203,8 @@ namespace Logics.Fight {
             PlayFlyAnimation();
             _buffers = new List<FightSkill>();
             var render = GetComponentInChildren<Renderer>();
-            // Uses the shared material, so flash and dissolve changes show on every renderer that
-            // shares it.
-            _material = render.sharedMaterial;
+            // Uses the renderer's own material, so flash and dissolve show on this actor alone.
+            _material = render.material;
             _flashColor = fightInfo.Flash;
             _effectState = ActorEffectState.Normal;
             ActorState = Idle;
