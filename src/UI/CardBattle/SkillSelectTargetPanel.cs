@@ -95,7 +95,7 @@ namespace UI.CardBattle {
                         var show = !(IsBoardColEmpty(_enemyBoard, i) && IsBoardColEmpty(_selfBoard, i));
                         _colSelectBtns[i].gameObject.SetActive(show);
                         _colRects[i].sizeDelta = _colSizeDefault;
-                        _colRects[i].position = Vector3.zero;
+                        _colRects[i].anchoredPosition = new Vector2(_colRects[i].anchoredPosition.x, 0);
                     }
                     break;
                 }
@@ -103,9 +103,9 @@ namespace UI.CardBattle {
                     for (var i = 0; i < _colSelectBtns.Length; i++) {
                         _colSelectBtns[i].gameObject.SetActive(!IsBoardColEmpty(_enemyBoard, i));
                         // One-side columns use half the height and shift up a quarter for the
-                        // enemy half, or down for the player's half.
+                        // enemy half, or down for the player's half; each keeps its slot's x.
                         _colRects[i].sizeDelta = new Vector2(_colSizeDefault.x, _colSizeDefault.y / 2);
-                        _colRects[i].position = new Vector3(0, _colSizeDefault.y / 4);
+                        _colRects[i].anchoredPosition = new Vector2(_colRects[i].anchoredPosition.x, _colSizeDefault.y / 4);
                     }
                     break;
                 }
@@ -113,7 +113,7 @@ namespace UI.CardBattle {
                     for (var i = 0; i < _colSelectBtns.Length; i++) {
                         _colSelectBtns[i].gameObject.SetActive(!IsBoardColEmpty(_selfBoard, i));
                         _colRects[i].sizeDelta = new Vector2(_colSizeDefault.x, _colSizeDefault.y / 2);
-                        _colRects[i].position = new Vector3(0, -_colSizeDefault.y / 4);
+                        _colRects[i].anchoredPosition = new Vector2(_colRects[i].anchoredPosition.x, -_colSizeDefault.y / 4);
                     }
                     break;
                 }
