@@ -158,10 +158,10 @@ namespace UI.Chats
         {
             var messageBox = MessageBox.Instance;
             var assetBundle = ChatManager.Instance.UIAsset;
-            // The shared message box is restyled only when another prompt last used it; the tag
-            // marks which style it currently holds (ChatPanel's warning has a style of its own).
             // The picture is this member's head each time.
             messageBox.SetPicture(head, head.rect.size);
+            // The shared message box is restyled only when another prompt last used it; the tag
+            // marks which style it currently holds (ChatPanel's warning has a style of its own).
             if (messageBox.Tag != "RoomAddFriend")
             {
                 messageBox.SetStyle(MessageBoxStyle.Picture | MessageBoxStyle.Text | MessageBoxStyle.Ok | MessageBoxStyle.Cancel);
